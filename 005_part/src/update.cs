@@ -1,0 +1,52 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using AppEngine;
+using AppEngine.Ajax.UserSession;
+using AppEngine.Lib;
+using AppEngine.Web;
+using AppEngine.Data.Dao.dbengine;
+using Galterex.Process.Data.Dao;
+using Tools;
+
+public class update : JSonRequest
+{
+    public override void Load(System.Web.HttpResponse Response, System.Web.HttpRequest Request, System.Web.HttpContext Context, Galterex.Process.Data.TAppUser user, json js)
+    {
+        string _uid = Request.Form["uid"];
+        string _hsh = Request.Form["hsh"];
+        string _nme = Request.Form["nme"];
+        string _eml = Request.Form["eml"];
+        string _dsc = Request.Form["dsc"];
+
+        if (_hsh != Text.GetDefaultHash(user._ID, _uid))
+        {
+            Response.Write(js.AddError("Error en integridad de información", 1001));
+            return;
+        }
+
+        var o = Tools.User.Get(_uid.Parse(0));
+
+        o._Description = _dsc.Base64Decode();
+        o._Mail = _eml.Base64Decode();
+        o._UserName = _nme.Base64Decode();
+
+        try
+        {
+            o.Save();
+        }
+        catch (Exception ex)
+        {
+            Response.Write(js.AddError("Error al guardar información", 1001).Add("description", ex.Message));
+            return;
+        }
+
+        Tools.User.Clear(o._ID);
+
+        Response.Write(js.Add("uid", o._ID).Add("reload", (TableBase)o == (TableBase)user).AddResult());
+    }
+}

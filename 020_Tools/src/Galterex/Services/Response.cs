@@ -1,0 +1,21 @@
+using System;
+using System.Runtime.Serialization;
+using System.Web;
+
+namespace Galterex.Services {
+  /// <summary>
+  /// Respuesta estándar para cualquier servicio
+  /// </summary>
+  [DataContract]
+  public class Response {
+    [DataMember]
+    public Int32 ResultCode { get; set; }
+
+    [DataMember]
+    public int ResultTypeCode { get; set; }
+
+    [DataMember]
+    public string ResultTypeName { get; set; }
+
+  }
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace AppEngine.AppException
+{
+    public class QueryException : Exception
+    {
+        String _TableName;
+        /// <summary>
+        /// The message is built as "Table: message", the same as DBException.
+        /// </summary>
+        public QueryException(String Msg, String TableName) : base(TableName + ": " + Msg)
+        {
+            _TableName = TableName;
+        }
+        public String TableName { get { return _TableName; } }
+    }
+}

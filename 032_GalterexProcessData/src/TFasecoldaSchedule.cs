@@ -1,0 +1,27 @@
+namespace Galterex.Process.Data
+{
+    using System.Linq;
+    using AppEngine.Data.QueryBuilder;
+    
+    public class TFasecoldaSchedule : Dao.TableFasecoldaSchedule
+    {
+        public TFasecoldaSchedule() : base()
+        {
+        }
+        
+        public TFasecoldaSchedule(int _ID) : base(_ID)
+        {
+        }
+        
+        public TFasecoldaSchedule(Dao.TableFasecoldaSchedule e) : base(e)
+        {
+        }
+        
+        public static TFasecoldaSchedule[] GetList()
+        {
+            return _GetArray<TFasecoldaSchedule>(Dao.TableFasecoldaSchedule.TableInformation.Query()
+                                                  .AND(Dao.TableFasecoldaSchedule.Fields._IsRemoved, Operators.Equal, false)
+                                                  .OrderBy(Dao.TableFasecoldaSchedule.Fields._ID, false));
+        }
+    }
+}
