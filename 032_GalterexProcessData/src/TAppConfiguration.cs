@@ -2,7 +2,7 @@ namespace Galterex.Process.Data {
     using System;
     using System.Collections.Generic;
     using System.Text;
-    using AppEngine.Data.QueryBuilder;
+    using static AppEngine.Data.QueryBuilder;
     using AppEngine.Lib;
     
     
@@ -376,7 +376,7 @@ namespace Galterex.Process.Data {
             moduleConfiguration[ConfigurationName] = newValue;
             TAppConfiguration.cache[ModuleName] = moduleConfiguration;
             string key = get_configname(ConfigurationName);
-            TAppConfiguration config = Galterex.Process.Data.Dao.TableAppConfiguration._GetFirst<TAppConfiguration>(Dao.TableAppConfiguration.TableInformation.Query().MaxRows(1).AND(Dao.TableAppConfiguration.Fields._ModuleName, Operators.CaseEqual, ModuleName).AND(Dao.TableAppConfiguration.Fields._CName, Operators.CaseEqual, key).GetDataTable());
+            TAppConfiguration config = Galterex.Process.Data.Dao.TableAppConfiguration._GetFirst<TAppConfiguration>(Dao.TableAppConfiguration.TableInformation.Query().MaxRows(1).AND(Dao.TableAppConfiguration.Fields.ModuleName, Operators.Equal, ModuleName).AND(Dao.TableAppConfiguration.Fields.CName, Operators.Equal, key).GetDataTable());
             // First, check if we need to set the new configuration.
             if (config._ID <= 0) {
                 config._CName = key;
@@ -414,7 +414,7 @@ namespace Galterex.Process.Data {
             if (!moduleConfiguration.TryGetValue(ConfigurationName, out value)) {
                 string key = get_configname(ConfigurationName);
 
-                TAppConfiguration config = Galterex.Process.Data.Dao.TableAppConfiguration._GetFirst<TAppConfiguration>(Dao.TableAppConfiguration.TableInformation.Query().MaxRows(1).AND(Dao.TableAppConfiguration.Fields._ModuleName, Operators.Equal, ModuleName).AND(Dao.TableAppConfiguration.Fields._CName, Operators.CaseEqual, key).GetDataTable());
+                TAppConfiguration config = Galterex.Process.Data.Dao.TableAppConfiguration._GetFirst<TAppConfiguration>(Dao.TableAppConfiguration.TableInformation.Query().MaxRows(1).AND(Dao.TableAppConfiguration.Fields.ModuleName, Operators.Equal, ModuleName).AND(Dao.TableAppConfiguration.Fields.CName, Operators.Equal, key).GetDataTable());
                 // First, check if we need to create the configuration / force update of default values.
                 if (config._ID <= 0) {
                     // If default value is a DateTime, we need to get the DateTime as Ticks.

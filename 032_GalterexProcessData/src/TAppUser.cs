@@ -1,6 +1,6 @@
 namespace Galterex.Process.Data {
     using System;
-    using AppEngine.Data.QueryBuilder;
+    using static AppEngine.Data.QueryBuilder;
     using AppEngine.Lib;
 
     public class TAppUser : Dao.TableAppUser {
@@ -32,8 +32,8 @@ namespace Galterex.Process.Data {
         public static TAppUser GetByMail(string mail)
         {
             return _GetFirst<TAppUser>(Dao.TableAppUser.TableInformation.Query()
-                 .AND(Dao.TableAppUser.Fields._CMail, Operators.Equal, mail)
-                 .AND(Dao.TableAppUser.Fields._IsEnabled, Operators.Equal, true)
+                 .AND(Dao.TableAppUser.Fields.Mail, Operators.Equal, mail)
+                 .AND(Dao.TableAppUser.Fields.IsEnabled, Operators.Equal, true)
                  .GetDataTable());
         }
 
@@ -46,9 +46,9 @@ namespace Galterex.Process.Data {
         public static TAppUser GetUser(string mail, string password)
         {
             return _GetFirst<TAppUser>(Dao.TableAppUser.TableInformation.Query()
-                                        .AND(Dao.TableAppUser.Fields._CMail, Operators.Equal, mail)
-                                        .AND(Dao.TableAppUser.Fields._Password, Operators.Equal, password)
-                                        .AND(Dao.TableAppUser.Fields._IsEnabled, Operators.Equal, true)
+                                        .AND(Dao.TableAppUser.Fields.Mail, Operators.Equal, mail)
+                                        .AND(Dao.TableAppUser.Fields.Pwd, Operators.Equal, password)
+                                        .AND(Dao.TableAppUser.Fields.IsEnabled, Operators.Equal, true)
                 .GetDataTable());
         }
 
@@ -57,7 +57,7 @@ namespace Galterex.Process.Data {
         /// </summary>
         /// <returns>TAppUser[]</returns>
         public static TAppUser[] GetAll() {
-            return _GetArray<TAppUser>(Dao.TableAppUser.TableInformation.Query().AND(Dao.TableAppUser.Fields._IsEnabled, Operators.Equal, true));
+            return _GetArray<TAppUser>(Dao.TableAppUser.TableInformation.Query().AND(Dao.TableAppUser.Fields.IsEnabled, Operators.Equal, true));
         }
 
         /// <summary>
@@ -79,8 +79,8 @@ namespace Galterex.Process.Data {
         /// <returns>TAppUser</returns>
         public static bool ExistMail(string mail)
         {
-            return Dao.TableAppUser.TableInformation.Query().Result(AggregateFunction.Count, null, false).AND(Dao.TableAppUser.Fields._CMail, Operators.Equal, mail)
-                .AND(Dao.TableAppUser.Fields._IsEnabled, Operators.Equal, true).GetInt() > 0;
+            return Dao.TableAppUser.TableInformation.Query().Result(AggregateFunction.COUNT, null, false).AND(Dao.TableAppUser.Fields.Mail, Operators.Equal, mail)
+                .AND(Dao.TableAppUser.Fields.IsEnabled, Operators.Equal, true).GetInt() > 0;
         }
 
 

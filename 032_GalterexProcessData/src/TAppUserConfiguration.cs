@@ -209,8 +209,8 @@ namespace Galterex.Process.Data {
             // Verify that this not exist in the database.
             TAppUserConfiguration config = _GetFirst<TAppUserConfiguration>(Dao.TableAppUserConfiguration.TableInformation.Query()
                                                                             .MaxRows(1)
-                                                                            .AND(Dao.TableAppUserConfiguration.Fields._CName, AppEngine.Data.QueryBuilder.Operators.CaseEqual, ConfigurationName)
-                                                                            .AND(Dao.TableAppUserConfiguration.Fields._ID_AppUser, AppEngine.Data.QueryBuilder.Operators.Equal, ID_AppUser)
+                                                                            .AND(Dao.TableAppUserConfiguration.Fields.CName, AppEngine.Data.QueryBuilder.Operators.Equal, ConfigurationName)
+                                                                            .AND(Dao.TableAppUserConfiguration.Fields.ID_AppUser, AppEngine.Data.QueryBuilder.Operators.Equal, ID_AppUser)
                                                                             .GetDataTable());
             // First, check if we need to create the user configuration.
             if (config._ID <= 0)
@@ -239,8 +239,8 @@ namespace Galterex.Process.Data {
             if (!userConfiguration.TryGetValue(ConfigurationName, out value)) {
                 TAppUserConfiguration config = _GetFirst<TAppUserConfiguration>(Dao.TableAppUserConfiguration.TableInformation.Query()
                                                                                 .MaxRows(1)
-                                                                                .AND(Dao.TableAppUserConfiguration.Fields._CName, AppEngine.Data.QueryBuilder.Operators.CaseEqual, ConfigurationName)
-                                                                                .AND(Dao.TableAppUserConfiguration.Fields._ID_AppUser, AppEngine.Data.QueryBuilder.Operators.Equal, ID_AppUser)
+                                                                                .AND(Dao.TableAppUserConfiguration.Fields.CName, AppEngine.Data.QueryBuilder.Operators.Equal, ConfigurationName)
+                                                                                .AND(Dao.TableAppUserConfiguration.Fields.ID_AppUser, AppEngine.Data.QueryBuilder.Operators.Equal, ID_AppUser)
                                                                                 .GetDataTable());
                 // First, check if we need to create the user configuration / force update of default values.
                 if (config._ID <= 0) {

@@ -15,7 +15,7 @@ namespace Galterex.Process.Data {
         public static TFasecoldaCambiosGuia[] GetList(string group) {
             // Filters on the year field even though the parameter is named group; callers pass the
             // year value as a string.
-            return _GetArray<TFasecoldaCambiosGuia>(TableInformation.Query().AND(Fields.TFG_AÑO, AppEngine.Data.QueryBuilder.Operators.EqualTo, group));
+            return _GetArray<TFasecoldaCambiosGuia>(TableInformation.Query().AND(Fields.RowGroup, AppEngine.Data.QueryBuilder.Operators.Equal, group));
         }
 
         /// <summary>
@@ -23,7 +23,7 @@ namespace Galterex.Process.Data {
         /// removed, including the whole day itself.
         /// </summary>
         public static void DeleteBefore(DateTime before) {
-            TableInformation.DeleteRows(TableInformation.Query().AND(Fields.TFG_UPDATED, AppEngine.Data.QueryBuilder.Operators.LessThanOrEqualTo, before.Date));
+            TableInformation.DeleteRows(TableInformation.Query().AND(Fields.DCreated, AppEngine.Data.QueryBuilder.Operators.LessOrEqualThan, before.Date));
         }
 
         #endregion

@@ -16,13 +16,13 @@ namespace Galterex.Process.Data {
         public static TFasecoldaCambiosGuiaModelo[] GetList(string group) {
             // Matches the model field against group and orders by year, with false passed as the
             // ordering flag.
-            return _GetArray<TFasecoldaCambiosGuiaModelo>(TableInformation.Query().AND(Fields.MODELO, AppEngine.Data.QueryBuilder.Operators.EqualTo, group).OrderBy(Fields.TFGM_Año, false));
+            return _GetArray<TFasecoldaCambiosGuiaModelo>(TableInformation.Query().AND(Fields.RowGroup, AppEngine.Data.QueryBuilder.Operators.Equal, group).OrderBy(Fields.Model, false));
         }
 
         public static int FindMaxModel() {
             // MAX is taken over the model column across the whole table with no filter; GetInt is
             // applied to the single aggregate result.
-            return TableInformation.Query().Result("MAX(" + TableInformation._Fields[(int)Fields.TFGM_Modelo] + ")", false).GetInt();
+            return TableInformation.Query().Result("MAX(" + TableInformation._Fields[(int)Fields.Model] + ")", false).GetInt();
         }
 
         /// <summary>
@@ -30,7 +30,7 @@ namespace Galterex.Process.Data {
         /// deleted too.
         /// </summary>
         public static void DeleteBefore(DateTime before) {
-            TableInformation.DeleteRows(TableInformation.Query().AND(Fields.TFGM_UPDATED, AppEngine.Data.QueryBuilder.Operators.LessThanOrEqualTo, before.Date));
+            TableInformation.DeleteRows(TableInformation.Query().AND(Fields.DCreated, AppEngine.Data.QueryBuilder.Operators.LessOrEqualThan, before.Date));
         }
 
         #endregion

@@ -1,7 +1,7 @@
 namespace Galterex.Process.Data
 {
     using System.Linq;
-    using AppEngine.Data.QueryBuilder;
+    using static AppEngine.Data.QueryBuilder;
     
     public class TFasecoldaSchedule : Dao.TableFasecoldaSchedule
     {
@@ -20,8 +20,8 @@ namespace Galterex.Process.Data
         public static TFasecoldaSchedule[] GetList()
         {
             return _GetArray<TFasecoldaSchedule>(Dao.TableFasecoldaSchedule.TableInformation.Query()
-                                                  .AND(Dao.TableFasecoldaSchedule.Fields._IsRemoved, Operators.Equal, false)
-                                                  .OrderBy(Dao.TableFasecoldaSchedule.Fields._ID, false));
+                                                  .AND(Dao.TableFasecoldaSchedule.Fields.IsDeleted, Operators.Equal, false)
+                                                  .OrderBy(Dao.TableFasecoldaSchedule.Fields.ID, false));
         }
     }
 }

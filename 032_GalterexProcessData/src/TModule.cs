@@ -1,6 +1,6 @@
 namespace Galterex.Process.Data
 {
-    using AppEngine.Data.QueryBuilder;
+    using static AppEngine.Data.QueryBuilder;
 
     /// <summary>
     /// Representa un Modulo del Sistema
@@ -27,14 +27,14 @@ namespace Galterex.Process.Data
             if (false == user._IsEnabled) //Si no está habilitado no tiene nada que hacer aquí
                 return new TModule[0];
             return _GetArray<TModule>(Dao.TableModule.TableInformation.Query()
-                           .IN(Dao.TableModule.Fields._ID, Dao.TableUserModule.TableInformation.Query()
-                                                               .Result(Dao.TableUserModule.Fields._ID_Module, false)
-                                                               .AND(Dao.TableUserModule.Fields._ID_AppUser, Operators.Equal, user._ID)));
+                           .IN(Dao.TableModule.Fields.ID, Dao.TableUserModule.TableInformation.Query()
+                                                               .Result(Dao.TableUserModule.Fields.ID_Module, false)
+                                                               .AND(Dao.TableUserModule.Fields.ID_AppUser, Operators.Equal, user._ID)));
         }
 
         public static TModule[] ListModules()
         {
-            return _GetArray<TModule>(Dao.TableModule.TableInformation.Query().AND(Dao.TableModule.Fields._IsEnabled, Operators.Equal, true));
+            return _GetArray<TModule>(Dao.TableModule.TableInformation.Query().AND(Dao.TableModule.Fields.IsEnabled, Operators.Equal, true));
         }
     }
 }

@@ -10,7 +10,7 @@ namespace AppEngine.Web
     /// Builds a flat JSON object from name-value pairs. Each value is stored already encoded as
     /// JSON text, and a name that is added twice throws from the Dictionary.
     /// </summary>
-    public class Json
+    public class json
     {
         private Dictionary<string, string> keyvalue_pair;
         /// <summary>
@@ -21,7 +21,7 @@ namespace AppEngine.Web
         /// <summary>
         /// Default constructor with Add keys information
         /// </summary>
-        public Json()
+        public json()
         {
             keyvalue_pair = new Dictionary<string, string>();
         }
@@ -29,17 +29,17 @@ namespace AppEngine.Web
         /// With boolen parameter to add keys information
         /// </summary>
         /// <param name="IncludeKeys">True for including the keys data</param>
-        public Json(bool IncludeKeys)
+        public json(bool IncludeKeys)
         {
             IncludeKeysData = IncludeKeys;
             keyvalue_pair = new Dictionary<string, string>();
         }
-        public Json AddResult()
+        public json AddResult()
         {
             Add("result", 0);
             return this;
         }
-        public Json AddResult(int value)
+        public json AddResult(int value)
         {
             Add("result", value);
             return this;
@@ -48,12 +48,12 @@ namespace AppEngine.Web
         /// This adds "result" as well, so a later call to AddResult on the same instance throws a
         /// duplicate-key error.
         /// </summary>
-        public Json AddError(string ErrorValue, int resultCode)
+        public json AddError(string ErrorValue, int resultCode)
         {
             Add("result", resultCode);
             return AddError(ErrorValue);
         }
-        public Json AddError(string ErrorValue)
+        public json AddError(string ErrorValue)
         {
             // A null ErrorValue throws here before anything is added.
             Add("error", ErrorValue.Replace('\n', ' ').Replace('\r', ' '));
@@ -65,7 +65,7 @@ namespace AppEngine.Web
         /// <param name="Name">Key name</param>
         /// <param name="Value">Valor</param>
         /// <returns>Current instance</returns>
-        public Json Add(string Name, string Value)
+        public json Add(string Name, string Value)
         {
             // Backslashes are escaped first so the backslashes added for quotes are not doubled.
             // Newlines become spaces. A null Value is written as an empty string, "".
@@ -73,17 +73,17 @@ namespace AppEngine.Web
             keyvalue_pair.Add(Name, "\"" + s + "\"");
             return this;
         }
-        public Json Add(string Name, int Value)
+        public json Add(string Name, int Value)
         {
             keyvalue_pair.Add(Name, Value.ToString());
             return this;
         }
-        public Json Add(string Name, long Value)
+        public json Add(string Name, long Value)
         {
             keyvalue_pair.Add(Name, Value.ToString());
             return this;
         }
-        public Json Add(string Name, bool Value)
+        public json Add(string Name, bool Value)
         {
             keyvalue_pair.Add(Name, Value.ToString().ToLower());
             return this;
@@ -92,7 +92,7 @@ namespace AppEngine.Web
         /// A null Value throws at GetType. Types without a case are written as quoted ToString()
         /// text.
         /// </summary>
-        public Json Add(string Name, object Value)
+        public json Add(string Name, object Value)
         {
             switch (Type.GetTypeCode(Value.GetType()))
             {
@@ -123,7 +123,7 @@ namespace AppEngine.Web
             }
             return this;
         }
-        public Json Add_encodeURIComponent(string Name, string value)
+        public json Add_encodeURIComponent(string Name, string value)
         {
             // UrlEncode writes spaces as "+", so they are changed to "%20" to match how
             // JavaScript's encodeURIComponent encodes them.
@@ -165,19 +165,19 @@ namespace AppEngine.Web
             return "application/json";
         }
 
-        public Json Add(string Name, DateTime Value, bool IncludeTime = false)
+        public json Add(string Name, DateTime Value, bool IncludeTime = false)
         {
             // Uses the current culture's calendar and a date with no zero padding; for example
             // 2020/3/5 14:07:09 when IncludeTime is true.
             Add(Name, Value.ToString("yyyy/M/d" + (IncludeTime ? " HH:mm:ss" : String.Empty)));
             return this;
         }
-        public Json Add(string Name, float Value, int precisionDigits = 4)
+        public json Add(string Name, float Value, int precisionDigits = 4)
         {
             Add(Name, (double)Value, precisionDigits);
             return this;
         }
-        public Json Add(string Name, double Value, int precisionDigits = 4)
+        public json Add(string Name, double Value, int precisionDigits = 4)
         {
             // Always has exactly precisionDigits decimals with a "." separator; for example 1.5
             // with 4 gives "1.5000". With 0 the pattern "0." gives a whole number.
@@ -188,12 +188,12 @@ namespace AppEngine.Web
         /// The nested object is written through ToString, so its own "__keys" list is included when
         /// its IncludeKeysData is set.
         /// </summary>
-        public Json Add(string Name, Json Object)
+        public json Add(string Name, json Object)
         {
             keyvalue_pair.Add(Name, Object.ToString());
             return this;
         }
-        public Json Add(string Name, Int32[] array)
+        public json Add(string Name, Int32[] array)
         {
             if(array.Length == 0)
                 keyvalue_pair.Add(Name, "[]");
@@ -201,7 +201,7 @@ namespace AppEngine.Web
                 keyvalue_pair.Add(Name, "[" + String.Join(",", array) + "]");
             return this;
         }
-        public Json Add(string Name, bool[] array)
+        public json Add(string Name, bool[] array)
         {
             if (array.Length == 0)
                 keyvalue_pair.Add(Name, "[]");
@@ -212,7 +212,7 @@ namespace AppEngine.Web
         /// <summary>
         /// Array items are written without escaping, unlike Add(string, string).
         /// </summary>
-        public Json Add(string Name, string[] array)
+        public json Add(string Name, string[] array)
         {
             if (array.Length == 0)
                 keyvalue_pair.Add(Name, "[]");
@@ -220,7 +220,7 @@ namespace AppEngine.Web
                 keyvalue_pair.Add(Name, "[\"" + String.Join("\",\"", array) + "\"]");
             return this;
         }
-        public Json Add(string Name, Json[] array)
+        public json Add(string Name, json[] array)
         {
             if (array.Length == 0)
             {

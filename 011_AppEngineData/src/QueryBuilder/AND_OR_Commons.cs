@@ -1,4 +1,4 @@
-namespace AppEngine.Data.QueryBuilder
+namespace AppEngine.Data.SqlQueryBuilder
 {
     public interface AND_OR_Commons<T>
     {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 
-namespace AppEngine.Data.QueryBuilder
+namespace AppEngine.Data.SqlQueryBuilder
 {
     public class SQLANDORConditions<T> : SQLQuery
         where T : AND_OR_Commons<T>, new()

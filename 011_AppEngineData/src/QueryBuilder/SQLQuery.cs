@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using AppEngine.Lib;
 
-namespace AppEngine.Data.QueryBuilder
+namespace AppEngine.Data.SqlQueryBuilder
 {
     /// <summary>
     /// Collects the parts of a SELECT and renders them as indented text. The fluent wrappers

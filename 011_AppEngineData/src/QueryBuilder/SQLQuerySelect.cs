@@ -1,4 +1,4 @@
-namespace AppEngine.Data.QueryBuilder
+namespace AppEngine.Data.SqlQueryBuilder
 {
     public class SQLQuerySelect : SQLQuery
     {

@@ -72,7 +72,7 @@ namespace AppEngine.Lib
 		/// </summary>
 		/// <returns>The encrypt.</returns>
 		/// <param name="data">Datos a encriptar.</param>
-		public static string Encrypt(string data)
+		public static string Encrypt(this string data)
 		{
 			if (string.IsNullOrEmpty(data))
 				return string.Empty;
@@ -110,7 +110,7 @@ namespace AppEngine.Lib
 		/// </summary>
 		/// <returns>String desencriptado</returns>
 		/// <param name="data">Cadena que desea desencriptar.</param>
-		public static string Decrypt(string data)
+		public static string Decrypt(this string data)
 		{
 			if (string.IsNullOrEmpty(data))
 				return string.Empty;
@@ -207,7 +207,7 @@ namespace AppEngine.Lib
             return Text.ReverseString(Encoding.UTF8.GetString(Text.HexToByte(_combinacion.ToString())));
         }
 
-		public static string Base64Encode(string data)
+		public static string Base64Encode(this string data)
 		{
 			if (string.IsNullOrEmpty(data))
 				return string.Empty;
@@ -216,7 +216,7 @@ namespace AppEngine.Lib
 			return Convert.ToBase64String(data1);
 		}
 
-		public static string Base64Decode(string data)
+		public static string Base64Decode(this string data)
 		{
 			if (string.IsNullOrEmpty(data))
 				return string.Empty;

@@ -35,6 +35,11 @@ namespace AppEngine.Lib
             catch (Exception ex) { if (invokeOnError != null) { invokeOnError(ex); } return defaultValue; }
         }
 
+        public static int Parse(this string value)
+        {
+            return Parse(value, 0);
+        }
+
         public static long Parse(this string value, long defaultValue, invokeOnError invokeOnError = null)
         {
             if (string.IsNullOrEmpty(value)) { return defaultValue; }

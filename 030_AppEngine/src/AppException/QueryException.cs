@@ -12,6 +12,13 @@ namespace AppEngine.AppException
         {
             _TableName = TableName;
         }
+        /// <summary>
+        /// The third argument is the SQL text involved, empty when there is none.
+        /// </summary>
+        public QueryException(String Msg, String TableName, String SQL) : this(Msg, TableName)
+        {
+            Data["SQL"] = SQL;
+        }
         public String TableName { get { return _TableName; } }
     }
 }

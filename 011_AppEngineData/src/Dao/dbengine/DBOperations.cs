@@ -1,4 +1,4 @@
-using AppEngine.Data.QueryBuilder;
+using AppEngine.Data.SqlQueryBuilder;
 using System;
 using System.Data;
 using System.Data.Common;

@@ -215,8 +215,8 @@ namespace Galterex.Modules.SOATLawReports
 
                 record.concepto_poliza =
                     isEmision ?
-                    ResultAdresPol.TIPO_CONCEPTO_POLIZA.Emision :
-                    ResultAdresPol.TIPO_CONCEPTO_POLIZA.Anulacion;
+                    ResultAdresPol.TIPO_CONCEPTO_POLIZA.PolizaNueva :
+                    ResultAdresPol.TIPO_CONCEPTO_POLIZA.PolizaExistente;
 
                 record.cod_novedad =
                     isEmision ?

@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using AppEngine.Lib;
+using AppEngine.Web;
+using AppEngine.Web.HTML;
+using Xunit;
+
+namespace Backend.Tests
+{
+    public class LibraryTests
+    {
+        [Fact]
+        public void JsonErrorCarriesResultAndKeysAreOptional()
+        {
+            Assert.Equal("{ \"result\":1001, \"error\":\"no user\", \"__keys\":[\"result\",\"error\"]}", new json().AddError("no\nuser", 1001).ToString());
+            Assert.DoesNotContain("__keys", new json(false).Add("a", 1).ToString());
+            Assert.Equal("{ \"s\":\"a b+\\\"\"}", new json(false).Add("s", "a b+\"").ToString());
+        }
+
+        [Fact]
+        public void CryptoRoundTripsInBothForms()
+        {
+            string secret = "Clave con ñ y espacios";
+            Assert.NotEqual(secret, secret.Encrypt());
+            Assert.Equal(secret, secret.Encrypt().Decrypt());
+            Assert.Equal(secret, Crypto.Decrypt(Crypto.Encrypt(secret)));
+            Assert.Equal("YWRtaW5AeC5jbw==", "admin@x.co".Base64Encode());
+            Assert.Equal("admin@x.co", Crypto.Base64Decode("YWRtaW5AeC5jbw=="));
+            string cipher = Crypto.qCipherEnc("Admin123!");
+            Assert.Equal("Admin123!", Crypto.qCipherDec(cipher));
+        }
+
+        [Fact]
+        public void HashesDependOnEveryArgumentAndSession()
+        {
+            Assert.Equal(Tools.Text.GetDefaultHash(7, 3), Tools.Text.GetDefaultHash(7, 3));
+            Assert.NotEqual(Tools.Text.GetDefaultHash(7, 3), Tools.Text.GetDefaultHash(8, 3));
+            Assert.NotEqual(Tools.Text.GetGenericHash(1, 2), Tools.Text.GetGenericHash(2, 1));
+            Assert.Equal(Tools.Text.GetGenericHash(1, null, 2), Tools.Text.GetGenericHash(1, 2));
+        }
+
+        [Fact]
+        public void RenderWritesNestedTags()
+        {
+            string html = Render.div(Render.a(Render.img("im/l.jpg")).href("/"), Render.span("x").Class("c"), Render.space(), Render.PlainText(5)).ID("lgn").ToString();
+            Assert.Equal("<div id=\"lgn\" ><a href=\"/\" ><img src=\"im/l.jpg\"  /></a><span class=\"c\">x</span>&nbsp;5</div>", html);
+            Assert.Contains("type=\"hidden\"", Render.hidden("v", "hSsn").ToString());
+        }
+
+        [Fact]
+        public void LogWritesTheLinesTheViewerReads()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "logtest" + Guid.NewGuid().ToString("N"), "Log.txt");
+            Log.LogPath = path;
+            Log.RegisterEvent("plain [event]\nsecond line", Log.RegisterEventType.WARN);
+            Log.GetLog("page.aspx", "save failed").AddEnd("IP", "1.2.3.4").AddInfo("ID", 4).AddException(new InvalidOperationException("boom")).WriteLog(false);
+            Log.LogPath = null;
+            string[] lines = File.ReadAllLines(path);
+            Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\tWarn .*\[plain \(event\) second line\]$", lines[0]);
+            Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\tError .*\[save failed\] \{$", lines[1]);
+            Assert.Equal("Source: page.aspx", lines[2].Trim());
+            Assert.Equal("ID: 4", lines[3].Trim());
+            Assert.Equal("Exception: InvalidOperationException: boom", lines[4].Trim());
+            Assert.Equal("IP: 1.2.3.4", lines[lines.Length - 2].Trim());
+            Assert.Equal("}", lines[lines.Length - 1]);
+        }
+    }
+}
