@@ -28,6 +28,7 @@ namespace Galterex.Process.Data.Dao
             , ID_AppUser
             , IsEnabled
             , IsDeleted
+            , ClearData
         }
         public static string FieldName( Fields Field) { return FullFieldNames[(int)Field]; }
         /// <summary>
@@ -46,6 +47,7 @@ namespace Galterex.Process.Data.Dao
             ,"FasecoldaSchedule.ID_AppUser"
             ,"FasecoldaSchedule.IsEnabled"
             ,"FasecoldaSchedule.IsDeleted"
+            ,"FasecoldaSchedule.ClearData"
         };
         public static TableInfo TableInformation { get { return new TableInfo(TABLE_NAME); } }
 
@@ -184,9 +186,19 @@ namespace Galterex.Process.Data.Dao
             } 
             set { IsDeleted = value; EditableFields.Add(11); }
         }
+        
+        private bool ClearData;
+        public virtual bool _ClearData { 
+            get 
+            {
+                if (PartialContent && !(EditableFields.Contains(12))) throw new QueryException(FIELD_NOT_AVAILABLE_EXCEPTION_DESCRIPTION, TABLE_NAME);
+                return ClearData;
+            } 
+            set { ClearData = value; EditableFields.Add(12); }
+        }
 
         bool PartialContent = false;
-        List<int> EditableFields = new List<int>(12);
+        List<int> EditableFields = new List<int>(13);
         System.Text.StringBuilder SQL = null; 
 
         public TableFasecoldaSchedule() : base(TABLE_NAME)
@@ -217,6 +229,7 @@ namespace Galterex.Process.Data.Dao
 			ID_AppUser = e.ID_AppUser;
 			IsEnabled = e.IsEnabled;
 			IsDeleted = e.IsDeleted;
+			ClearData = e.ClearData;
         }
 
         /// <summary>
@@ -243,7 +256,7 @@ namespace Galterex.Process.Data.Dao
 
         /// <summary>
         /// Turns every row into an instance of TableInherited by cloning one template. The column
-        /// positions 0 to 11 are read by position and must follow the Fields order.
+        /// positions 0 to 12 are read by position and must follow the Fields order.
         /// </summary>
         protected static TableInherited[] _GetArray<TableInherited>(DataTable T) where TableInherited: TableFasecoldaSchedule
         {
@@ -288,6 +301,7 @@ namespace Galterex.Process.Data.Dao
                 itm.ID_AppUser = (int)R[9];
                 itm.IsEnabled = (bool)R[10];
                 itm.IsDeleted = (bool)R[11];
+                itm.ClearData = (bool)R[12];
                 
                 itm.PartialContent = Partial;
                 if (Partial) {
@@ -325,6 +339,7 @@ namespace Galterex.Process.Data.Dao
             itm.ID_AppUser = (int)R[9];
             itm.IsEnabled = (bool)R[10];
             itm.IsDeleted = (bool)R[11];
+            itm.ClearData = (bool)R[12];
 
             itm.PartialContent = T.ExtendedProperties.ContainsKey("partial");
             if (itm.PartialContent) {
@@ -379,6 +394,7 @@ namespace Galterex.Process.Data.Dao
                     ID_AppUser = (int)R[9];
                     IsEnabled = (bool)R[10];
                     IsDeleted = (bool)R[11];
+                    ClearData = (bool)R[12];
                 }
                 else {
                     // ID is reset before throwing so that a later Save inserts instead of updating
@@ -417,6 +433,7 @@ namespace Galterex.Process.Data.Dao
                     if(EditableFields.Contains(9)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.ID_AppUser = ").Append(ID_AppUser);
                     if(EditableFields.Contains(10)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.IsEnabled = ").Append(IsEnabled? 1:0);
                     if(EditableFields.Contains(11)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.IsDeleted = ").Append(IsDeleted? 1:0);
+                    if(EditableFields.Contains(12)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.ClearData = ").Append(ClearData? 1:0);
                 }
                 else {
                     SQL.Append("FasecoldaSchedule.ScheduleDays = ").Append(ScheduleDays).Append(",");
@@ -429,7 +446,8 @@ namespace Galterex.Process.Data.Dao
 					SQL.Append("FasecoldaSchedule.DCreated = '").Append(DCreated.ToString(setDateTimeFormat)).Append("',");
 					SQL.Append("FasecoldaSchedule.ID_AppUser = ").Append(ID_AppUser).Append(",");
 					SQL.Append("FasecoldaSchedule.IsEnabled = ").Append(IsEnabled? 1:0).Append(",");
-					SQL.Append("FasecoldaSchedule.IsDeleted = ").Append(IsDeleted? 1:0).Append(" ");
+					SQL.Append("FasecoldaSchedule.IsDeleted = ").Append(IsDeleted? 1:0).Append(",");
+					SQL.Append("FasecoldaSchedule.ClearData = ").Append(ClearData? 1:0).Append(" ");
                 }
                 SQL.Append(" WHERE ID = ").Append(ID).Append(";");
                 q = SQL.ToString();
@@ -467,7 +485,7 @@ namespace Galterex.Process.Data.Dao
                 // Column order in the list and the VALUES order must match each other one for one.
                 SQL.Append(OmitDeclareStatements ? string.Empty : "DECLARE @ID INT;")
 						.Append("SELECT @ID = NEXT VALUE FOR FasecoldaSchedule_ID; INSERT INTO FasecoldaSchedule ")
-						.Append("(FasecoldaSchedule.ID, FasecoldaSchedule.ScheduleDays, FasecoldaSchedule.StartTime, FasecoldaSchedule.StartDate, FasecoldaSchedule.EndDate, FasecoldaSchedule.Indefinitely, FasecoldaSchedule.ParameterInfo, FasecoldaSchedule.Description, FasecoldaSchedule.DCreated, FasecoldaSchedule.ID_AppUser, FasecoldaSchedule.IsEnabled, FasecoldaSchedule.IsDeleted) VALUES(")
+						.Append("(FasecoldaSchedule.ID, FasecoldaSchedule.ScheduleDays, FasecoldaSchedule.StartTime, FasecoldaSchedule.StartDate, FasecoldaSchedule.EndDate, FasecoldaSchedule.Indefinitely, FasecoldaSchedule.ParameterInfo, FasecoldaSchedule.Description, FasecoldaSchedule.DCreated, FasecoldaSchedule.ID_AppUser, FasecoldaSchedule.IsEnabled, FasecoldaSchedule.IsDeleted, FasecoldaSchedule.ClearData) VALUES(")
 						.Append( "@ID" ).Append(",")
 						.Append( ScheduleDays ).Append(",")
 						.Append( StartTime ).Append(",")
@@ -479,7 +497,8 @@ namespace Galterex.Process.Data.Dao
 						.Append( "'" ).Append(DCreated.ToString(setDateTimeFormat)).Append("'" ).Append(",")
 						.Append( ID_AppUser ).Append(",")
 						.Append( IsEnabled?1:0 ).Append(",")
-						.Append( IsDeleted?1:0 ).Append(");");
+						.Append( IsDeleted?1:0 ).Append(",")
+						.Append( ClearData?1:0 ).Append(");");
                 q = SQL.ToString();
             }
             return q;
@@ -560,7 +579,7 @@ namespace Galterex.Process.Data.Dao
 
         public override object[] GetThisAsArray()
         {
-            return new object[] { ID,ScheduleDays,StartTime,StartDate,EndDate,Indefinitely,ParameterInfo,Description,DCreated,ID_AppUser,IsEnabled,IsDeleted };
+            return new object[] { ID,ScheduleDays,StartTime,StartDate,EndDate,Indefinitely,ParameterInfo,Description,DCreated,ID_AppUser,IsEnabled,IsDeleted,ClearData };
         }
 
         public override void SetValue(int Field, object Value) 
@@ -623,6 +642,10 @@ namespace Galterex.Process.Data.Dao
             case Fields.IsDeleted: 
                 try { IsDeleted = (bool) Value; EditableFields.Add(11); } 
                 catch { IsDeleted = bool.Parse((string) Value); EditableFields.Add(11); }
+                break;
+            case Fields.ClearData: 
+                try { ClearData = (bool) Value; EditableFields.Add(12); } 
+                catch { ClearData = bool.Parse((string) Value); EditableFields.Add(12); }
                 break;
             }
         }
