@@ -34,7 +34,7 @@ namespace Tools {
       Int64 tick = DateTime.UtcNow.Ticks;
       link.Append(Platform.GetCurrentDomain(Context)).Append("RestorePwd.aspx")
         .Append("?u=").Append(HttpUtility.UrlEncode(Crypto.Encrypt(user._ID.ToString())))
-        .Append("&m=").Append(Crypto.Base64Encode(user._Mail))
+        .Append("&m=").Append(HttpUtility.UrlEncode(Crypto.Base64Encode(user._Mail)))
         .Append("&t=").Append(tick)
         .Append("&h=").Append(Text.GetDefaultHash(user._ID, user._Mail, tick));
       return link.ToString();
