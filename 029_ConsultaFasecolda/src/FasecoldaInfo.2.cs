@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ServiceProcess;
 using AppEngine.Data.Dao.dbengine;
 using AppEngine.Lib;
-using Galterex.Core;
 using Galterex.Process.Data;
 using Galterex.Process.Data.Dao;
 using Newtonsoft.Json;
@@ -226,7 +225,7 @@ namespace ConsultaFasecolda
                     // The list is copied into a TableBase array because SaveNew_Massive takes the
                     // base type.
                     TableBase[] arrModeloItem = list_guiaModelo.ToArray();
-                    TableBase.SaveNew_Massive(list: arrModeloItem);
+                    TableBase.SaveNew_Massive(Data: arrModeloItem);
                 }
                 catch (Exception ex)
                 {

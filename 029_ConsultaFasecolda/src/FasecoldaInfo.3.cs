@@ -10,7 +10,6 @@ using AppEngine.Data;
 using AppEngine.Data.Dao;
 using Galterex.Process.Data;
 
-using Galterex.Process.ExtensionData;
 using AppEngine.Data.Dao.dbengine;
 
 namespace ConsultaFasecolda

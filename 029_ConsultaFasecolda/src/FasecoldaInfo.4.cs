@@ -1,14 +1,10 @@
 using System;
-using Galterex.Process.Schedule.Executors.DotNet;
 using System.Collections.Generic; 
 using Newtonsoft.Json; 
 using Newtonsoft.Json.Linq;
 using System.Linq; 
 using System.IO;
 using System.Net; 
-using Galterex.Model;
-using static Galterex.Process.Schedule.Executors.DotNet.ExecutionPackage;
-using Galterex.Process.Tools;
 
 namespace ConsultaFasecolda
 {
