@@ -1,7 +1,8 @@
 #!/bin/bash
 # Starts the web program and its stand-ins on 127.0.0.1, in the background:
 #   the SQL Server stand-in (stubs/SqlServer), an SMTP server (python3-aiosmtpd), the Fasecolda and Cexper
-#   stand-ins, fastcgi-mono-server4 with site/ and nginx in front of it; then prints the site's address.
+#   stand-ins, the Oracle client stand-in for Mono (stubs/Oracle), fastcgi-mono-server4 with site/ and nginx in
+#   front of it; then prints the site's address.
 # Usage: ./start.sh [--fresh]   (--fresh: new, empty databases)
 #        ./start.sh stop
 # The ports come from site/web.config (appdomain, the connection string, mailSettings); the others follow
@@ -31,12 +32,15 @@ export FASECOLDA_PORT CEXPER_PORT
 
 stop
 mkdir -p "$RUN" "$RUN/tz"
-[ "${1:-}" = "--fresh" ] && rm -rf "$RUN/sqldata"
-mkdir -p "$RUN/sqldata"
+[ "${1:-}" = "--fresh" ] && rm -rf "$RUN/sqldata" "$RUN/oracle"
+mkdir -p "$RUN/sqldata" "$RUN/oracle"
 
 # The code asks for the Windows zone name: TZDIR holds a link of that name to Bogota's zone.
 ln -sfn /usr/share/zoneinfo/America/Bogota "$RUN/tz/SA Pacific Standard Time"
 export TZDIR="$RUN/tz" MONO_IOMAP=all
+# Mono's OracleClient loads the Oracle stand-in (stubs/Oracle), one SQLite file per service under .run/oracle.
+sh "$ROOT/stubs/Oracle/build.sh"
+export LD_LIBRARY_PATH="$ROOT/stubs/Oracle${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}" ORACLE_STUB_DATA="$RUN/oracle"
 
 bg() { # name command...: runs in the background, output to .run/name.log
   local name=$1; shift
@@ -52,8 +56,8 @@ wait_port() {
 }
 
 dotnet build -v q -nologo "$ROOT/stubs/SqlServer" -o "$RUN/sqlserver" > "$RUN/sqlserver-build.log"
-bg sqlserver dotnet "$RUN/sqlserver/SqlServerStub.dll" --port "$SQL_PORT" --data "$RUN/sqldata" --catalog "GalterexProcesos=$ROOT/db/schema.sql,$ROOT/db/seed.sql"
-bg smtp python3 -u -m aiosmtpd -n -l "127.0.0.1:$SMTP_PORT"
+bg sqlserver dotnet "$RUN/sqlserver/SqlServerStub.dll" --port "$SQL_PORT" --data "$RUN/sqldata" --catalog "GalterexProcesos=$ROOT/db/schema.sql,$ROOT/db/seed.sql" --scripts "$ROOT/stubs/SqlServer/catalogs"
+bg smtp /usr/bin/python3 -u -m aiosmtpd -n -l "127.0.0.1:$SMTP_PORT"
 bg fasecolda python3 -u "$ROOT/stubs/Fasecolda/fasecolda.py" --port "$FASECOLDA_PORT"
 bg cexper python3 -u "$ROOT/stubs/Cexper/cexper.py" --port "$CEXPER_PORT"
 bg fastcgi fastcgi-mono-server4 /applications=/:"$ROOT/site" /socket=tcp:127.0.0.1:$FCGI_PORT /loglevels=Standard
