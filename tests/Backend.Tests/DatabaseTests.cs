@@ -1,0 +1,98 @@
+using System;
+using System.Linq;
+using AppEngine.AppException;
+using AppEngine.Data.Dao.dbengine;
+using Galterex.Process.Data;
+using Xunit;
+
+namespace Backend.Tests
+{
+    /// <summary>
+    /// The app's data classes against the SQL Server stand-in, with the connection string of site/web.config.
+    /// </summary>
+    [Collection("stack")]
+    public class DatabaseTests
+    {
+        public DatabaseTests(Stack stack) { }
+
+        private static TAppLog NewLog(string action) =>
+            new TAppLog { _DCreated = new DateTime(2026, 3, 4, 5, 6, 7), _ID_AppUser = 1, _AppComponentName = "Tests", _IPAddress = "127.0.0.1", _Browser = "x", _ActionName = action, _Description = "d'escripción" };
+
+        [Fact]
+        public void RowsAreSavedLoadedUpdatedAndDeleted()
+        {
+            TAppLog log = NewLog("save");
+            log.Save();
+            Assert.True(log._ID > 0);
+
+            TAppLog loaded = new TAppLog(log._ID);
+            Assert.Equal(new DateTime(2026, 3, 4, 5, 6, 7), loaded._DCreated);
+            Assert.Equal("d'escripción", loaded._Description);
+
+            loaded._ActionName = "updated";
+            loaded.Save();
+            Assert.Equal("updated", new TAppLog(log._ID)._ActionName);
+
+            loaded.DeleteThis();
+            Assert.Throws<DBNotFoundException>(() => new TAppLog(log._ID));
+        }
+
+        [Fact]
+        public void APrimaryKeyClashRepairsTheSequence()
+        {
+            NewLog("first").Save();
+            int current = (int)SQLOperations.GetUniqueValue("SELECT current_value FROM sys.sequences WHERE name like 'AppLog_ID'");
+            SQLOperations.ExeCommand("INSERT INTO AppLog (ID, DCreated, ID_AppUser, AppComponentName, IPAddress, Browser, ActionName, Description) VALUES (" + (current + 1) + ", '20260101 00:00:00', 1, 'Tests', '', '', 'taken', '')");
+
+            TAppLog log = NewLog("after clash");
+            log.Save();
+            Assert.NotEqual(current + 1, log._ID);
+            Assert.Equal("after clash", new TAppLog(log._ID)._ActionName);
+        }
+
+        [Fact]
+        public void UsersAreFoundByMailAndPassword()
+        {
+            var user = new TAppUser { _DCreated = DateTime.UtcNow, _UserName = "Deshabilitado", _Mail = "db.disabled@galterex.local", _Pwd = TAppUser.EncryptPwd("x"), _Tip = "", _IsEnabled = false, _LastLogin = DateTime.UtcNow, _Description = "" };
+            user.Save();
+
+            Assert.Equal(1, TAppUser.GetUser("admin@galterex.local", TAppUser.EncryptPwd("Admin123!"))._ID);
+            Assert.True(TAppUser.GetUser("admin@galterex.local", TAppUser.EncryptPwd("otra"))._ID <= 0);
+            Assert.True(TAppUser.GetByMail("db.disabled@galterex.local")._ID <= 0);
+            Assert.Contains(TAppUser.GetAll(true), u => u._ID == user._ID);
+            Assert.DoesNotContain(TAppUser.GetAll(false), u => u._ID == user._ID);
+        }
+
+        [Fact]
+        public void SettingsAreStoredPerModuleAndUser()
+        {
+            TAppConfiguration.SetConfiguration("DatabaseTests", "plain", 42);
+            TAppConfiguration.SetSecureConfiguration("DatabaseTests", "secret", "clave");
+            Assert.Equal(42, TAppConfiguration.GetConfiguration("DatabaseTests", "plain", 0));
+            Assert.Equal("clave", TAppConfiguration.GetSecureConfiguration("DatabaseTests", "secret"));
+            Assert.Equal("def", TAppConfiguration.GetConfiguration("DatabaseTests", "missing", "def"));
+            string stored = (string)SQLOperations.GetUniqueValue("SELECT CValue FROM AppConfiguration WHERE ModuleName = 'DatabaseTests' AND CValue <> '42'");
+            Assert.NotEqual("clave", stored);
+
+            TAppUserConfiguration.setConfiguration(1, "DatabaseTests", true);
+            Assert.True(TAppUserConfiguration.getConfiguration(1, "DatabaseTests", false));
+            Assert.False(TAppUserConfiguration.getConfiguration(2, "DatabaseTests", false));
+        }
+
+        [Fact]
+        public void ModulesAndSchedulesAreListed()
+        {
+            var module = new TModule { _DCreated = DateTime.UtcNow, _ModuleName = "DatabaseTests", _AppComponentName = "dbtests", _IsEnabled = true, _Description = "" };
+            module.Save();
+            Assert.Contains(TModule.ListModules(), m => m._ID == module._ID);
+
+            var kept = new TFasecoldaSchedule { _ScheduleDays = 127, _StartTime = 60, _StartDate = DateTime.Today, _EndDate = DateTime.Today, _Indefinitely = true, _ParameterInfo = "TODAY", _Description = "kept", _DCreated = DateTime.UtcNow, _ID_AppUser = 1, _IsEnabled = false, _IsDeleted = false, _ClearData = true };
+            var deleted = new TFasecoldaSchedule(kept) { _Description = "deleted", _IsDeleted = true };
+            kept.Save();
+            deleted.Save();
+            var list = TFasecoldaSchedule.GetList();
+            Assert.True(list.Single(s => s._ID == kept._ID)._ClearData);
+            Assert.DoesNotContain(list, s => s._ID == deleted._ID);
+        }
+    }
+}
