@@ -33,7 +33,6 @@ namespace Galterex.Process.Data {
         {
             return _GetFirst<TAppUser>(Dao.TableAppUser.TableInformation.Query()
                  .AND(Dao.TableAppUser.Fields.Mail, Operators.Equal, mail)
-                 .AND(Dao.TableAppUser.Fields.IsEnabled, Operators.Equal, true)
                  .GetDataTable());
         }
 

@@ -58,7 +58,7 @@ namespace Backend.Tests
 
             Assert.Equal(1, TAppUser.GetUser("admin@galterex.local", TAppUser.EncryptPwd("Admin123!"))._ID);
             Assert.True(TAppUser.GetUser("admin@galterex.local", TAppUser.EncryptPwd("otra"))._ID <= 0);
-            Assert.True(TAppUser.GetByMail("db.disabled@galterex.local")._ID <= 0);
+            Assert.Equal(user._ID, TAppUser.GetByMail("db.disabled@galterex.local")._ID);
             Assert.Contains(TAppUser.GetAll(true), u => u._ID == user._ID);
             Assert.DoesNotContain(TAppUser.GetAll(false), u => u._ID == user._ID);
         }

@@ -29,9 +29,11 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void SignInRefusesUnknownMailAndWrongPassword()
+        public void SignInRefusesUnknownMailDisabledUserAndWrongPassword()
         {
+            new Galterex.Process.Data.TAppUser { _DCreated = DateTime.UtcNow, _UserName = "Off", _Mail = "site.off@galterex.local", _Pwd = Galterex.Process.Data.TAppUser.EncryptPwd("Off123"), _Tip = "", _IsEnabled = false, _LastLogin = DateTime.UtcNow, _Description = "" }.Save();
             var c = new Client(stack);
+            Assert.Equal(1002, c.SignIn("site.off@galterex.local", "Off123")["result"]);
             var unknown = c.SignIn("nadie@galterex.local");
             Assert.Equal(1001, unknown["result"]);
             var wrong = c.SignIn(pwd: "Otra");
