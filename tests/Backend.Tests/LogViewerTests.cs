@@ -1,0 +1,46 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Galterex.Process.Data;
+using Xunit;
+
+namespace Backend.Tests
+{
+    [Collection("stack")]
+    public class LogViewerTests
+    {
+        private readonly Stack stack;
+        public LogViewerTests(Stack stack) { this.stack = stack; }
+
+        [Fact]
+        public void TheViewerListsTheErrorAHandlerLogged()
+        {
+            new TAppUser { _DCreated = DateTime.UtcNow, _UserName = "Log", _Mail = "log sin arroba", _Pwd = "", _Tip = "", _IsEnabled = true, _LastLogin = DateTime.UtcNow, _Description = "" }.Save();
+            var c = new Client(stack);
+            Assert.Equal(1004, c.Post("/security/sndRstrLnk.aspx", "eml", Client.B64("log sin arroba"))["result"]);
+
+            c.SignIn();
+            var js = c.Post("/logs/asyncmp.aspx");
+            Assert.Equal(0, js["result"]);
+            Assert.Equal("Log" + DateTime.UtcNow.ToString("yyyyMMdd") + ".txt", js["log"]);
+            var entry = ((ArrayList)js["list"]).Cast<Dictionary<string, object>>().Last(e => Client.Unb64(e["message"]) == "No fue posible enviar el correo");
+            Assert.Equal("Error", entry["type"]);
+            Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d$", (string)entry["date"]);
+            var details = ((ArrayList)entry["details"]).Cast<string>().Select(Client.Unb64).ToList();
+            Assert.Contains("Source: Tools.Mail.SendMail()", details);
+            Assert.Contains("To: log sin arroba", details);
+        }
+
+        [Fact]
+        public void ANameOutsideTheLogsFolderAnswersEmpty()
+        {
+            var c = new Client(stack);
+            c.SignIn();
+            var js = c.Post("/logs/asyncmp.aspx", "log", Client.B64("../web.config"));
+            Assert.Equal(0, js["result"]);
+            Assert.False(js.ContainsKey("list"));
+            Assert.False(c.Post("/logs/asyncmp.aspx", "log", Client.B64("Log19990101")).ContainsKey("list"));
+        }
+    }
+}
