@@ -13,7 +13,7 @@ using AppEngine.Data.Dao.dbengine;
 using Galterex.Process.Data.Dao;
 using Tools;
 
-public class save : JSonRequest
+public class gtUsrList : JSonRequest
 {
     public override void Load(System.Web.HttpResponse Response, System.Web.HttpRequest Request, System.Web.HttpContext Context, Galterex.Process.Data.TAppUser user, json js)
     {
@@ -21,11 +21,11 @@ public class save : JSonRequest
 
         foreach (var u in Galterex.Process.Data.TAppUser.GetAll(true))
             l.Add(new json(false).Add("uid", u._ID)
-                                    .Add("hash", Text.GetDefaultHash(user._ID, u._ID))
-                                    .Add("created", Text.GetLocalDate(u._DCreated).ToString("dd.MM.yyyy"))
+                                    .Add("hash", Tools.Text.GetDefaultHash(user._ID, u._ID))
+                                    .Add("created", Tools.Text.GetLocalDate(u._DCreated).ToString("dd.MM.yyyy"))
                                     .Add("description", u._Description.Base64Encode())
                                     .Add("enabled", u._IsEnabled)
-                                    .Add("lastLogin", u._LastLogin > u._DCreated ? Text.GetLocalDate(u._LastLogin).ToString("dd.MM.yyyy") : "Nunca")
+                                    .Add("lastLogin", u._LastLogin > u._DCreated ? Tools.Text.GetLocalDate(u._LastLogin).ToString("dd.MM.yyyy") : "Nunca")
                                     .Add("email", u._Mail)
                                     .Add("userName", u._UserName.Base64Encode())
                 );

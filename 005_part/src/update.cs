@@ -23,7 +23,7 @@ public class update : JSonRequest
         string _eml = Request.Form["eml"];
         string _dsc = Request.Form["dsc"];
 
-        if (_hsh != Text.GetDefaultHash(user._ID, _uid))
+        if (_hsh != Tools.Text.GetDefaultHash(user._ID, _uid))
         {
             Response.Write(js.AddError("Error en integridad de información", 1001));
             return;

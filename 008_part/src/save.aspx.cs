@@ -1,6 +1,6 @@
 using System;
 
-public class save : AppEngine.Ajax.UserSession.JSonRequest
+public class svUsr : AppEngine.Ajax.UserSession.JSonRequest
 {
     public override void Load(System.Web.HttpResponse Response,System.Web.HttpRequest Request,
     System.Web.HttpContext Context,Galterex.Process.Data.TAppUser user, AppEngine.Web.json js) 

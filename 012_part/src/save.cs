@@ -8,7 +8,7 @@ using Galterex.Process;
 using Galterex.Process.Data;
 using Galterex.Process.Data.Dao;
 
-public class save : AppEngine.Ajax.UserSession.JSonRequest
+public class stUsrsEnb : AppEngine.Ajax.UserSession.JSonRequest
 {
 
     public override void Load(HttpResponse Response, HttpRequest Request, HttpContext Context, TAppUser user, AppEngine.Web.json js)
