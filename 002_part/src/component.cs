@@ -15,7 +15,7 @@ using AppEngine.Data.Dao;
 /// JSON request handler that sets the enabled flag on a batch of schedule records after checking
 /// each record's hash against the signed-in user.
 /// </summary>
-public class component : AppEngine.Ajax.UserSession.JSonRequest
+public class stSchedEnb : AppEngine.Ajax.UserSession.JSonRequest
 {
     public override void Load(System.Web.HttpResponse Response, System.Web.HttpRequest Request, System.Web.HttpContext Context, Galterex.Process.Data.TAppUser user, AppEngine.Web.json js)
     {

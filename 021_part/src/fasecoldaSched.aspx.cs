@@ -16,7 +16,7 @@ using AppEngine.Lib;
 using Tools;
 
 
-public class component : AppEngine.Ajax.UserSession.JSonRequest {
+public class gtSchedList : AppEngine.Ajax.UserSession.JSonRequest {
 
     /// <summary>
     /// Writes every schedule not marked deleted as a JSON list under "list".
@@ -29,7 +29,7 @@ public class component : AppEngine.Ajax.UserSession.JSonRequest {
             if (!sche._IsDeleted) {
                 items.Add(new json(false)
                     .Add("id", sche._ID)
-                    .Add("hsh", Text.GetDefaultHash(user._ID, sche._ID))
+                    .Add("hsh", Tools.Text.GetDefaultHash(user._ID, sche._ID))
 
                     .Add("scheduleDays", sche._ScheduleDays)
                     .Add("startTime", sche._StartTime)
@@ -39,7 +39,7 @@ public class component : AppEngine.Ajax.UserSession.JSonRequest {
                     .Add("parameterInfo", AppEngine.Lib.Crypto.Base64Encode(sche._ParameterInfo))
                     .Add("desc", AppEngine.Lib.Crypto.Base64Encode(sche._Description))
 
-                    .Add("created", Text.GetLocalDate(sche._DCreated).Ticks)
+                    .Add("created", Tools.Text.GetLocalDate(sche._DCreated).Ticks)
                     .Add("user", sche._ID_AppUser)
                     .Add("isEnabled", sche._IsEnabled)
                     .Add("clear", sche._ClearData)

@@ -1,7 +1,6 @@
 using System;
 using Galterex.Process.Data;
 using Galterex.Process.Data.Dao;
-using Galterex.Process.Data.CreditoAvaluosVehiculo;
 using AppEngine.Lib;
 using AppEngine.Ajax.UserSession;
 using AppEngine.Data.Dao;
@@ -9,7 +8,7 @@ using AppEngine.Data.Dao.dbengine;
 using System.Data.SqlClient;
 using Tools;
 using System.Web;
-public class component : JSonRequest {
+public class dlSched : JSonRequest {
 public override void Load(HttpResponse Response, HttpRequest Request, HttpContext Context, TAppUser user, AppEngine.Web.json js)
     {
         // Capturar datos

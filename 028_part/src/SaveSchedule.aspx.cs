@@ -8,10 +8,9 @@ using Galterex.Process.Data;
 using Galterex.Process.Data.Dao;
 using AppEngine.Data.Dao.dbengine;
 using AppEngine.Web;
-using AppEngine.Lib.DbTable;
 using Tools;
 
-public partial class component : JSonRequest
+public partial class svSched : JSonRequest
 {
     /// <summary>
     /// Reads the form, checks that the hash matches for updates, saves the job and writes either a
@@ -36,7 +35,7 @@ public partial class component : JSonRequest
         // The hash ties the job id to the signed-in user, so an existing job can only be changed
         // with the hash this endpoint returned for that same user. A scid that is missing or not a
         // number parses to 0 and creates a new job instead.
-        if (i_scid > 0 && Text.GetDefaultHash(user._ID, i_scid) != hash)
+        if (i_scid > 0 && Tools.Text.GetDefaultHash(user._ID, i_scid) != hash)
         {
             Response.Write(js.AddError("Integrity Error", 1001));
             return;
@@ -90,7 +89,7 @@ public partial class component : JSonRequest
         // and hash together to update that job.
         Response.Write(js
             .Add("id", schedule._ID)
-            .Add("hash", Text.GetDefaultHash(user._ID, schedule._ID))
+            .Add("hash", Tools.Text.GetDefaultHash(user._ID, schedule._ID))
             .Add("user", user._ID)
             .AddResult()
             );
