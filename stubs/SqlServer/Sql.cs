@@ -420,6 +420,8 @@ static class Sql
                 if (date) def[ty] = Tok.Word(tn + " text");
                 body.AddRange(def.Take(end + 1));
                 if ((text || date) && !def.Any(x => x.Is("COLLATE"))) body.Add(new(K.Ws, date ? " COLLATE SQLDATE" : " COLLATE SQLCI"));
+                // A datetime before 1753 is out of SQL Server's range: refused on write.
+                if (date) { string c = def.First(x => x.K != K.Ws).S; body.Add(new(K.Ws, $" CONSTRAINT dt_{c} CHECK ({c} IS NULL OR __dt({c}) IS NOT NULL)")); }
                 body.AddRange(def.Skip(end + 1));
             }
             t.RemoveRange(open + 1, close - open - 1);
