@@ -5,9 +5,7 @@ using System.Collections.Generic;
 
 
 using AppEngine.Lib;
-using AppEngine.Data.Factory;
 using AppEngine.Data.Dao;
-using AppEngine.Data.Interface;
 using Galterex.Process.Data;
 using Galterex.Process.Data.Dao;
 using Tools;
@@ -35,7 +33,7 @@ public class gtCfgs : JSonRequest
         List<json> ret = new List<json>();
 		foreach(string cfg in lst)
 		{
-			if(Text.IsNullOrEmpty(cfg))
+			if(AppEngine.Lib.Text.IsNullOrEmpty(cfg))
 				continue;
 			
 			string[] itm = cfg.Split((char)0x1F);
