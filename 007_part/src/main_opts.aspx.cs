@@ -8,7 +8,6 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using AppEngine.Web;
 using AppEngine.Ajax.UserSession;
-using AppEngine.Ajax.Http;
 using Galterex.Process.Data;
 using AppEngine.Lib;
 using System.Web.Services;

@@ -6,17 +6,13 @@ using System.IO;
 
 
 using AppEngine.Lib;
-using AppEngine.Data.Factory;
 using AppEngine.Data.Dao;
 using AppEngine.Data.Dao.dbengine;
-using AppEngine.Data.Interface;
 using Galterex.Process.Data;
 using Galterex.Process.Data.Dao;
 using Tools;
 using AppEngine.Web;
 using AppEngine.Ajax.UserSession;
-using AppEngine.Process.Objects;
-using AppEngine.Process.Objects.Dao;
 
 
 /// <summary>
@@ -24,7 +20,7 @@ using AppEngine.Process.Objects.Dao;
 ///				<params>
 ///				</params>
 /// </summary>
-public class component : JSonRequest
+public class gtCmps : JSonRequest
 {
 	
 	public override void Load(HttpResponse Response, HttpRequest Request, HttpContext Context, TAppUser user, json js)

@@ -4,9 +4,7 @@ using System.Web.Services;
 
 
 using AppEngine.Lib;
-using AppEngine.Data.Factory;
 using AppEngine.Data.Dao;
-using AppEngine.Data.Interface;
 using Galterex.Process.Data;
 using Galterex.Process.Data.Dao;
 using Tools;

@@ -5,10 +5,8 @@ using System.Collections.Generic;
 
 
 using AppEngine.Lib;
-using AppEngine.Data.Factory;
 using AppEngine.Data.Dao;
 using AppEngine.Data.Dao.dbengine;
-using AppEngine.Data.Interface;
 using Galterex.Process.Data;
 using Galterex.Process.Data.Dao;
 using Tools;
@@ -65,7 +63,7 @@ public class addUser : JSonRequest
         string _lst = Request.Form["lst"];
         string _mod = Request.Form["mod"];
               
-        int[] lst = Text.ToIntArray(Crypto.Base64Decode(_lst), (char)0x1F);
+        int[] lst = AppEngine.Lib.Text.ToIntArray(Crypto.Base64Decode(_lst), (char)0x1F);
         List<TUserModule> mods = new List<TUserModule>();
         if(TypeTools.Parse(_mod, 0)<= 0)
 		{

@@ -36,5 +36,10 @@ namespace Galterex.Process.Data
         {
             return _GetArray<TModule>(Dao.TableModule.TableInformation.Query().AND(Dao.TableModule.Fields.IsEnabled, Operators.Equal, true));
         }
+
+        public static TModule[] ListAll()
+        {
+            return _GetArray<TModule>(Dao.TableModule.TableInformation.Query());
+        }
     }
 }
