@@ -10,7 +10,7 @@ using AppEngine.Web;
 
 using Galterex.Process.Data;
 
-public class component : AppEngine.Ajax.UserSession.JSonRequest {
+public class gtRptTypes : AppEngine.Ajax.UserSession.JSonRequest {
     private const string MODULE_NAME = "ArriendoSeguroClients";
 
 	public override void Load(HttpResponse Response, HttpRequest Request, HttpContext Context,

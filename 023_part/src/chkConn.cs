@@ -14,7 +14,7 @@ using AppEngine.Ajax;
 /// Checks the report's database settings, runs one query that both tests the connection and counts
 /// matching stored procedures, and writes the outcome plus the settings it used.
 /// </summary>
-public class chkConn : JSonRequest
+public class chkConnArriendo : JSonRequest
 {
 
     private const string MODULE_NAME = "ArriendoSeguroClients";

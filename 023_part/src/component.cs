@@ -11,7 +11,7 @@ using AppEngine.Lib;
 using AppEngine.Web;
 using Galterex.Process.Data;
 
-public class component : JSonRequest
+public class gtRptData : JSonRequest
 {
 
     private const string MODULE_NAME = "ArriendoSeguroClients";
