@@ -15,9 +15,8 @@ public class gtAdresSin : JSonRequest
         string start_txt = Request.Form["std"];
         string end_txt = Request.Form["end"];
 
-        // The WHERE clause is left empty and the std and end fields read above are never added to
-        // it, so the text as sent ends in WHERE.
-        string query = "SELECT * FROM Osiris.REPORTEPRO WHERE ";
+        // Filtered on the issue date range, as Policies filters REPORTEPRO.
+        string query = "SELECT * FROM Osiris.REPORTEPRO WHERE fecha_emision between to_date('" + Text.ToDate(start_txt).ToString("ddMMyyyy") + "','DDMMYYYY') and to_date('" + Text.ToDate(end_txt).ToString("ddMMyyyy") + "','DDMMYYYY')";
 
         // Host and SID fall back to an empty string and the port to 1521, while user and password
         // come from secure configuration with no fallback.

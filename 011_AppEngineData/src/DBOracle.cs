@@ -103,11 +103,10 @@ namespace AppEngine.Data
                 }
                 catch(OracleException E)
                 {
-                    // The code is compared against 20 and the message is searched for "timeout" in
-                    // lowercase. An error with code 20 or higher, or whose message holds that
-                    // exact word, is reported as a connection problem, and anything else as a
-                    // query problem. A capitalised "Timeout" does not match.
-                    if(E.Code < 20 && !E.Message.Contains(TIMEOUT))
+                    // The message is searched for "timeout" in lowercase. An error whose message
+                    // holds that exact word is reported as a connection problem, and anything else
+                    // as a query problem. A capitalised "Timeout" does not match.
+                    if(!E.Message.Contains(TIMEOUT))
                         throw new QueryException(
                             DBTYPE,
                             SQL,
@@ -151,7 +150,7 @@ namespace AppEngine.Data
                 }
                 catch(OracleException E)
                 {
-                    if(E.Code < 20 && !E.Message.Contains(TIMEOUT))
+                    if(!E.Message.Contains(TIMEOUT))
                         throw new QueryException(
                             DBTYPE,
                             Procedure.Name,
@@ -200,7 +199,7 @@ namespace AppEngine.Data
                 }
                 catch(OracleException E)
                 {
-                    if(E.Code < 20 && !E.Message.Contains(TIMEOUT))
+                    if(!E.Message.Contains(TIMEOUT))
                         throw new QueryException(
                             DBTYPE,
                             SQL,
@@ -246,7 +245,7 @@ namespace AppEngine.Data
                 }
                 catch(OracleException E)
                 {
-                    if(E.Code < 20 && !E.Message.Contains(TIMEOUT))
+                    if(!E.Message.Contains(TIMEOUT))
                         throw new QueryException(
                             DBTYPE,
                             SQL,
@@ -291,7 +290,7 @@ namespace AppEngine.Data
                 }
                 catch(OracleException E)
                 {
-                    if(E.Code < 20 && !E.Message.Contains(TIMEOUT))
+                    if(!E.Message.Contains(TIMEOUT))
                         throw new QueryException(
                             DBTYPE,
                             SQL,
@@ -341,7 +340,7 @@ namespace AppEngine.Data
                     }
                     catch(OracleException E)
                     {
-                        if(E.Code < 20 && !E.Message.Contains(TIMEOUT))
+                        if(!E.Message.Contains(TIMEOUT))
                             throw new QueryException(
                                 DBTYPE,
                                 Procedure.Name,
@@ -387,7 +386,7 @@ namespace AppEngine.Data
                 {
                     // The query recorded is the command text, which for a stored procedure is its
                     // name.
-                    if(E.Code < 20 && !E.Message.Contains(TIMEOUT))
+                    if(!E.Message.Contains(TIMEOUT))
                         throw new QueryException(
                             DBTYPE,
                             command.CommandText,
@@ -471,11 +470,12 @@ namespace AppEngine.Data
         /// <summary>
         /// Builds a TNS descriptor for a dedicated server. The values are inserted unescaped, so a
         /// value containing ")" or ";" changes the string's structure. Example: host "db1", service
-        /// "ORCL", default port, giving (HOST = db1)(PORT = 1521)...(SERVICE_NAME = ORCL).
+        /// "ORCL", default port, giving (HOST = db1)(PORT = 1521)...(SERVICE_NAME = ORCL). Not pooled:
+        /// the connection is never closed, and Mono's pool takes back the ones its finalizers release.
         /// </summary>
         public static string BuildConnectionString(string host, string service_name, string user, string pwd, int port = 1521)
         {
-          return string.Format("Data Source=(DESCRIPTION = (ADDRESS = (PROTOCOL = TCP)(HOST = {0})(PORT = {1})) (CONNECT_DATA = (SERVER = DEDICATED) (SERVICE_NAME = {2}) ) );uid={3};pwd={4}", host, port, service_name, user, pwd);
+          return string.Format("Data Source=(DESCRIPTION = (ADDRESS = (PROTOCOL = TCP)(HOST = {0})(PORT = {1})) (CONNECT_DATA = (SERVER = DEDICATED) (SERVICE_NAME = {2}) ) );uid={3};pwd={4};Pooling=false", host, port, service_name, user, pwd);
         }
     }
 }

@@ -3,7 +3,6 @@ using AppEngine.Data;
 using AppEngine.Data.Dao;
 using AppEngine.Data.SQLExceptions;
 using AppEngine.Lib;
-using AppEngine.Model.Errors;
 using AppEngine.Web;
 using Galterex.Process.Data;
 using System;

@@ -3,7 +3,6 @@ using AppEngine.Data;
 using AppEngine.Data.Dao;
 using AppEngine.Data.SQLExceptions;
 using AppEngine.Lib;
-using AppEngine.Model.Errors;
 using AppEngine.Web;
 using Galterex.Process.Data;
 using System;
@@ -11,7 +10,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Web;
 
-public class chkConn : JSonRequest
+public class chkConnOsiris : JSonRequest
 {
 
     /*******************************************************************

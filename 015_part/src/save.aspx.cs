@@ -1,10 +1,8 @@
 using AppEngine.Ajax.UserSession;
 using AppEngine.Data;
 using AppEngine.Data.Dao;
-using AppEngine.Data.Dao.queryengine;
 using AppEngine.Data.SQLExceptions;
 using AppEngine.Lib;
-using AppEngine.Model.Errors;
 using AppEngine.Web;
 using Galterex.Process.Data;
 using System;
@@ -13,7 +11,7 @@ using System.Globalization;
 using System.Web;
 using System.Web.UI;
 
-public class save : JSonRequest
+public class svPreliq : JSonRequest
 {
 
     /*******************************************************************

@@ -17,7 +17,7 @@ using AppEngine.Data.SQLExceptions;
 using AppEngine.Lib;
 
 
-public class chkConn : AppEngine.Ajax.UserSession.JSonRequest {
+public class chkConnSched : AppEngine.Ajax.UserSession.JSonRequest {
 
     private const string MODULE_NAME = "FasecoldaScheduler";
 

@@ -82,6 +82,8 @@ namespace Galterex.Modules.SOATLawReports
 
         public void GetAdresReport()
         {
+            if (ErrorCode == 0)
+                ProcessRows(0, count_results);
         }
 
         /// <summary>
@@ -264,6 +266,7 @@ namespace Galterex.Modules.SOATLawReports
                     string.Empty;
 
                 record.adicional_3 = string.Empty;
+                results[j] = record;
             }
         }
 
