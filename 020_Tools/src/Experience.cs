@@ -2,7 +2,7 @@ using System.ServiceModel;
 using Tools;
 using AppEngine.Data;
 using AppEngine.Data.Dao.dbengine;
-using AppEngine.Data.QueryBuilder;
+using AppEngine.Data.SqlQueryBuilder;
 using Galterex.Process.Data;
 using Galterex.Process.Data.Dao;
 using Galterex.Modules.CalculateExperience;

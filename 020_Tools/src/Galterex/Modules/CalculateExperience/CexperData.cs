@@ -160,8 +160,7 @@ namespace Galterex.Modules.CalculateExperience
 		
 		/// <summary>
 		/// The input is read as month/day/two-digit year with 2000 added to the year, so "03/15/21"
-		/// parses as month 3, day 15, year 2021. The DateTime constructor then gets day in the
-		/// month position.
+		/// parses as month 3, day 15, year 2021.
 		/// </summary>
 		private DateTime ConvertDate(string date)
 		{
@@ -171,7 +170,7 @@ namespace Galterex.Modules.CalculateExperience
 			int day = TypeTools.Parse(components[1], 1);
 			int year = TypeTools.Parse(components[2], 0) + 2000;
 
-			DateTime current = new DateTime(year, day, month);
+			DateTime current = new DateTime(year, month, day);
 
 			return current;
 		}
