@@ -51,7 +51,9 @@ namespace Backend.Tests
             Assert.Equal(2, gaps.Count);
             Assert.Equal(35, Convert.ToDouble(gaps[0]["months"]), 0);
             Assert.Equal(2, Convert.ToDouble(gaps[1]["months"]), 0);
-            Assert.Equal(DateTime.UtcNow.AddMonths(-96).ToString("yyyy.MM.dd"), ((Dictionary<string, object>)js["range"])["start"]);
+            var range = (Dictionary<string, object>)js["range"];
+            Assert.Equal(policies[0]["start"], range["start"]);
+            Assert.Equal(policies[4]["end"], range["end"]);
 
             // A cancelled policy: "CANCELADA / 01/15/20" is January 15th.
             js = Timeline("1", "1020304050", "JKL012");
