@@ -121,7 +121,7 @@ namespace ConsultaFasecolda
         /// </summary>
         private static void setLogPath()
         {
-            FileInfo curInfo = new FileInfo(Process.GetCurrentProcess().MainModule.FileName);
+            FileInfo curInfo = new FileInfo(System.Reflection.Assembly.GetEntryAssembly().Location);
             string pathLogs = curInfo.DirectoryName + "\\Logs\\";
             if (!Directory.Exists(pathLogs))
             {
