@@ -255,6 +255,17 @@ sealed class TdsSession
             case 0x03:
                 Rpc(msg, w);
                 break;
+            case 0x0E: // transaction manager request: begin (5) gets a descriptor, commit (7) and rollback (8) end it;
+                       // the work is not undone (as for BEGIN TRAN in a batch)
+                {
+                    int req = msg[HeadersLength(msg)] | msg[HeadersLength(msg) + 1] << 8;
+                    if (Server.Trace) Console.Error.WriteLine($"[{Spid} {catalog?.Name}] transaction request {req}");
+                    byte[] xact = BitConverter.GetBytes((long)Spid);
+                    if (req == 5) w.Token(0xE3, t => t.U8(8).U8(8).Bytes(xact).U8(0));
+                    else if (req == 7 || req == 8) w.Token(0xE3, t => t.U8(req == 7 ? 9 : 10).U8(0).U8(8).Bytes(xact));
+                    w.Done(0xFD, 0, 0, 0);
+                    break;
+                }
             case 0x06: // attention: everything already answered, acknowledge
                 w.Done(0xFD, 0x20, 0, 0);
                 break;
