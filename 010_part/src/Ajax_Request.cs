@@ -7,6 +7,7 @@ using AppEngine.Data.Dao.dbengine;
 using AppEngine.Ajax.UserSession;
 using AppEngine.Web;
 using AppEngine.Lib;
+using Text = Tools.Text;
 
 public class updCompany : JSonRequest
 {
