@@ -1,7 +1,8 @@
 using System;
 using System.Data;
 using AppEngine.Data;
-using AppEngine.Data.QueryBuilder;
+using AppEngine.Data.SqlQueryBuilder;
+using SQLExceptions = AppEngine.Data.SQLExceptions;
 using Galterex.Process.Data;
 using AppEngine.Lib;
 using Tools;
