@@ -313,8 +313,8 @@ namespace ConsultaFasecolda
 		/// <returns>Retorna si existe</returns>
 		private bool ExistMaxYearColumn(int max_years, DBOracle dbOracle)
 		{
-			var query = $"SELECT COUNT(*) AS COUNT FROM ALL_TAB_COLUMNS WHERE TABLE_NAME = '{oracle_table?.Replace("'", "''")}' AND COLUMN_NAME = 'F_{max_years}';";
-			bool exist = true;
+			var query = $"SELECT COUNT(*) AS COUNT FROM ALL_TAB_COLUMNS WHERE TABLE_NAME = '{oracle_table?.Replace("'", "''")}' AND COLUMN_NAME = 'F_{max_years}'";
+			bool exist = false;
 			try
 			{
 				MainController.WriteLog("FasecoldaInfo.ExistMaxYearColumn()", $"Verificando existencia de Table [{oracle_table}].[F_{max_years}] en ORACLE", false);

@@ -228,9 +228,7 @@ namespace ConsultaFasecolda
 
                 if (trace)
                 {
-                    // ListTableFields holds "f_"-prefixed names, so this key check never matches
-                    // and the trace never fires.
-                    if (key == "homolocodigo")
+                    if (key == "f_homolocodigo")
                     {
                         if (field_value[key] == trace_homologocodigo)
                         {

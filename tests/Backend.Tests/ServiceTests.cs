@@ -6,6 +6,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Web.Script.Serialization;
 using ConsultaFasecolda;
@@ -29,15 +30,80 @@ namespace Backend.Tests
         public ServiceTests(Stack stack) { this.stack = stack; }
 
         /// <summary>Writes FasecoldaScheduler settings through stCfgs: records name␟isSecure␟value.</summary>
-        private static void Settings(Client c, params string[] records) =>
+        internal static void Settings(Client c, params string[] records) =>
             Assert.Equal(0, c.Post("/modules/stCfgs.aspx", "mod", Module, "lst", Client.B64(string.Join("\u001e", records)))["result"]);
-        private static string R(string name, object value, bool secure = false) => name + "\u001f" + (secure ? "true" : "false") + "\u001f" + value;
+        internal static string R(string name, object value, bool secure = false) => name + "\u001f" + (secure ? "true" : "false") + "\u001f" + value;
 
-        private Client Admin()
+        internal static Client Admin(Stack stack)
         {
             var c = new Client(stack);
             c.SignIn();
             return c;
+        }
+
+        /// <summary>
+        /// Runs the service with the environment start.sh sets; its output is kept in .run/service.log and answered.
+        /// With done, it is asked every 2 s (90 s at most); else the process has 60 s to end. It is killed in any case.
+        /// </summary>
+        internal static string Service(string args, Func<bool> done = null)
+        {
+            var start = new ProcessStartInfo("mono", "service/bin/ConsultaFasecolda.exe " + args) { WorkingDirectory = Stack.Root, UseShellExecute = false, RedirectStandardOutput = true };
+            start.EnvironmentVariables["TZDIR"] = Path.Combine(Stack.Root, ".run/tz");
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            start.EnvironmentVariables["LD_LIBRARY_PATH"] = Path.Combine(Stack.Root, "stubs/Oracle");
+            start.EnvironmentVariables["ORACLE_STUB_DATA"] = Path.Combine(Stack.Root, ".run/oracle");
+            var output = new StringBuilder();
+            using (var service = Process.Start(start))
+            {
+                service.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+                service.BeginOutputReadLine();
+                try
+                {
+                    if (done == null) service.WaitForExit(60000);
+                    else for (DateTime until = DateTime.Now.AddSeconds(90); !done() && DateTime.Now < until; ) Thread.Sleep(2000);
+                }
+                finally
+                {
+                    if (!service.HasExited) service.Kill();
+                    service.WaitForExit();
+                }
+            }
+            File.WriteAllText(Path.Combine(Stack.Root, ".run/service.log"), output.ToString());
+            return output.ToString();
+        }
+
+        /// <summary>
+        /// Points the service at the Fasecolda stand-in, then saves and enables a schedule of parm for the minute
+        /// 25 s from now (the service looks at its schedules every 10 s). Answers its id.
+        /// </summary>
+        internal static int Schedule(Client c, Stack stack, string parm, bool clear, out DateTime at)
+        {
+            string fasecolda = "http://127.0.0.1:" + (new Uri(stack.Url).Port + 2);
+            Settings(c, R("fasecolda_sched_urldomain", fasecolda), R("fasecolda_sched_urlconsultas", "/api/guia/cambios"),
+                R("fasecolda_sched_urltoken", fasecolda + "/token"), R("fasecolda_sched_grantype", "password"),
+                R("fasecolda_sched_username", "galterex", true), R("fasecolda_sched_password", "Fasecolda.2026", true),
+                R("fasecolda_sched_pagesize", 2), R("fasecolda_sched_dateranges", 3), R("fasecolda_sched_getdata_retries", 1));
+            at = DateTime.Now.AddSeconds(25);
+            var saved = c.Post("/fasecolda/svSched.aspx", "days", (1 << (6 - (int)at.DayOfWeek)).ToString(), "sttm", (at.Hour * 60 + at.Minute).ToString(),
+                "stdt", at.Date.AddDays(-1).Ticks.ToString(), "endt", at.Date.AddDays(2).Ticks.ToString(), "indf", "false",
+                "parm", Client.B64(parm), "desc", Client.B64("Servicio"), "clrd", clear ? "true" : "false");
+            int id = (int)saved["id"];
+            Assert.Equal(0, c.Post("/fasecolda/stSchedEnb.aspx", "sids", Client.B64(id.ToString()), "hash", Client.B64((string)saved["hash"]), "stte", "true")["result"]);
+            return id;
+        }
+
+        /// <summary>The RowGroup a schedule's run staged its rows under, or null.</summary>
+        internal static string Group(int id)
+        {
+            var mine = TableFasecoldaCambiosGuia.TableInformation.Query().AND(TableFasecoldaCambiosGuia.Fields.ID_FasecoldaSchedule, Operators.Equal, id).GetDataTable();
+            return mine.Rows.Count == 0 ? null : (string)mine.Rows[0]["RowGroup"];
+        }
+
+        /// <summary>The Fasecolda stand-in's vehicles (fasecolda.json) changed from to to days ago, by id.</summary>
+        internal static Dictionary<int, Dictionary<string, object>> Vehicles(int from, int to)
+        {
+            var data = new JavaScriptSerializer().Deserialize<Dictionary<string, object>>(File.ReadAllText(Path.Combine(Stack.Root, "stubs/Fasecolda/fasecolda.json")));
+            return ((ArrayList)data["vehicles"]).Cast<Dictionary<string, object>>().Where(v => (int)v["dias"] >= from && (int)v["dias"] <= to).ToDictionary(v => (int)v["id"]);
         }
 
         /// <summary>The query dates FasecoldaInfo sets from a schedule's ParameterInfo, as written and as dates.</summary>
@@ -76,7 +142,7 @@ namespace Backend.Tests
         [Fact]
         public void ThePurgeDeletesStagedRowsOlderThanMaxMonthsOnceADay()
         {
-            Settings(Admin(), R("fasecolda_sched_maxmonths", 2), R("LastDataDelete", 0));
+            Settings(Admin(stack), R("fasecolda_sched_maxmonths", 2), R("LastDataDelete", 0));
             string group = "purga" + Guid.NewGuid().ToString("N").Substring(0, 16);
             Func<DateTime, int> stage = created =>
             {
@@ -102,54 +168,21 @@ namespace Backend.Tests
         [Fact]
         public void AScheduledRunStagesEveryPageOfItsRange()
         {
-            var c = Admin();
-            string fasecolda = "http://127.0.0.1:" + (new Uri(stack.Url).Port + 2);
-            Settings(c, R("fasecolda_sched_urldomain", fasecolda), R("fasecolda_sched_urlconsultas", "/api/guia/cambios"),
-                R("fasecolda_sched_urltoken", fasecolda + "/token"), R("fasecolda_sched_grantype", "password"),
-                R("fasecolda_sched_username", "galterex", true), R("fasecolda_sched_password", "Fasecolda.2026", true),
-                R("fasecolda_sched_pagesize", 2), R("fasecolda_sched_dateranges", 3), R("fasecolda_sched_getdata_retries", 1));
-
-            // The service looks at its schedules every 10 s: the schedule's minute is the one 25 s from now.
-            DateTime at = DateTime.Now.AddSeconds(25);
+            int id = Schedule(Admin(stack), stack, "LASTWEEK", false, out DateTime at);
             int minute = at.Hour * 60 + at.Minute;
-            var saved = c.Post("/fasecolda/svSched.aspx", "days", (1 << (6 - (int)at.DayOfWeek)).ToString(), "sttm", minute.ToString(),
-                "stdt", at.Date.AddDays(-1).Ticks.ToString(), "endt", at.Date.AddDays(2).Ticks.ToString(), "indf", "false",
-                "parm", Client.B64("LASTWEEK"), "desc", Client.B64("Servicio"), "clrd", "false");
-            int id = (int)saved["id"];
-            Assert.Equal(0, c.Post("/fasecolda/stSchedEnb.aspx", "sids", Client.B64(id.ToString()), "hash", Client.B64((string)saved["hash"]), "stte", "true")["result"]);
 
             // LASTWEEK: the stand-in's vehicles changed 1 to 7 days ago, in 3 ranges of 3 days and pages of 2.
-            var data = new JavaScriptSerializer().Deserialize<Dictionary<string, object>>(File.ReadAllText(Path.Combine(Stack.Root, "stubs/Fasecolda/fasecolda.json")));
-            var expected = ((ArrayList)data["vehicles"]).Cast<Dictionary<string, object>>().Where(v => (int)v["dias"] >= 1 && (int)v["dias"] <= 7)
-                .ToDictionary(v => (int)v["id"], v => ((ArrayList)v["modelos"]).Count);
-
-            var start = new ProcessStartInfo("bash", "-c \"exec mono service/bin/ConsultaFasecolda.exe -c > .run/service.log 2>&1\"") { WorkingDirectory = Stack.Root, UseShellExecute = false };
-            start.EnvironmentVariables["TZDIR"] = Path.Combine(Stack.Root, ".run/tz");
-            start.EnvironmentVariables["MONO_IOMAP"] = "all";
-            start.EnvironmentVariables["LD_LIBRARY_PATH"] = Path.Combine(Stack.Root, "stubs/Oracle");
-            start.EnvironmentVariables["ORACLE_STUB_DATA"] = Path.Combine(Stack.Root, ".run/oracle");
+            var expected = Vehicles(1, 7).ToDictionary(v => v.Key, v => ((ArrayList)v.Value["modelos"]).Count);
             TFasecoldaCambiosGuia[] guides = new TFasecoldaCambiosGuia[0];
             TFasecoldaCambiosGuiaModelo[] models = new TFasecoldaCambiosGuiaModelo[0];
-            using (var service = Process.Start(start))
+            Service("-c", () =>
             {
-                try
-                {
-                    for (DateTime until = DateTime.Now.AddSeconds(90); models.Length < expected.Values.Sum() && DateTime.Now < until; )
-                    {
-                        Thread.Sleep(2000);
-                        var mine = TableFasecoldaCambiosGuia.TableInformation.Query().AND(TableFasecoldaCambiosGuia.Fields.ID_FasecoldaSchedule, Operators.Equal, id).GetDataTable();
-                        if (mine.Rows.Count == 0) continue;
-                        string group = (string)mine.Rows[0]["RowGroup"];
-                        guides = TFasecoldaCambiosGuia.GetList(group);
-                        models = TFasecoldaCambiosGuiaModelo.GetList(group);
-                    }
-                }
-                finally
-                {
-                    service.Kill();
-                    service.WaitForExit();
-                }
-            }
+                string group = Group(id);
+                if (group == null) return false;
+                guides = TFasecoldaCambiosGuia.GetList(group);
+                models = TFasecoldaCambiosGuiaModelo.GetList(group);
+                return models.Length >= expected.Values.Sum();
+            });
 
             Assert.All(guides, g => Assert.Equal(id, g._ID_FasecoldaSchedule));
             Assert.Equal(expected.Keys.OrderBy(k => k), guides.Select(g => g._Field_id).OrderBy(k => k));

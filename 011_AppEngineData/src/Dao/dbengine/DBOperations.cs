@@ -88,7 +88,7 @@ namespace AppEngine.Data.Dao.dbengine
 
         public int GetInt(string SQL)
         {
-            return (int)this.UniqueValue(SQL);
+            return Convert.ToInt32(this.UniqueValue(SQL));
         }
 
         public long GetLong(StringBuilder SQL)
