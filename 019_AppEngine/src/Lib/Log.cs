@@ -18,7 +18,6 @@ namespace AppEngine.Lib
         public static string LogPath { get; set; }
 
         private static readonly object locker = new object();
-        [ThreadStatic] private static bool writing;
 
         public static void RegisterEvent(string msg)
         {
@@ -72,8 +71,7 @@ namespace AppEngine.Lib
         private static void Write(RegisterEventType type, string msg, List<string> details)
         {
             string path = LogPath;
-            // Un evento registrado mientras se escribe otro (p. ej. desde la configuración) no se vuelve a escribir.
-            if (String.IsNullOrEmpty(path) || writing) return;
+            if (String.IsNullOrEmpty(path)) return;
             string name = type.ToString();
             StringBuilder sb = new StringBuilder()
                 .Append(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")).Append('\t')
@@ -90,14 +88,12 @@ namespace AppEngine.Lib
             sb.AppendLine();
             lock (locker)
             {
-                writing = true;
                 try
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(path));
                     File.AppendAllText(path, sb.ToString());
                 }
                 catch { }
-                finally { writing = false; }
             }
         }
 
