@@ -1,6 +1,4 @@
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -30,11 +28,11 @@ namespace Backend.Tests
             this.stack = stack;
             var c = new Client(stack);
             c.SignIn();
-            string port = new SqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings[0].ConnectionString).DataSource.Split(',')[1];
-            string lst = string.Join("\u001e", new[] { "1\u001fARLAfiliados", "2\u001fARLIncapacidades" }.SelectMany(s => new[] {
+            string port = Stack.SqlPort;
+            var lst = new[] { "1\u001fARLAfiliados", "2\u001fARLIncapacidades" }.SelectMany(s => new[] {
                 "sql_host_{0}\u001ffalse\u001f127.0.0.1", "catalog_name_{0}\u001ffalse\u001f{1}", "sql_port_{0}\u001ffalse\u001f" + port,
-                "sql_user_{0}\u001ftrue\u001farl", "sql_pwd_{0}\u001ftrue\u001farl" }.Select(f => string.Format(f, s.Split('\u001f')))));
-            Assert.Equal(0, c.Post("/modules/stCfgs.aspx", "mod", "ARLConsultaAfiliado", "lst", Client.B64(lst))["result"]);
+                "sql_user_{0}\u001ftrue\u001farl", "sql_pwd_{0}\u001ftrue\u001farl" }.Select(f => string.Format(f, s.Split('\u001f'))));
+            Assert.Equal(0, c.SetSettings("ARLConsultaAfiliado", lst)["result"]);
 
             string name = "arl" + Guid.NewGuid().ToString("N").Substring(0, 12);
             var key = c.Post("/tokenizer/nwApiKey.aspx", "nme", Client.B64("Empresa ARL"), "key", Client.B64(name), "dsc", Client.B64("ARL"));

@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.Configuration;
-using System.Data.SqlClient;
 using System.Linq;
 using Xunit;
 
@@ -18,12 +16,12 @@ namespace Backend.Tests
         {
             var c = new Client(stack);
             c.SignIn();
-            string port = new SqlConnectionStringBuilder(ConfigurationManager.ConnectionStrings[0].ConnectionString).DataSource.Split(',')[1];
-            string lst = string.Join("\u001e", new[] {
+            string port = Stack.SqlPort;
+            var lst = new[] {
                 "host\u001ffalse\u001f127.0.0.1", "catalog\u001ffalse\u001fArriendoSeguro", "port\u001ffalse\u001f" + port,
                 "user\u001ftrue\u001farriendo", "pwd\u001ftrue\u001farriendo", "sp\u001ffalse\u001f" + sp }.Select(s => "arriendoseguro_sqlserver_" + s)
-                .Concat(new[] { "type\u001ffalse\u001ftipo", "startdate\u001ffalse\u001f@fechaini", "enddate\u001ffalse\u001ffechafin" }.Select(s => "arriendoseguro_spparam_" + s)));
-            Assert.Equal(0, c.Post("/modules/stCfgs.aspx", "mod", "ArriendoSeguroClients", "lst", Client.B64(lst))["result"]);
+                .Concat(new[] { "type\u001ffalse\u001ftipo", "startdate\u001ffalse\u001f@fechaini", "enddate\u001ffalse\u001ffechafin" }.Select(s => "arriendoseguro_spparam_" + s));
+            Assert.Equal(0, c.SetSettings("ArriendoSeguroClients", lst)["result"]);
             return c;
         }
 
@@ -31,7 +29,7 @@ namespace Backend.Tests
         public void ReportTypesComeFromTheSetting()
         {
             var c = Admin();
-            c.Post("/modules/stCfgs.aspx", "mod", "ArriendoSeguroClients", "lst", Client.B64("arriendoseguro_query_type\u001ffalse\u001f1:Nuevos;2: Renovaciones|sin etiqueta"));
+            c.SetSettings("ArriendoSeguroClients", new[] { "arriendoseguro_query_type\u001ffalse\u001f1:Nuevos;2: Renovaciones|sin etiqueta" });
             var js = c.Post("/arriendoseguro/gtRptTypes.aspx");
             Assert.Equal(new[] { 1, 2 }, ((ArrayList)js["types"]).Cast<int>());
             Assert.Equal("Nuevos", js["1"]);

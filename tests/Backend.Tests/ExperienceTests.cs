@@ -25,9 +25,9 @@ namespace Backend.Tests
             this.stack = stack;
             admin = new Client(stack);
             admin.SignIn();
-            string lst = "cexper_user\u001ftrue\u001fgalterex\u001ecexper_pwd\u001ftrue\u001fcexper2026\u001emax_months_without_renew\u001ffalse\u001f24"
-                + "\u001emin_months_like_year\u001ffalse\u001f10\u001emax_experience_years\u001ffalse\u001f4\u001eno_experience_code\u001ffalse\u001f5";
-            Assert.Equal(0, admin.Post("/modules/stCfgs.aspx", "mod", "CalculateExperience", "lst", Client.B64(lst))["result"]);
+            Assert.Equal(0, admin.SetSettings("CalculateExperience", new[] { "cexper_user\u001ftrue\u001fgalterex", "cexper_pwd\u001ftrue\u001fcexper2026",
+                "max_months_without_renew\u001ffalse\u001f24", "min_months_like_year\u001ffalse\u001f10", "max_experience_years\u001ffalse\u001f4",
+                "no_experience_code\u001ffalse\u001f5" })["result"]);
         }
 
         private static List<Dictionary<string, object>> List(Dictionary<string, object> js, string name) =>

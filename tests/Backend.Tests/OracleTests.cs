@@ -19,7 +19,7 @@ namespace Backend.Tests
             c.SignIn();
             var cfg = new[] { pre + "host\u001ffalse\u001f127.0.0.1", pre + "ssid\u001ffalse\u001fOSIRIS", pre + "port\u001ffalse\u001f1521",
                 pre + "user\u001ftrue\u001f" + user, pre + "pwd\u001ftrue\u001f" + pwd }.Concat(more);
-            Assert.Equal(0, c.Post("/modules/stCfgs.aspx", "mod", mod, "lst", Client.B64(string.Join("\u001e", cfg)))["result"]);
+            Assert.Equal(0, c.SetSettings(mod, cfg)["result"]);
             return c;
         }
 

@@ -31,7 +31,7 @@ namespace Backend.Tests
 
         /// <summary>Writes FasecoldaScheduler settings through stCfgs: records name␟isSecure␟value.</summary>
         internal static void Settings(Client c, params string[] records) =>
-            Assert.Equal(0, c.Post("/modules/stCfgs.aspx", "mod", Module, "lst", Client.B64(string.Join("\u001e", records)))["result"]);
+            Assert.Equal(0, c.SetSettings(Module, records)["result"]);
         internal static string R(string name, object value, bool secure = false) => name + "\u001f" + (secure ? "true" : "false") + "\u001f" + value;
 
         internal static Client Admin(Stack stack)

@@ -18,6 +18,9 @@ namespace Backend.Tests
         public static readonly string Root = FindRoot();
         public readonly string Url;
 
+        /// <summary>The SQL Server stand-in's port, from the connection string the program reads (site/web.config).</summary>
+        public static string SqlPort => new System.Data.SqlClient.SqlConnectionStringBuilder(System.Configuration.ConfigurationManager.ConnectionStrings[0].ConnectionString).DataSource.Split(',')[1];
+
         public Stack()
         {
             Url = Run("--fresh").Trim().Split('\n').Last();
@@ -96,6 +99,10 @@ namespace Backend.Tests
             try { return new JavaScriptSerializer().Deserialize<Dictionary<string, object>>(text); }
             catch (Exception) { throw new Exception("not json from " + path + ": " + text); }
         }
+
+        /// <summary>Writes a module's settings through stCfgs: records name␟isSecure␟value.</summary>
+        public Dictionary<string, object> SetSettings(string module, IEnumerable<string> records) =>
+            Post("/modules/stCfgs.aspx", "mod", module, "lst", B64(string.Join("\u001e", records)));
 
         public Dictionary<string, object> SignIn(string mail = "admin@galterex.local", string pwd = "Admin123!") =>
             Post("/security/stSssn.aspx", "eml", B64(mail), "pwd", AppEngine.Lib.Crypto.qCipherEnc(pwd), "rmb", "false");
