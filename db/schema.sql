@@ -130,7 +130,7 @@ CREATE TABLE FasecoldaScheduleLastExecution (
 
 CREATE TABLE FasecoldaCambiosGuia (
     ID int NOT NULL PRIMARY KEY,
-    RowGroup varchar(32) NOT NULL,
+    RowGroup varchar(48) NOT NULL,
     ID_FasecoldaSchedule int NOT NULL,
     ProcState int NOT NULL,
     DCreated datetime NOT NULL,

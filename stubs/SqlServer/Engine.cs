@@ -132,6 +132,7 @@ sealed class Catalog
             1555 => new SqlError(2627, 14, $"Violation of PRIMARY KEY constraint 'PK_{table}'. Cannot insert duplicate key in object 'dbo.{table}'."),
             2067 => new SqlError(2601, 14, $"Cannot insert duplicate key row in object 'dbo.{table}' with unique index ({msg})."),
             1299 => new SqlError(515, 16, $"Cannot insert the value NULL into column '{column}', table '{Name}.dbo.{table}'; column does not allow nulls."),
+            275 when msg.Contains(": len_") => new SqlError(8152, 16, "String or binary data would be truncated."),
             275 when msg.Contains("dt_") => new SqlError(242, 16, "The conversion of a varchar data type to a datetime data type resulted in an out-of-range value."),
             787 => new SqlError(547, 16, "The statement conflicted with a FOREIGN KEY constraint: " + msg),
             _ when msg.StartsWith("no such table: ") => new SqlError(208, 16, $"Invalid object name '{msg[15..]}'."),

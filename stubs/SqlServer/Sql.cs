@@ -421,7 +421,11 @@ static class Sql
                 body.AddRange(def.Take(end + 1));
                 if ((text || date) && !def.Any(x => x.Is("COLLATE"))) body.Add(new(K.Ws, date ? " COLLATE SQLDATE" : " COLLATE SQLCI"));
                 // A datetime before 1753 is out of SQL Server's range: refused on write.
-                if (date) { string c = def.First(x => x.K != K.Ws).S; body.Add(new(K.Ws, $" CONSTRAINT dt_{c} CHECK ({c} IS NULL OR __dt({c}) IS NOT NULL)")); }
+                string c = def.First(x => x.K != K.Ws).S;
+                if (date) body.Add(new(K.Ws, $" CONSTRAINT dt_{c} CHECK ({c} IS NULL OR __dt({c}) IS NOT NULL)"));
+                // A string longer than its char(n), varchar(n) or nvarchar(n) column is refused on write (trailing blanks aside).
+                if (text && end > ty && int.TryParse(SigAt(def, NextSig(def, NextSig(def, ty))).S, out int len) && len > 0)
+                    body.Add(new(K.Ws, $" CONSTRAINT len_{c} CHECK ({c} IS NULL OR length(rtrim({c})) <= {len})"));
                 body.AddRange(def.Skip(end + 1));
             }
             t.RemoveRange(open + 1, close - open - 1);

@@ -54,6 +54,16 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AComponentNameLongerThanItsColumnIsRefused()
+        {
+            var c = Admin();
+            string cmp = "ml" + Guid.NewGuid().ToString("N") + Guid.NewGuid().ToString("N"); // Module.AppComponentName is varchar(64)
+            var js = c.Post("/modules/svCmp.aspx", "nme", Client.B64("Modulo " + cmp), "cmp", Client.B64(cmp), "dsc", Client.B64("Prueba"));
+            Assert.Equal(1001, js["result"]);
+            Assert.DoesNotContain(List(c.Post("/modules/gtList.aspx")), x => Client.Unb64(x["cmp"]) == cmp);
+        }
+
+        [Fact]
         public void UsersAreAddedToAModuleListedAndRemoved()
         {
             var c = Admin();
