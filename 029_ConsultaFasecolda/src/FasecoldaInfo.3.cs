@@ -101,8 +101,8 @@ namespace ConsultaFasecolda
 				Console.WriteLine();
 			}
 
-			//Verificar que exista en base de datos de ORACLE
-			if (!this.ExistMaxYearColumn(max_years, dbOracle))
+			//Verificar que exista en base de datos de ORACLE (sin modelos cargados no hay columna que verificar)
+			if (max_years > 0 && !this.ExistMaxYearColumn(max_years, dbOracle))
 				clear_before = true;
 
 			//El flag indica si se debe limpiar en caso de un fallo o ejecución incrementral
@@ -314,12 +314,11 @@ namespace ConsultaFasecolda
 		private bool ExistMaxYearColumn(int max_years, DBOracle dbOracle)
 		{
 			var query = $"SELECT COUNT(*) AS COUNT FROM ALL_TAB_COLUMNS WHERE TABLE_NAME = '{oracle_table?.Replace("'", "''")}' AND COLUMN_NAME = 'F_{max_years}'";
-			bool exist = false;
+			bool exist = true;
 			try
 			{
 				MainController.WriteLog("FasecoldaInfo.ExistMaxYearColumn()", $"Verificando existencia de Table [{oracle_table}].[F_{max_years}] en ORACLE", false);
-				if (dbOracle.GetInt(query) > 0)
-					exist = true;
+				exist = dbOracle.GetInt(query) > 0;
 				MainController.WriteLog("FasecoldaInfo.ExistMaxYearColumn()", $"Table [{oracle_table}].[F_{max_years}] {(exist ? "EXISTE" : "NO EXISTE")}", false);
 			}
 			catch (Exception ex)

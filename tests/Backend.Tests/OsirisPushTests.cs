@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Galterex.Process.Data;
 using Xunit;
@@ -77,6 +78,20 @@ namespace Backend.Tests
             Osiris(c, "GUIA_AUSENTE", false);
             Service("-pn " + first);
             Assert.All(TFasecoldaCambiosGuia.GetList(first), g => Assert.Equal(3, g._ProcState));
+        }
+
+        [Fact]
+        public void AnIncrementalScheduledRunThatStagedNothingLeavesTheTableAsItWas()
+        {
+            var c = Admin(stack);
+            Osiris(c, "GUIA_INCREMENTAL", true);
+            Service("-pn " + Stage(("78000001", "MAZDA", 2020), ("78000002", "KIA", 2021)));
+            // The stand-in has no changes 400 days ago: the run stages nothing.
+            int id = Schedule(c, stack, "START:-400;END:-399", false, out _);
+
+            string log = Path.Combine(Stack.Root, "service/bin/Logs/Log" + DateTime.Now.ToString("yyyyMMdd") + ".log");
+            Service("-c", () => File.Exists(log) && File.ReadAllText(log).Contains($"({id}) Procesando 0 registros"));
+            Assert.Equal(new[] { "78000001|MAZDA|20200", "78000002|KIA||20210" }, Rows("GUIA_INCREMENTAL"));
         }
 
         [Fact]
