@@ -161,10 +161,9 @@ namespace ConsultaFasecolda
                     continue;
                 }
 
-                // valorModelo is read dynamically outside any try, so if an item has no
-                // valorModelo array, the exception leaves this method and ends the whole batch,
-                // even though the guide row is already saved.
-                foreach (var model in item.valorModelo)
+                // valorModelo is read dynamically outside any try; an item without the array
+                // keeps its guide row, has no model rows, and the batch goes on.
+                foreach (var model in item.valorModelo ?? new JArray())
                 {
                     // modelo is read before the try so the catch can log which model year failed.
                     string modelo = model.modelo;

@@ -60,14 +60,15 @@ namespace ConsultaFasecolda
 					json = System.Text.Encoding.UTF8.GetString(responseBytes); 
 				}
 				catch (WebException ex) {
-					using (var httpsRes = (HttpWebResponse)ex.Response) 
+					var httpsRes = (HttpWebResponse)ex.Response;
+					// A non-JSON error body, or no response at all, is rethrown undisposed so
+					// GetToken logs the HTTP status; a JSON error body is parsed instead so its
+					// "error" fields reach the log.
+					if (httpsRes == null || !httpsRes.Headers["Content-Type"].Contains("application/json")) {
+						throw; 
+					}
+					using (httpsRes) 
 					{ 
-						// A non-JSON error body, or no response at all, is rethrown so GetToken
-						// logs the HTTP status; a JSON error body is parsed instead so its "error"
-						// fields reach the log.
-						if (httpsRes == null || !httpsRes.Headers["Content-Type"].Contains("application/json")) {
-							throw; 
-						}
 						using (StreamReader reader = new StreamReader(httpsRes.GetResponseStream())) 
 						{ 
 							json = reader.ReadToEnd(); 

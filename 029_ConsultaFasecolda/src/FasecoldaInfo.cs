@@ -346,11 +346,10 @@ namespace ConsultaFasecolda
 						}
 
 						// The attempt counter only grows while the same URL is requested again;
-						// any new page URL resets it to 0. Because prev_url is set only on the
-						// first pass or after a page is handled, a null-response retry keeps the
-						// URL equal and counts up.
+						// any new page URL resets it to 0. prev_url is the URL of the previous
+						// pass, so a retry of any page counts up.
 						attempt = (prev_url == url) ? attempt + 1 : 0;
-						if (string.IsNullOrEmpty(prev_url)) prev_url = url;
+						prev_url = url;
 
 						JObject response = null;
 						if (MainController.DebugMode)
@@ -387,11 +386,10 @@ namespace ConsultaFasecolda
 								});
 						}
 
-						// This check runs before the null-response retry below, so with
-						// getdata_retries at its default of 0 the first pass already stops the
-						// whole run, and with N retries the run stops once the same URL reaches
-						// attempt N.
-						if(attempt >= getdata_retries)
+						// A failed request (null response) stops the whole run once the same URL
+						// has been retried getdata_retries times; a valid response is always
+						// processed.
+						if(response == null && attempt >= getdata_retries)
 						{
 							MainController.WriteLog("FasecoldaInfo::ProcessData",
 								string.Format("[{0}] Número de reintentos superado", schedule._ID), true,
@@ -481,8 +479,8 @@ namespace ConsultaFasecolda
 							});
 
 							// An authorization-denied message forces a token refresh and requests
-							// the same URL again; attempt grows only if the URL stayed unchanged.
-							if (message.ToLower().Contains("authorization") && message.ToLower().Contains("denied"))
+							// the same URL again, up to getdata_retries times.
+							if (message.ToLower().Contains("authorization") && message.ToLower().Contains("denied") && attempt < getdata_retries)
 							{
 								FasecoldaToken.GetToken(true);
 								continue;

@@ -112,6 +112,7 @@ namespace ConsultaFasecolda
             base.OnShutdown();
             MainController.WriteLog("OnShutdown", "Apagado de sistema operativo recibido");
             KeepRunning = false;
+            control_execution.Set();
         }
 
         protected override void OnStop()
@@ -119,6 +120,7 @@ namespace ConsultaFasecolda
             base.OnStop();
             MainController.WriteLog("OnStop", "Deteniendo servicio");
             KeepRunning = false;
+            control_execution.Set();
         }
 
         private void Execute()
@@ -133,7 +135,8 @@ namespace ConsultaFasecolda
                     // that day; the 10 s tick still lands in every minute.
                     control_execution.Reset();
                     control_execution.WaitOne(MainController.IsConsole ? 10000 : 1000);
-                    control_execution.Set();
+                    // A pause during the wait reset the event: it stays reset.
+                    if (!PauseExecution) control_execution.Set();
                 }
 
                 if (PauseExecution)

@@ -5,7 +5,10 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using Newtonsoft.Json.Linq;
 using System.Text;
 using System.Threading;
 using System.Web.Script.Serialization;
@@ -190,6 +193,134 @@ namespace Backend.Tests
             DateTime last = new TFasecoldaSchedule(id).LastExecution();
             Assert.Equal(at.Date, last.Date);
             Assert.Equal(minute, last.Hour * 60 + last.Minute);
+        }
+
+        /// <summary>
+        /// A Fasecolda API of the test's own on a free port: /token answers a token (TokenStatus 200) or a text body
+        /// with TokenStatus; the changes' first page links to a second one that is always denied (counted in Denied).
+        /// </summary>
+        private sealed class DenyingApi : IDisposable
+        {
+            public readonly string Url;
+            public int TokenStatus = 200, Denied;
+            private readonly HttpListener listener = new HttpListener();
+
+            public DenyingApi()
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                listener.Prefixes.Add(Url + "/");
+                listener.Start();
+                new Thread(() => { while (listener.IsListening) try { Answer(listener.GetContext()); } catch (Exception) { } }) { IsBackground = true }.Start();
+            }
+
+            private void Answer(HttpListenerContext context)
+            {
+                string path = context.Request.Url.PathAndQuery, body = "{\"items\":[],\"nextPageLink\":\"/api/guia/cambios?PageNumber=2\"}";
+                context.Response.ContentType = "application/json";
+                if (path.StartsWith("/token"))
+                {
+                    context.Response.StatusCode = TokenStatus;
+                    if (TokenStatus == 200) body = "{\"access_token\":\"t\",\"token_type\":\"bearer\",\"expires_in\":3600}";
+                    else { context.Response.ContentType = "text/plain"; body = "down"; }
+                }
+                else if (path.Contains("PageNumber=2"))
+                {
+                    Interlocked.Increment(ref Denied);
+                    context.Response.StatusCode = 401;
+                    body = "{\"message\":\"Authorization has been denied for this request.\"}";
+                }
+                byte[] bytes = Encoding.UTF8.GetBytes(body);
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+            }
+
+            public void Dispose() => listener.Close();
+        }
+
+        [Fact]
+        public void ATokenEndpointErrorWithATextBodyGivesNoToken()
+        {
+            using (var api = new DenyingApi { TokenStatus = 500 })
+            {
+                typeof(FasecoldaToken).GetProperty("Urltoken", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, api.Url + "/token");
+                Assert.Equal("", FasecoldaToken.GetToken(true));
+            }
+        }
+
+        [Fact]
+        public void ARunLoadsAPageWithoutRetriesAndStopsRetryingADeniedPage()
+        {
+            using (var api = new DenyingApi())
+            {
+                typeof(FasecoldaToken).GetProperty("Urltoken", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, api.Url + "/token");
+                var service = new Service();
+                typeof(Service).GetProperty("KeepRunning").SetValue(service, true);
+                foreach (int retries in new[] { 0, 1 })
+                {
+                    // Set in this process, whose settings cache the run reads.
+                    TAppConfiguration.SetConfiguration(Module, "fasecolda_sched_urldomain", api.Url);
+                    TAppConfiguration.SetConfiguration(Module, "fasecolda_sched_urlconsultas", "/api/guia/cambios");
+                    TAppConfiguration.SetConfiguration(Module, "fasecolda_sched_getdata_retries", retries);
+                    api.Denied = 0;
+                    var info = new FasecoldaInfo(new TFasecoldaSchedule { _ParameterInfo = "TODAY" }, service);
+                    bool ended = System.Threading.Tasks.Task.Run(() => info.ProcessData()).Wait(20000);
+                    typeof(Service).GetProperty("KeepRunning").SetValue(service, ended);
+                    Assert.True(ended, "the run kept asking for the denied page");
+                    Assert.Equal(1, info.PageLoaded);
+                    Assert.Equal(retries + 1, api.Denied);
+                }
+            }
+        }
+
+        [Fact]
+        public void AnItemWithoutModelsIsStagedAndTheNextItemToo()
+        {
+            string group = "sinmodelos" + Guid.NewGuid().ToString("N").Substring(0, 16);
+            // Items as the stand-in builds them (its defaults and first vehicle), the first without valorModelo.
+            var data = JObject.Parse(File.ReadAllText(Path.Combine(Stack.Root, "stubs/Fasecolda/fasecolda.json")));
+            var items = new JArray();
+            foreach (int id in new[] { 901, 902 })
+            {
+                var item = (JObject)data["defaults"].DeepClone();
+                item.Merge(data["vehicles"][0]);
+                item["id"] = id;
+                item["valor"] = 10.5;
+                item["modeloId"] = 2020;
+                if (id == 902) item["valorModelo"] = JArray.Parse("[{\"valorModeloId\": 90200, \"codigoId\": 902, \"modelo\": \"2020\", \"valor\": 10.5, \"estado\": \"Usado\", \"modeloId\": 2020, \"estadoId\": 1}]");
+                items.Add(item);
+            }
+            var info = new FasecoldaInfo(new TFasecoldaSchedule { _ParameterInfo = "TODAY" }, null);
+            int max = (int)typeof(FasecoldaInfo).GetMethod("ProcessItems", Private).Invoke(info, new object[] { items, group, DateTime.UtcNow });
+            Assert.Equal(2020, max);
+            Assert.Equal(new[] { 901, 902 }, TFasecoldaCambiosGuia.GetList(group).Select(g => g._Field_id).OrderBy(i => i));
+            Assert.Single(TFasecoldaCambiosGuiaModelo.GetList(group));
+        }
+
+        [Fact]
+        public void APausedServiceWaitsUntilItResumesAndAStopEndsIt()
+        {
+            var service = new Service();
+            Func<object> schedules = () => typeof(Service).GetField("Schedules", Private).GetValue(service);
+            Action<string> call = name => typeof(Service).GetMethod(name, Private).Invoke(service, null);
+            service.StartExecution();
+            Thread.Sleep(1500);
+            call("OnPause");
+            Thread.Sleep(2000);
+            object paused = schedules();
+            Thread.Sleep(2000);
+            Assert.Same(paused, schedules());
+            call("OnContinue");
+            Thread.Sleep(2000);
+            Assert.NotSame(paused, schedules());
+            call("OnPause");
+            Thread.Sleep(2000);
+            paused = schedules();
+            call("OnStop");
+            Thread.Sleep(2000);
+            Assert.NotSame(paused, schedules());
         }
     }
 }
