@@ -145,7 +145,9 @@ namespace Backend.Tests
         [Fact]
         public void ThePurgeDeletesStagedRowsOlderThanMaxMonthsOnceADay()
         {
-            Settings(Admin(stack), R("fasecolda_sched_maxmonths", 2), R("LastDataDelete", 0));
+            // Set in this process, whose settings cache the purge reads.
+            TAppConfiguration.SetConfiguration(Module, "fasecolda_sched_maxmonths", 2);
+            TAppConfiguration.SetConfiguration(Module, "LastDataDelete", 0L);
             string group = "purga" + Guid.NewGuid().ToString("N").Substring(0, 16);
             Func<DateTime, int> stage = created =>
             {
@@ -203,41 +205,40 @@ namespace Backend.Tests
         {
             public readonly string Url;
             public int TokenStatus = 200, Denied;
-            private readonly HttpListener listener = new HttpListener();
+            private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 
             public DenyingApi()
             {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                listener.Prefixes.Add(Url + "/");
                 listener.Start();
-                new Thread(() => { while (listener.IsListening) try { Answer(listener.GetContext()); } catch (Exception) { } }) { IsBackground = true }.Start();
+                Url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+                new Thread(() => { try { while (true) using (var client = listener.AcceptTcpClient()) Answer(client.GetStream()); } catch (Exception) { } }) { IsBackground = true }.Start();
             }
 
-            private void Answer(HttpListenerContext context)
+            private void Answer(NetworkStream stream)
             {
-                string path = context.Request.Url.PathAndQuery, body = "{\"items\":[],\"nextPageLink\":\"/api/guia/cambios?PageNumber=2\"}";
-                context.Response.ContentType = "application/json";
+                var reader = new StreamReader(stream, Encoding.ASCII);
+                string path = reader.ReadLine().Split(' ')[1], line;
+                int length = 0;
+                while (!string.IsNullOrEmpty(line = reader.ReadLine()))
+                    if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)) length = int.Parse(line.Substring(15).Trim());
+                reader.ReadBlock(new char[length], 0, length);
+                string status = "200 OK", type = "application/json", body = "{\"items\":[],\"nextPageLink\":\"/api/guia/cambios?PageNumber=2\"}";
                 if (path.StartsWith("/token"))
                 {
-                    context.Response.StatusCode = TokenStatus;
                     if (TokenStatus == 200) body = "{\"access_token\":\"t\",\"token_type\":\"bearer\",\"expires_in\":3600}";
-                    else { context.Response.ContentType = "text/plain"; body = "down"; }
+                    else { status = TokenStatus + " Error"; type = "text/plain"; body = "down"; }
                 }
                 else if (path.Contains("PageNumber=2"))
                 {
                     Interlocked.Increment(ref Denied);
-                    context.Response.StatusCode = 401;
+                    status = "401 Unauthorized";
                     body = "{\"message\":\"Authorization has been denied for this request.\"}";
                 }
-                byte[] bytes = Encoding.UTF8.GetBytes(body);
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
+                byte[] bytes = Encoding.UTF8.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: " + type + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body);
+                stream.Write(bytes, 0, bytes.Length);
             }
 
-            public void Dispose() => listener.Close();
+            public void Dispose() => listener.Stop();
         }
 
         [Fact]
