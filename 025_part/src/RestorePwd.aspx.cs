@@ -78,7 +78,7 @@ public class RestorePwd : System.Web.UI.Page
                                         div(span(password().placeholder("Contraseña").maxlength(32).ID(""))).Class("fld"),
                                         div(span(password().placeholder("Confirmar").maxlength(32).ID(""))).Class("fld"),
                                         div(
-                                            b("Actualizar").Class("btn btnBlue btnBig").Data("uid", loUser._ID).Data("uhs", GetDefaultHash(loUser._ID)).Data("gui", lcGUID).ID("btnupdate")
+                                            b("Actualizar").Class("btn btnBlue btnBig").Data("uid", loUser._ID).Data("uhs", lctime + "~" + GetDefaultHash(loUser._ID, lcGUID, lctime)).Data("gui", lcGUID).ID("btnupdate")
                                         ).Class("act")
                                     ).Class("tohde")
                             ).Class("lgnflds")

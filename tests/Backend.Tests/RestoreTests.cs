@@ -48,6 +48,8 @@ namespace Backend.Tests
             Assert.Equal(0, c.Post("/security/stNwPwd.aspx", fields)["result"]);
             Assert.Equal(0, c.SignIn("restore.ok@galterex.local", "Nueva#2026")["result"]);
             Assert.Equal(1002, c.Post("/security/stNwPwd.aspx", fields)["result"]);
+            fields[7] = "LNK_otro";   // the used page's uid and uhs with another link id
+            Assert.Equal(1001, c.Post("/security/stNwPwd.aspx", fields)["result"]);
             Assert.Contains("No es posible reutilizar un vínculo", c.Send(link.Substring(stack.Url.Length)));
         }
 
@@ -66,6 +68,8 @@ namespace Backend.Tests
 
             var js = c.Post("/security/stNwPwd.aspx", "uid", user._ID.ToString(), "uhs", "0123", "pwd", Crypto.qCipherEnc("x"), "gui", "LNK_x");
             Assert.Equal(1001, js["result"]);
+            js = c.Post("/security/stNwPwd.aspx", "uid", user._ID.ToString(), "uhs", old + "~" + Tools.Text.GetDefaultHash(user._ID, "LNK_x", old), "pwd", Crypto.qCipherEnc("x"), "gui", "LNK_x");
+            Assert.Equal(1001, js["result"]);   // the button of a page shown two days ago
         }
 
         [Fact]

@@ -28,8 +28,9 @@ namespace Backend.Tests
         private Client WithPassword(int uid, string mail)
         {
             var c = new Client(stack);
-            Assert.Equal(0, c.Post("/security/stNwPwd.aspx", "uid", uid.ToString(), "uhs", Tools.Text.GetDefaultHash(uid),
-                "pwd", AppEngine.Lib.Crypto.qCipherEnc("Clave123!"), "gui", Guid.NewGuid().ToString())["result"]);
+            string gui = Guid.NewGuid().ToString(), t = DateTime.UtcNow.Ticks.ToString();
+            Assert.Equal(0, c.Post("/security/stNwPwd.aspx", "uid", uid.ToString(), "uhs", t + "~" + Tools.Text.GetDefaultHash(uid, gui, t),
+                "pwd", AppEngine.Lib.Crypto.qCipherEnc("Clave123!"), "gui", gui)["result"]);
             Assert.Equal(0, c.SignIn(mail, "Clave123!")["result"]);
             return c;
         }
