@@ -22,7 +22,7 @@ using static Tools.Session;
 using static Tools.Text;
 using static Tools.User;
 
-public class RestorePwd : System.Web.UI.Page
+public partial class RestorePwd : System.Web.UI.Page
 {
     protected System.Web.UI.WebControls.Literal htmlRestorePwdBody;
 
