@@ -110,6 +110,15 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void TheChangeSummaryShowsFieldValuesAsText()
+        {
+            var before = new Galterex.Process.Data.TAppUser(1);
+            var after = new Galterex.Process.Data.TAppUser(1) { _Description = "Ventas <Norte> & Sur" };
+            string html = Tools.User.GetObjectChanges(before, after);
+            Assert.Contains("<pre>Ventas &lt;Norte&gt; &amp; Sur</pre>", html);
+        }
+
+        [Fact]
         public void ADisabledUserCanNoLongerSignIn()
         {
             var admin = Admin();

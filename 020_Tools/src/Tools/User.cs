@@ -79,7 +79,7 @@ namespace Tools {
         string cva = fa[i].ToString();
         string cvb = fb[i].ToString();
         if (cva != cvb) {
-          dic.Add(i, string.Format("<pre>{0}</pre> -> <pre>{1}</pre>", cva, cvb));
+          dic.Add(i, string.Format("<pre>{0}</pre> -> <pre>{1}</pre>", System.Net.WebUtility.HtmlEncode(cva), System.Net.WebUtility.HtmlEncode(cvb)));
         }
       }
       List<string> ars = new List<string>();
