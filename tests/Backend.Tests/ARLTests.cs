@@ -108,6 +108,18 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void ConsultaIncapacidadAnswersAnErrorWhenTheDisabilitiesDatabaseFails()
+        {
+            var c = new Client(stack);
+            c.SignIn();
+            Assert.Equal(0, c.SetSettings("ARLConsultaAfiliado", new[] { "catalog_name_2\u001ffalse\u001fARLIncapacidadesAntigua" })["result"]);
+            var r = Soap("ConsultaAfiliado", ARL, "ConsultaIncapacidad", token,
+                "doc_afiliado", "1012345678", "doc_empresa", "900123456", "date_ini", "2026-02-01", "date_fin", "2026-02-15");
+            Assert.Equal("500", (string)r.Element(Gs + "ResultCode"));
+            Assert.Equal("ErrorResult", (string)r.Element(Gs + "ResultTypeName"));
+        }
+
+        [Fact]
         public void WithoutAValidTokenNothingIsQueriedNorRecorded()
         {
             int last = LastQuery();

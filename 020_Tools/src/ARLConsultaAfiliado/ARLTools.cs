@@ -141,8 +141,9 @@ namespace ARLConsultaAfiliado
             }
             catch(Exception ex)
             {
-                // Errors are logged and swallowed, so a failed query reads as no disability.
+                // Errors are logged and passed on, so the caller answers a failure, not "no disability".
                 Log.GetLog("ARLTools::QueryDisability", ex.Message).WriteLog(save_db: false);
+                throw;
             }
 
             return exist;
