@@ -55,7 +55,7 @@ namespace Tools {
       catch {
         return new TAppUser();
       }
-      if (parts.Length != 3) return new TAppUser();
+      if (parts.Length < 3) return new TAppUser();
 
       int id_user;
       try {
@@ -99,7 +99,10 @@ namespace Tools {
       HttpResponse Response = context.Response;
       HttpCookie cooked = context.Request.Cookies[SESSION_COOKIE_NAME];
       CacheManager.Clear<TAppUser>(user._ID);
-      cooked.Value = GetCookieValue(context, user);
+      if (cooked == null) return;
+      // A request cookie carries no expiry: the one set at sign-in travels in the value's fourth part.
+      cooked.Expires = new DateTime(Crypto.Base64Decode(cooked.Value).ToStringArray((char)31).Skip(3).FirstOrDefault().Parse(0L), DateTimeKind.Utc);
+      cooked.Value = GetCookieValue(context, user, cooked.Expires);
       Response.SetCookie(cooked);
     }
 
@@ -115,16 +118,16 @@ namespace Tools {
           AddInfo("UserID", user._ID).AddException(e).WriteLog(false);
       }
       CacheManager.Clear<TAppUser>(user._ID);
-      cooked.Value = GetCookieValue(context, user);
       if (remember)
         cooked.Expires = DateTime.UtcNow.AddDays(60);
+      cooked.Value = GetCookieValue(context, user, cooked.Expires);
       Response.SetCookie(cooked);
     }
 
-    private static string GetCookieValue(System.Web.HttpContext context, TAppUser user) {
+    private static string GetCookieValue(System.Web.HttpContext context, TAppUser user, DateTime expires) {
       StringBuilder val = new StringBuilder();
       val.Append(Crypto.Encrypt(user._ID.ToString())).Append((char)31).
-        Append(getUserHash(user)).Append((char)31).Append(getHashBrowser(context));
+        Append(getUserHash(user)).Append((char)31).Append(getHashBrowser(context)).Append((char)31).Append(expires.Ticks);
       return Crypto.Base64Encode(val.ToString());
     }
     private static string getUserHash(TAppUser user) {
