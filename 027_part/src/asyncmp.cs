@@ -47,9 +47,10 @@ public sealed class asyncmp : AppEngine.Ajax.UserSession.JSonRequest {
 
                 if (line.StartsWith("-- Start")) {
                     var idx = line.IndexOf("--", 5);
-                    // For "-- Start Foo --", idx is 14 and ncar is 17 - 14 - 3 = 0, so a name-less
-                    // marker falls back to "Data1", "Data2" and so on.
-                    var ncar = line.Length - idx - 3;
+                    // For "-- Start Foo --", idx is 13 and ncar is 13 - 10 = 3, the name "Foo" (without
+                    // the closing dashes the name runs to the line's end); a name-less marker falls back
+                    // to "Data1", "Data2" and so on.
+                    var ncar = (idx < 0 ? line.Length + 1 : idx) - 10;
                     string soap = ncar <= 0 ? "Data" + (soapnum++) : line.Substring(9, ncar);
                     soapin.Clear();
                     while (!sr.EndOfStream) {

@@ -33,6 +33,23 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void DataBlocksAreListedByTheirNames()
+        {
+            string name = "LogBloques" + Guid.NewGuid().ToString("N");
+            string file = System.IO.Path.Combine(Stack.Root, "site", "Logs", name + ".txt");
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
+            System.IO.File.WriteAllText(file, "2026-03-04 05:06:07\tInformation Tokenizer [Llamada]\n-- Start Request --\n<GetToken/>\n-- End Request --\n"
+                + "-- Start Response\n<GetTokenResult/>\n-- End Response\n");
+            var c = new Client(stack);
+            c.SignIn();
+            var list = ((ArrayList)c.Post("/logs/asyncmp.aspx", "log", Client.B64(name))["list"]).Cast<Dictionary<string, object>>().ToList();
+            System.IO.File.Delete(file);
+            Assert.Equal("Request", ((Dictionary<string, object>)list[1]["request"])["name"]);
+            Assert.Equal("<GetToken/>", Client.Unb64(((ArrayList)((Dictionary<string, object>)list[1]["request"])["list"])[0]));
+            Assert.Equal("Response", ((Dictionary<string, object>)list[2]["response"])["name"]);
+        }
+
+        [Fact]
         public void ANameOutsideTheLogsFolderAnswersEmpty()
         {
             var c = new Client(stack);
