@@ -260,7 +260,7 @@ namespace Galterex.Modules.SOATLawReports
                     string.Empty;
 
                 record.adicional_2 =
-                    isEmision &&
+                    !isEmision &&
                     record.cod_novedad == ResultAdresPol.TIPO_NOVEDAD.N02 ?
                     row.C11000001 :
                     string.Empty;
@@ -363,6 +363,7 @@ namespace Galterex.Modules.SOATLawReports
 
             if (!dr.HasRows)
             {
+                dr.Close();
                 ErrorDescription = "No hay resultados en la consulta";
                 ErrorCode = 1005;
                 return false;
@@ -416,6 +417,7 @@ namespace Galterex.Modules.SOATLawReports
                 r.C01011171 = GetValue<string>(dr, 40, string.Empty);
                 rows[index++] = r;
             }
+            dr.Close();
 
             return true;
         }
