@@ -28,8 +28,9 @@ namespace Backend.Tests
         private Client WithPassword(int uid, string mail)
         {
             var c = new Client(stack);
-            Assert.Equal(0, c.Post("/security/stNwPwd.aspx", "uid", uid.ToString(), "uhs", Tools.Text.GetDefaultHash(uid),
-                "pwd", AppEngine.Lib.Crypto.qCipherEnc("Clave123!"), "gui", Guid.NewGuid().ToString())["result"]);
+            string gui = Guid.NewGuid().ToString(), t = DateTime.UtcNow.Ticks.ToString();
+            Assert.Equal(0, c.Post("/security/stNwPwd.aspx", "uid", uid.ToString(), "uhs", t + "~" + Tools.Text.GetDefaultHash(uid, gui, t),
+                "pwd", AppEngine.Lib.Crypto.qCipherEnc("Clave123!"), "gui", gui)["result"]);
             Assert.Equal(0, c.SignIn(mail, "Clave123!")["result"]);
             return c;
         }
@@ -106,6 +107,15 @@ namespace Backend.Tests
                 "nme", Client.B64("Otro"), "eml", Client.B64(NewMail()), "dsc", Client.B64("x"));
             Assert.Equal(1001, js["result"]);
             Assert.Equal(mail, Find(admin, uid)["email"]);
+        }
+
+        [Fact]
+        public void TheChangeSummaryShowsFieldValuesAsText()
+        {
+            var before = new Galterex.Process.Data.TAppUser(1);
+            var after = new Galterex.Process.Data.TAppUser(1) { _Description = "Ventas <Norte> & Sur" };
+            string html = Tools.User.GetObjectChanges(before, after);
+            Assert.Contains("<pre>Ventas &lt;Norte&gt; &amp; Sur</pre>", html);
         }
 
         [Fact]
