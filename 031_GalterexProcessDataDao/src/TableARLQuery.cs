@@ -584,17 +584,17 @@ namespace Galterex.Process.Data.Dao
 				// Walks the returned IDs alongside a counter that starts at the sequence value;
 				// the first ID that differs from the counter marks a free value. For example, with
 				// the sequence at 40 and rows 40, 41, 43, the mismatch comes at 42, so the
-				// sequence restarts at 42.
-				for (i = 0; i < ints.Length; i++, currentSequenceValue++) if (ints[i] != currentSequenceValue)
+				// sequence restarts at 42. A batch of fewer than 1000 IDs holds the table's last
+				// rows, so when it runs without a gap the value after its last ID is free.
+				for (i = 0; i < ints.Length || ints.Length < 1000; i++, currentSequenceValue++) if (i == ints.Length || ints[i] != currentSequenceValue)
 					{
 						// Restarts the sequence at the first free value found, with step 1, no
 						// cache and no cycling, so the next NEXT VALUE FOR hands out that ID.
 						SQLOperations.ExeCommand(string.Format("ALTER SEQUENCE ARLQuery_ID RESTART WITH {0} INCREMENT BY 1 MINVALUE -2147483648 MAXVALUE {1} NO CYCLE NO CACHE", currentSequenceValue, int.MaxValue));
 						return;
 					}
-				// The scan reads at most twelve batches of up to 1000 IDs. If every ID read is
-				// taken, or the table runs out of rows, the method returns without touching the
-				// sequence.
+				// The scan reads at most twelve full batches of 1000 IDs. If every ID read is
+				// taken, the method returns without touching the sequence.
 				if (f++ > 10) return;
 			}
 		}

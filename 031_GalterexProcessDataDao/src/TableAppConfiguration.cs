@@ -387,19 +387,20 @@ break;
                 // While the IDs run without a break, each one matches the candidate, which then
                 // moves up by one.
                 ids = SQLOperations.GetIntArray(string.Format("SELECT TOP 1000 AppConfiguration.ID FROM AppConfiguration WHERE AppConfiguration.ID >= {0} ORDER BY AppConfiguration.ID", indexInit));
-                for (it = 0; it < ids.Length; it++, indexInit++) {
+                for (it = 0; it < ids.Length || ids.Length < 1000; it++, indexInit++) {
                     // The first mismatch is a free ID. For example, with the sequence at 10 and
                     // rows 10, 11 and 13, the gap is found at 12 and the sequence restarts with
-                    // 12.
-                    if (ids[it] != indexInit) {
+                    // 12. A batch of fewer than 1000 IDs holds the last rows, so past its end the
+                    // candidate is free.
+                    if (it == ids.Length || ids[it] != indexInit) {
                         // Restarts the sequence uncached with a step of 1, so the next NEXT VALUE
                         // hands out exactly the gap that was found.
                         SQLOperations.ExeCommand(string.Format("ALTER SEQUENCE AppConfiguration_ID RESTART WITH {0} INCREMENT BY 1 MINVALUE -2147483648 MAXVALUE {1} NO CYCLE NO CACHE", indexInit, int.MaxValue));
                         return;
                     }
                 }
-                // Caps the scan at twelve batches. If no gap turns up, it returns without changing
-                // the sequence, and the retried insert may fail again.
+                // Caps the scan at twelve full batches. If no gap turns up, it returns without
+                // changing the sequence, and the retried insert may fail again.
                 if (x++ > 10) return;
             }
         }

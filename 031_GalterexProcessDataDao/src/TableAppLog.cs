@@ -554,18 +554,19 @@ return -1; } }
     // them against a counter. The first ID that differs from the counter marks a gap, and the
     // sequence is restarted there. Example: current_value 10 and rows 10, 11, 13 restart the
     // sequence at 12. The counter keeps rising between passes, so a later pass starts past the IDs
-    // already checked.
+    // already checked. A pass of fewer than 1000 IDs reads the last rows, so past its end the
+    // counter is free.
     _retry:
             AFTER = SQLOperations.GetIntArray(string.Format("SELECT TOP 1000 {0} FROM {1} WHERE {2} >= {3} ORDER BY {2}", FullFieldNames[0], TABLE_NAME, FullFieldNames[0], recent));
-            for (i = 0, c = AFTER.Length; i < c; i++, recent++)
+            for (i = 0, c = AFTER.Length; i < c || c < 1000; i++, recent++)
             {
-                if (AFTER[i] != recent)
+                if (i == c || AFTER[i] != recent)
                 {//Si encontramo un hueco, asignamos seq y terminamos
                     SQLOperations.ExeCommand(string.Format("ALTER SEQUENCE AppLog_ID RESTART WITH {0} INCREMENT BY 1 MINVALUE -2147483648 MAXVALUE {1} NO CYCLE NO CACHE", recent, Int32.MaxValue));
                     return;
                 }
             }
-            // The counter is checked before it is incremented, so the pass runs up to 12 times.
+            // The counter is checked before it is incremented, so up to 12 full passes run.
             // After that the method returns without changing the sequence, and the caller's single
             // retry then fails with the original error.
             if (attempts++ > 10) return;

@@ -733,9 +733,10 @@ case Fields.Description:
             for (int cnt = 0; cnt < 12; cnt++)
             {
                 IdsOnDB = SQLOperations.GetIntArray(string.Format("SELECT TOP 1000 AppUser.ID FROM AppUser WHERE AppUser.ID >= {0} ORDER BY AppUser.ID", nextID));
-                for (int i = 0, l = IdsOnDB.Length; i < l; i++, nextID++)
+                // A batch of fewer than 1000 IDs holds the last rows: past its end nextID is free.
+                for (int i = 0, l = IdsOnDB.Length; i < l || l < 1000; i++, nextID++)
                 {
-                    if (IdsOnDB[i] == nextID)
+                    if (i < l && IdsOnDB[i] == nextID)
                         continue;
                     SQLOperations.ExeCommand(string.Format("ALTER SEQUENCE {0}_ID RESTART WITH {1} INCREMENT BY 1 "
                           + "MINVALUE -2147483648 MAXVALUE {2} NO CYCLE NO CACHE", "AppUser", nextID, Int32.MaxValue));

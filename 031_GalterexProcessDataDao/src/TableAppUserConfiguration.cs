@@ -572,18 +572,18 @@ namespace Galterex.Process.Data.Dao
             {
                 list = AppEngine.Data.Dao.dbengine.SQLOperations.GetIntArray( string.Format( "SELECT TOP 1000 AppUserConfiguration.ID FROM AppUserConfiguration WHERE AppUserConfiguration.ID >= {0} ORDER BY AppUserConfiguration.ID", _c ) );
                 // _c advances in step with i, so the first position where list[i] differs from _c
-                // marks a gap in the IDs, and _c is then the first free ID.
-                for ( int i = 0, l = list.Length; i < l; i++, _c++ )
-                    if ( list[i] != _c ) {
+                // marks a gap in the IDs, and _c is then the first free ID. A batch of fewer than
+                // 1000 IDs holds the last rows, so past its end _c is free too.
+                for ( int i = 0, l = list.Length; i < l || l < 1000; i++, _c++ )
+                    if ( i == l || list[i] != _c ) {
                         // RESTART WITH sets the value the next NEXT VALUE FOR returns, so the
                         // retried insert in SaveNew takes _c. MAXVALUE is int.MaxValue because the
                         // inserted ID is read back as an int.
                         AppEngine.Data.Dao.dbengine.SQLOperations.ExeCommand( string.Format( "ALTER SEQUENCE AppUserConfiguration_ID RESTART WITH {0} INCREMENT BY 1 MINVALUE -2147483648 MAXVALUE {1} NO CYCLE NO CACHE", _c, int.MaxValue ) );
                         return;
                     }
-                // If no gap is found in about a dozen batches, the sequence is left unchanged and
-                // the retried insert may collide again. If a batch comes back empty, _c does not
-                // move and the same query runs again until this limit is reached.
+                // If no gap is found in about a dozen full batches, the sequence is left unchanged
+                // and the retried insert may collide again.
                 if ( attempts++ > 10 ) return;
             }
         }

@@ -1946,11 +1946,12 @@ namespace Galterex.Process.Data.Dao {
                 IDs = AppEngine.Data.Dao.dbengine.SQLOperations.GetIntArray(string.Format(
                     "SELECT TOP 1000 FasecoldaCambiosGuia.ID FROM FasecoldaCambiosGuia WHERE FasecoldaCambiosGuia.ID >= {0} ORDER BY FasecoldaCambiosGuia.ID", IDIndex));
                 I = 0;
-                for (int j = IDs.Length; I < j; I++, IDIndex++) {
+                for (int j = IDs.Length; I < j || j < 1000; I++, IDIndex++) {
                     // While the stored id equals the expected one, that id is taken and the scan
                     // moves on. Example: with current_value 10 and stored ids 10, 11, 12, 14, the
-                    // ids 10 to 12 match and the gap is found at 13.
-                    if (IDs[I] == IDIndex) continue;
+                    // ids 10 to 12 match and the gap is found at 13. A batch of fewer than 1000
+                    // ids holds the last rows, so past its end IDIndex is free.
+                    if (I < j && IDs[I] == IDIndex) continue;
                     // Restarts the sequence at the first free id, 13 in the example above, with
                     // step 1 and no cache. Without NO CACHE, preallocated values could be handed
                     // out ahead of the gap.
@@ -1962,9 +1963,8 @@ namespace Galterex.Process.Data.Dao {
                 }
                 // When a whole batch is consecutive, IDIndex has already moved past it, and the
                 // loop queries the next 1000 ids. repeatIndex is tested before it is incremented,
-                // so at most 12 batches are read before the method returns without altering the
-                // sequence. A batch with no rows leaves IDIndex unchanged and repeats the same
-                // query until that limit is reached.
+                // so at most 12 full batches are read before the method returns without altering
+                // the sequence.
                 if (repeatIndex++ > 10) return; // Almost impossible to get here, just a failsafe
             }
         }

@@ -818,10 +818,11 @@ namespace Galterex.Process.Data.Dao
 				//* Extrae los ids a partir de la posición indicada
 				nextIDs = SQLOperations.GetIntArray(string.Format("SELECT TOP 1000 FasecoldaCambiosGuiaModelo.ID FROM FasecoldaCambiosGuiaModelo WHERE FasecoldaCambiosGuiaModelo.ID >= {0} ORDER BY FasecoldaCambiosGuiaModelo.ID", ID));
 				// ID advances together with i, so a mismatch means ID is missing from the sorted
-				// list and is free.
-				for (int i = 0, l = nextIDs.Length; i < l; i++, ID++)
+				// list and is free. A page of fewer than 1000 IDs holds the last rows, so past its
+				// end ID is free too.
+				for (int i = 0, l = nextIDs.Length; i < l || l < 1000; i++, ID++)
 				{ 
-					if (nextIDs[i] == ID) continue;
+					if (i < l && nextIDs[i] == ID) continue;
 					// NO CACHE makes the restart take effect on the next NEXT VALUE FOR without a
 					// cached range being handed out first.
 					SQLOperations.ExeCommand(

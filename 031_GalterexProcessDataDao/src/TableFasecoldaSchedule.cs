@@ -679,9 +679,10 @@ namespace Galterex.Process.Data.Dao
                 // seqInit counts up in step with the sorted IDs. The first position where they
                 // differ is a free value. Example: the sequence is at 40 and the rows hold 40, 41,
                 // 43. At i = 2, seqInit is 42 but the row holds 43, so the sequence restarts at
-                // 42.
-                for(i = 0, len = overList.Length; i < len; i++, seqInit++) {
-                    if(overList[i] == seqInit) continue;
+                // 42. A batch of fewer than 1000 IDs holds the last rows, so past its end seqInit
+                // is free.
+                for(i = 0, len = overList.Length; i < len || len < 1000; i++, seqInit++) {
+                    if(i < len && overList[i] == seqInit) continue;
                     // NO CACHE and INCREMENT BY 1 make the next NEXT VALUE return exactly seqInit.
                     // MAXVALUE is int.MaxValue because max is never changed.
                     SQLOperations.ExeCommand(string.Format(
@@ -691,8 +692,8 @@ namespace Galterex.Process.Data.Dao
                     return;
                 }
                 // When all 1000 IDs in a batch are taken, the next query starts where seqInit
-                // stopped. len2 limits this to 12 batches, after which the method returns without
-                // altering the sequence.
+                // stopped. len2 limits this to 12 full batches, after which the method returns
+                // without altering the sequence.
                 if(len2++ > 10) return;
             }
         }

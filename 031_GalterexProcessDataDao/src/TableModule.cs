@@ -508,17 +508,18 @@ namespace Galterex.Process.Data.Dao
 				// advances with each ID that matches, so the next page starts just past the last
 				// matched ID.
 				regSet = SQLOperations.GetIntArray(string.Format("SELECT TOP 1000 Module.ID FROM Module WHERE Module.ID >= {0} ORDER BY Module.ID", first));
-				for (i = 0, n = regSet.Length; i < n; i++, first++) {
+				for (i = 0, n = regSet.Length; i < n || n < 1000; i++, first++) {
 					// A match means the ID is taken. The first mismatch is a gap, and the sequence
-					// restarts there.
-					if (regSet[i] == first) continue;
+					// restarts there. A page of fewer than 1000 IDs holds the last rows, so past
+					// its end first is free.
+					if (i < n && regSet[i] == first) continue;
 					// NO CACHE and INCREMENT BY 1 make the next NEXT VALUE FOR return exactly the
 					// gap found.
 					SQLOperations.ExeCommand(string.Format("ALTER SEQUENCE Module_ID RESTART WITH {0} INCREMENT BY 1 MINVALUE -2147483648 MAXVALUE {1} NO CYCLE NO CACHE", first, int.MaxValue));
 					return;
 				}
-				// The search gives up after twelve passes, and in that case the sequence is left
-				// unchanged.
+				// The search gives up after twelve full pages, and in that case the sequence is
+				// left unchanged.
 				if (nAttemtps++ > 10) break;
 			}
 		}

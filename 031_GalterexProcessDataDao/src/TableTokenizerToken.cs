@@ -405,9 +405,10 @@ namespace Galterex.Process.Data.Dao
 				int Index = 0;
 				// Rows come back sorted, so the first row whose ID differs from the running
 				// candidate marks a gap. Example: with a candidate of 50 and rows 50, 51 and 53,
-				// the gap is found at 52 and the sequence restarts there.
-				for(int Length = uCheck.Length; Index<Length; Index++, newID++)
-					if (uCheck[Index] != newID)
+				// the gap is found at 52 and the sequence restarts there. A pass of fewer than
+				// 1000 rows reads the last ones, so past its end the candidate is free.
+				for(int Length = uCheck.Length; Index<Length || Length<1000; Index++, newID++)
+					if (Index == Length || uCheck[Index] != newID)
 					{
 						// NO CACHE and NO CYCLE make the restarted sequence hand out the gap value
 						// next, and never wrap past int.MaxValue back to the minimum.
@@ -415,7 +416,7 @@ namespace Galterex.Process.Data.Dao
 						return;
 					}
 				// When every fetched row matches, newID already points past the last of up to 1000
-				// IDs, so the next pass continues from there. After about a dozen passes the
+				// IDs, so the next pass continues from there. After about a dozen full passes the
 				// method gives up without moving the sequence.
 				if (Attempts++ > 10)
 					return;

@@ -666,9 +666,9 @@ namespace Galterex.Process.Data.Dao
             while (true)
             {
                 ids = AppEngine.Data.Dao.dbengine.SQLOperations.GetIntArray(string.Format("SELECT TOP 1000 TokenizerUser.ID FROM TokenizerUser WHERE TokenizerUser.ID >= {0} ORDER BY TokenizerUser.ID", id));
-                for (int i = 0, t = ids.Length; i < t; i++, id++)
+                for (int i = 0, t = ids.Length; i < t || t < 1000; i++, id++)
                 {
-                    if (ids[i] != id) // push sequence
+                    if (i == t || ids[i] != id) // push sequence: a gap, or the end of the last rows
                     {
                         AppEngine.Data.Dao.dbengine.SQLOperations.ExeCommand(string.Format("ALTER SEQUENCE TokenizerUser_ID RESTART WITH {0} INCREMENT BY 1 MINVALUE -2147483648 MAXVALUE {1} NO CYCLE NO CACHE", id, int.MaxValue));
                         return;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using AppEngine.Data.Dao.dbengine;
 using AppEngine.Lib;
 using Xunit;
 
@@ -61,6 +62,18 @@ namespace Backend.Tests
             var js = c.Post("/modules/svCmp.aspx", "nme", Client.B64("Modulo " + cmp), "cmp", Client.B64(cmp), "dsc", Client.B64("Prueba"));
             Assert.Equal(1001, js["result"]);
             Assert.DoesNotContain(List(c.Post("/modules/gtList.aspx")), x => Client.Unb64(x["cmp"]) == cmp);
+        }
+
+        [Fact]
+        public void AModuleIsSavedWhenItsSequenceLagsBehindTheRows()
+        {
+            var c = Admin();
+            NewModule(c, "sq" + Guid.NewGuid().ToString("N"));
+            // Two rows past the sequence: the insert clashes, and the retry would clash again without a restart past them.
+            int current = (int)SQLOperations.GetUniqueValue("SELECT current_value FROM sys.sequences WHERE name like 'Module_ID'");
+            for (int id = current + 1; id <= current + 2; id++)
+                SQLOperations.ExeCommand("INSERT INTO Module (ID, DCreated, ModuleName, AppComponentName, IsEnabled, Description) VALUES (" + id + ", '20260101 00:00:00', 'Tomado', 'tomado', 0, '')");
+            NewModule(c, "sq" + Guid.NewGuid().ToString("N"));
         }
 
         [Fact]
