@@ -124,9 +124,9 @@ namespace Galterex.Process.Data.Dao
 			}
 			set
 			{
-				// Value already doubles single quotes at assignment. Update_Query doubles them
-				// again when it builds the SQL, and SaveNew_Query does the same through Value.
-				Token = Value(value);
+				// Kept as given: Update_Query and SaveNew_Query double single quotes when they
+				// build the SQL.
+				Token = value;
 				EditableFields.Add(Fields.Token);
 			}
 		}
@@ -201,7 +201,7 @@ namespace Galterex.Process.Data.Dao
 			}
 			set
 			{
-				Hash = Value(value);
+				Hash = value;
 				EditableFields.Add(Fields.Hash);
 			}
 		}

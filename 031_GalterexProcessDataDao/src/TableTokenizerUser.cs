@@ -68,7 +68,7 @@ namespace Galterex.Process.Data.Dao
             }
             set
             {
-                UserName = Value(value);
+                UserName = value;
                 EditableFields.Add(1);
             }
         }
@@ -83,7 +83,7 @@ namespace Galterex.Process.Data.Dao
             }
             set
             {
-                KeyName = Value(value);
+                KeyName = value;
                 EditableFields.Add(2);
             }
         }
@@ -98,7 +98,7 @@ namespace Galterex.Process.Data.Dao
             }
             set
             {
-                KeyValue = Value(value);
+                KeyValue = value;
                 EditableFields.Add(3);
             }
         }
@@ -144,7 +144,7 @@ namespace Galterex.Process.Data.Dao
             }
             set
             {
-                Description = Value(value);
+                Description = value;
                 EditableFields.Add(6);
             }
         }
@@ -441,17 +441,17 @@ namespace Galterex.Process.Data.Dao
                     .Append(") VALUES(")
                     .Append("@ID")
                     .Append(",")
-                    .Append("'").Append(UserName).Append("'")
+                    .Append("'").Append(Value(UserName)).Append("'")
                     .Append(",")
-                    .Append("'").Append(KeyName).Append("'")
+                    .Append("'").Append(Value(KeyName)).Append("'")
                     .Append(",")
-                    .Append("'").Append(KeyValue).Append("'")
+                    .Append("'").Append(Value(KeyValue)).Append("'")
                     .Append(",")
                     .Append("'").Append(DCreated.ToString(setDateTimeFormat)).Append("'")
                     .Append(",")
                     .Append((IsEnabled) ? 1 : 0)
                     .Append(",")
-                    .Append("'").Append(Description).Append("'")
+                    .Append("'").Append(Value(Description)).Append("'")
                     .Append(");");
                 __query__ = SQL.ToString();
             }
@@ -573,36 +573,36 @@ namespace Galterex.Process.Data.Dao
                 case Fields.UserName:
                     try
                     {
-                        UserName = this.Value((string)Value);
+                        UserName = (string)Value;
                         EditableFields.Add(1);
                     }
                     catch
                     {
-                        UserName = this.Value(Value.ToString());
+                        UserName = Value.ToString();
                         EditableFields.Add(1);
                     }
                     break;
                 case Fields.KeyName:
                     try
                     {
-                        KeyName = this.Value((string)Value);
+                        KeyName = (string)Value;
                         EditableFields.Add(2);
                     }
                     catch
                     {
-                        KeyName = this.Value(Value.ToString());
+                        KeyName = Value.ToString();
                         EditableFields.Add(2);
                     }
                     break;
                 case Fields.KeyValue:
                     try
                     {
-                        KeyValue = this.Value((string)Value);
+                        KeyValue = (string)Value;
                         EditableFields.Add(3);
                     }
                     catch
                     {
-                        KeyValue = this.Value(Value.ToString());
+                        KeyValue = Value.ToString();
                         EditableFields.Add(3);
                     }
                     break;
@@ -633,12 +633,12 @@ namespace Galterex.Process.Data.Dao
                 case Fields.Description:
                     try
                     {
-                        Description = this.Value((string)Value);
+                        Description = (string)Value;
                         EditableFields.Add(6);
                     }
                     catch
                     {
-                        Description = this.Value(Value.ToString());
+                        Description = Value.ToString();
                         EditableFields.Add(6);
                     }
                     break;

@@ -113,10 +113,10 @@ namespace Backend.Tests
             string name = UniqueKey();
             Assert.Equal(1001, c.Post("/tokenizer/updCompany.aspx", "uid", key["kid"].ToString(), "hsh", "x", "nme", Client.B64("Otra"), "key", Client.B64(name), "dsc", Client.B64("d"))["result"]);
 
-            var js = c.Post("/tokenizer/updCompany.aspx", "uid", key["kid"].ToString(), "hsh", (string)key["hsh"], "nme", Client.B64("Nueva S.A."), "key", Client.B64(name), "dsc", Client.B64("Renombrada"));
+            var js = c.Post("/tokenizer/updCompany.aspx", "uid", key["kid"].ToString(), "hsh", (string)key["hsh"], "nme", Client.B64("Nueva O'Neil S.A."), "key", Client.B64(name), "dsc", Client.B64("Renombrada"));
             Assert.Equal(0, js["result"]);
             var listed = Listed(key);
-            Assert.Equal("Nueva S.A.", Client.Unb64(listed["userName"]));
+            Assert.Equal("Nueva O'Neil S.A.", Client.Unb64(listed["userName"]));
             Assert.Equal(name, Client.Unb64(listed["keyName"]));
             Assert.Equal("Renombrada", Client.Unb64(listed["description"]));
             Assert.Matches("^[A-Za-z0-9]{12}$", Soap("GetToken", "keyname", name, "apikey", Client.Unb64(key["key"])));
