@@ -215,14 +215,14 @@ namespace Galterex.Process.Data.Dao {
                 // written. An empty tracked list on a partial row would produce "SET  WHERE".
                 if (PartialContent || EditableFields.Count > 0) {
                     int campos_anadidos_contador = 0;
-                    if (EditableFields.Contains(1)) SQL.Append(campos_anadidos_contador++ > 0 ? ", " : string.Empty).Append("AppConfiguration.ModuleName = '").Append(ModuleName.Replace("'", "''")).Append("'");
-                    if (EditableFields.Contains(2)) SQL.Append(campos_anadidos_contador++ > 0 ? ", " : string.Empty).Append("AppConfiguration.CName = '").Append(CName.Replace("'", "''")).Append("'");
-                    if (EditableFields.Contains(3)) SQL.Append(campos_anadidos_contador++ > 0 ? ", " : string.Empty).Append("AppConfiguration.CValue = '").Append(CValue.Replace("'", "''")).Append("'");
+                    if (EditableFields.Contains(1)) SQL.Append(campos_anadidos_contador++ > 0 ? ", " : string.Empty).Append("AppConfiguration.ModuleName = '").Append(Value(ModuleName)).Append("'");
+                    if (EditableFields.Contains(2)) SQL.Append(campos_anadidos_contador++ > 0 ? ", " : string.Empty).Append("AppConfiguration.CName = '").Append(Value(CName)).Append("'");
+                    if (EditableFields.Contains(3)) SQL.Append(campos_anadidos_contador++ > 0 ? ", " : string.Empty).Append("AppConfiguration.CValue = '").Append(Value(CValue)).Append("'");
                 } else {
                     // This full update path is taken only for untouched, fully loaded rows.
-                    SQL.Append("AppConfiguration.ModuleName = '").Append(ModuleName.Replace("'", "''")).Append("',");
-                    SQL.Append("AppConfiguration.CName = '").Append(CName.Replace("'", "''")).Append("',");
-                    SQL.Append("AppConfiguration.CValue = '").Append(CValue.Replace("'", "''")).Append("'").Append(" ");
+                    SQL.Append("AppConfiguration.ModuleName = '").Append(Value(ModuleName)).Append("',");
+                    SQL.Append("AppConfiguration.CName = '").Append(Value(CName)).Append("',");
+                    SQL.Append("AppConfiguration.CValue = '").Append(Value(CValue)).Append("'").Append(" ");
                 }
                 SQL.Append(" WHERE ID = ").Append(ID).Append(";");
                 strSql = SQL.ToString();

@@ -518,7 +518,7 @@ namespace Galterex.Process.Data.Dao
 					// zeros keeps the literal short. For example, 2.5 becomes 2.5 followed by
 					// zeros, trimmed back to 2.5. A whole number keeps its trailing dot, as in 3.
 					// for 3.
-					if (EditableFields.Contains((int)Fields.valor)) SQL.Append((i++ > 0 ? ", " : string.Empty)).Append("FasecoldaCambiosGuiaModelo.valor = ").Append(valor.ToString("F50").TrimEnd(new char[] {'0'}));
+					if (EditableFields.Contains((int)Fields.valor)) SQL.Append((i++ > 0 ? ", " : string.Empty)).Append("FasecoldaCambiosGuiaModelo.valor = ").Append(valor.ToString("F50", System.Globalization.CultureInfo.InvariantCulture).TrimEnd(new char[] {'0'}));
 					if (EditableFields.Contains((int)Fields.estado)) SQL.Append((i++ > 0 ? ", " : string.Empty)).Append("FasecoldaCambiosGuiaModelo.estado = '").Append(estado.Replace("'", "''")).Append("'");
 					if (EditableFields.Contains((int)Fields.modeloId)) SQL.Append((i++ > 0 ? ", " : string.Empty)).Append("FasecoldaCambiosGuiaModelo.modeloId = ").Append(modeloId);
 					if (EditableFields.Contains((int)Fields.estadoId)) SQL.Append((i++ > 0 ? ", " : string.Empty)).Append("FasecoldaCambiosGuiaModelo.estadoId = ").Append(estadoId);
@@ -534,7 +534,7 @@ namespace Galterex.Process.Data.Dao
 					SQL.Append("FasecoldaCambiosGuiaModelo.valorModeloId = ").Append(valorModeloId).Append(",");
 					SQL.Append("FasecoldaCambiosGuiaModelo.codigoId = ").Append(codigoId).Append(",");
 					SQL.Append("FasecoldaCambiosGuiaModelo.modelo = '").Append(modelo.Replace("'", "''")).Append("',");
-					SQL.Append("FasecoldaCambiosGuiaModelo.valor = ").Append(valor.ToString("F50").TrimEnd(new char[] {'0'})).Append(",");
+					SQL.Append("FasecoldaCambiosGuiaModelo.valor = ").Append(valor.ToString("F50", System.Globalization.CultureInfo.InvariantCulture).TrimEnd(new char[] {'0'})).Append(",");
 					SQL.Append("FasecoldaCambiosGuiaModelo.estado = '").Append(estado.Replace("'", "''")).Append("',");
 					SQL.Append("FasecoldaCambiosGuiaModelo.modeloId = ").Append(modeloId).Append(",");
 					SQL.Append("FasecoldaCambiosGuiaModelo.estadoId = ").Append(estadoId).Append(" ");
@@ -607,7 +607,7 @@ namespace Galterex.Process.Data.Dao
 					.Append(",")
 					.Append("'").Append(Value(modelo)).Append("'")
 					.Append(",")
-					.Append(valor.ToString("F50").TrimEnd(new char[] {'0'}))
+					.Append(valor.ToString("F50", System.Globalization.CultureInfo.InvariantCulture).TrimEnd(new char[] {'0'}))
 					.Append(",")
 					.Append("'").Append(Value(estado)).Append("'")
 					.Append(",")

@@ -427,8 +427,8 @@ namespace Galterex.Process.Data.Dao
                     if(EditableFields.Contains(4)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.EndDate = '").Append(EndDate.ToString(setDateTimeFormat)).Append("'");
                     if(EditableFields.Contains(5)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.Indefinitely = ").Append(Indefinitely? 1:0);
                     // Single quotes are doubled so the text stays inside its SQL string literal.
-                    if(EditableFields.Contains(6)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.ParameterInfo = '").Append(ParameterInfo.Replace("'","''")).Append("'");
-                    if(EditableFields.Contains(7)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.Description = '").Append(Description.Replace("'","''")).Append("'");
+                    if(EditableFields.Contains(6)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.ParameterInfo = '").Append(Value(ParameterInfo)).Append("'");
+                    if(EditableFields.Contains(7)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.Description = '").Append(Value(Description)).Append("'");
                     if(EditableFields.Contains(8)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.DCreated = '").Append(DCreated.ToString(setDateTimeFormat)).Append("'");
                     if(EditableFields.Contains(9)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.ID_AppUser = ").Append(ID_AppUser);
                     if(EditableFields.Contains(10)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.IsEnabled = ").Append(IsEnabled? 1:0);
@@ -441,8 +441,8 @@ namespace Galterex.Process.Data.Dao
 					SQL.Append("FasecoldaSchedule.StartDate = '").Append(StartDate.ToString(setDateTimeFormat)).Append("',");
 					SQL.Append("FasecoldaSchedule.EndDate = '").Append(EndDate.ToString(setDateTimeFormat)).Append("',");
 					SQL.Append("FasecoldaSchedule.Indefinitely = ").Append(Indefinitely? 1:0).Append(",");
-					SQL.Append("FasecoldaSchedule.ParameterInfo = '").Append(ParameterInfo.Replace("'","''")).Append("',");
-					SQL.Append("FasecoldaSchedule.Description = '").Append(Description.Replace("'","''")).Append("',");
+					SQL.Append("FasecoldaSchedule.ParameterInfo = '").Append(Value(ParameterInfo)).Append("',");
+					SQL.Append("FasecoldaSchedule.Description = '").Append(Value(Description)).Append("',");
 					SQL.Append("FasecoldaSchedule.DCreated = '").Append(DCreated.ToString(setDateTimeFormat)).Append("',");
 					SQL.Append("FasecoldaSchedule.ID_AppUser = ").Append(ID_AppUser).Append(",");
 					SQL.Append("FasecoldaSchedule.IsEnabled = ").Append(IsEnabled? 1:0).Append(",");

@@ -359,11 +359,13 @@ namespace Galterex.Process.Data {
         /// <param name="ModuleName">The name of the module.</param>
         /// <param name="ConfigurationName">The name of the configuration.</param>
         /// <param name="ConfigurationValue">The value of the configuration.</param>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private static void SetConfigurationValue(string ModuleName, string ConfigurationName, object Value) {
-            if (Value.GetType() == typeof(DateTime)) {
+            if (Value is DateTime) {
                 Value = ((DateTime) Value).Ticks;
             }
-            string newValue = Value.ToString();
+            // A null value is stored as empty, which reads back as the default.
+            string newValue = Convert.ToString(Value);
             if (TAppConfiguration.cache == null) TAppConfiguration.cache = new Dictionary<string, Dictionary<string, string>>();
             Dictionary<string, string> moduleConfiguration;
             if (TAppConfiguration.cache.ContainsKey(ModuleName)) {
@@ -400,6 +402,7 @@ namespace Galterex.Process.Data {
         /// <returns>
         /// Value of the specified configuration name.
         /// </returns>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private static TypeRequired GetConfigurationValue<TypeRequired>(string ModuleName, string ConfigurationName, TypeRequired DefaultValue) {
             if (TAppConfiguration.cache == null) TAppConfiguration.cache = new Dictionary<string, Dictionary<string, string>>();
             Dictionary<string, string> moduleConfiguration;

@@ -188,11 +188,13 @@ namespace Galterex.Process.Data {
             setConfigurationValue(ID_AppUser, ConfigurationName, String.Join(AppEngine.Lib.Text.SP_UNIT_STR, ConfigurationValue));
         }
         
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private static void setConfigurationValue(int ID_AppUser, string ConfigurationName, object Value) {
-            if (Value.GetType() == typeof(DateTime)) {
+            if (Value is DateTime) {
                 Value = ((DateTime) Value).Ticks;
             }
-            string newValue = Value.ToString();
+            // A null value is stored as empty, which reads back as the default.
+            string newValue = Convert.ToString(Value);
             // First, if no cache for this user, create it.
             if (TAppUserConfiguration.cache == null) TAppUserConfiguration.cache = new Dictionary<int, Dictionary<string, string>>();
             // Then, we have a valid cache, but no cache for this user, create it.
@@ -222,6 +224,7 @@ namespace Galterex.Process.Data {
             config.Save();
         }
         
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         private static TypeRequired getConfigurationValue<TypeRequired>(int ID_AppUser, string ConfigurationName, TypeRequired DefaultValue) {
             // First, check user cache, to use only 1 query in all AppUSer Configuration.
             if (TAppUserConfiguration.cache == null) TAppUserConfiguration.cache = new Dictionary<int, Dictionary<string, string>>();

@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using AppEngine.AppException;
 using AppEngine.Data.Dao.dbengine;
 using Galterex.Process.Data;
@@ -93,6 +95,52 @@ namespace Backend.Tests
             var list = TFasecoldaSchedule.GetList();
             Assert.True(list.Single(s => s._ID == kept._ID)._ClearData);
             Assert.DoesNotContain(list, s => s._ID == deleted._ID);
+        }
+
+        [Fact]
+        public void NullTextIsSavedAsEmpty()
+        {
+            TAppConfiguration.SetConfiguration("DatabaseTests", "cleared", "x");
+            TAppConfiguration.SetConfiguration("DatabaseTests", "cleared", (string)null);
+            Assert.Equal("def", TAppConfiguration.GetConfiguration("DatabaseTests", "cleared", "def"));
+            TAppUserConfiguration.setConfiguration(1, "DatabaseTestsCleared", "x");
+            TAppUserConfiguration.setConfiguration(1, "DatabaseTestsCleared", (string)null);
+            Assert.Equal("def", TAppUserConfiguration.getConfiguration(1, "DatabaseTestsCleared", "def"));
+
+            var cfg = new TAppConfiguration { _ModuleName = "DatabaseTests", _CName = "nulo", _CValue = "x" };
+            cfg.Save();
+            cfg._CValue = null;
+            cfg.Save();
+            Assert.Equal("", new TAppConfiguration(cfg._ID)._CValue);
+
+            var sched = new TFasecoldaSchedule { _ScheduleDays = 1, _StartDate = DateTime.Today, _EndDate = DateTime.Today, _ParameterInfo = "TODAY", _Description = "x", _DCreated = DateTime.UtcNow, _ID_AppUser = 1 };
+            sched.Save();
+            sched._ParameterInfo = null;
+            sched._Description = null;
+            sched.Save();
+            Assert.Equal("", new TFasecoldaSchedule(sched._ID)._Description);
+        }
+
+        [Fact]
+        public void ValuesKeepTheirFractionUnderACultureWithADecimalComma()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("es-CO");
+            try
+            {
+                var guia = new TFasecoldaCambiosGuia { _RowGroup = "coma", _DCreated = DateTime.UtcNow, _Field_valorUM = 1250.5 };
+                guia.Save();
+                guia._Field_valor = 2.25;
+                guia.Save();
+                var modelo = new TFasecoldaCambiosGuiaModelo { _ID_FasecoldaCambiosGuia = guia._ID, _RowGroup = "coma", _DCreated = DateTime.UtcNow, _valor = 28900.5 };
+                modelo.Save();
+
+                var stored = new TFasecoldaCambiosGuia(guia._ID);
+                Assert.Equal(1250.5, stored._Field_valorUM);
+                Assert.Equal(2.25, stored._Field_valor);
+                Assert.Equal(28900.5, new TFasecoldaCambiosGuiaModelo(modelo._ID)._valor);
+            }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
         }
     }
 }
