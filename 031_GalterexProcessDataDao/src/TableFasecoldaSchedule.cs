@@ -427,8 +427,8 @@ namespace Galterex.Process.Data.Dao
                     if(EditableFields.Contains(4)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.EndDate = '").Append(EndDate.ToString(setDateTimeFormat)).Append("'");
                     if(EditableFields.Contains(5)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.Indefinitely = ").Append(Indefinitely? 1:0);
                     // Single quotes are doubled so the text stays inside its SQL string literal.
-                    if(EditableFields.Contains(6)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.ParameterInfo = '").Append(ParameterInfo.Replace("'","''")).Append("'");
-                    if(EditableFields.Contains(7)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.Description = '").Append(Description.Replace("'","''")).Append("'");
+                    if(EditableFields.Contains(6)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.ParameterInfo = '").Append(Value(ParameterInfo)).Append("'");
+                    if(EditableFields.Contains(7)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.Description = '").Append(Value(Description)).Append("'");
                     if(EditableFields.Contains(8)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.DCreated = '").Append(DCreated.ToString(setDateTimeFormat)).Append("'");
                     if(EditableFields.Contains(9)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.ID_AppUser = ").Append(ID_AppUser);
                     if(EditableFields.Contains(10)) SQL.Append(vlc++ > 0 ? ", " : string.Empty).Append("FasecoldaSchedule.IsEnabled = ").Append(IsEnabled? 1:0);
@@ -441,8 +441,8 @@ namespace Galterex.Process.Data.Dao
 					SQL.Append("FasecoldaSchedule.StartDate = '").Append(StartDate.ToString(setDateTimeFormat)).Append("',");
 					SQL.Append("FasecoldaSchedule.EndDate = '").Append(EndDate.ToString(setDateTimeFormat)).Append("',");
 					SQL.Append("FasecoldaSchedule.Indefinitely = ").Append(Indefinitely? 1:0).Append(",");
-					SQL.Append("FasecoldaSchedule.ParameterInfo = '").Append(ParameterInfo.Replace("'","''")).Append("',");
-					SQL.Append("FasecoldaSchedule.Description = '").Append(Description.Replace("'","''")).Append("',");
+					SQL.Append("FasecoldaSchedule.ParameterInfo = '").Append(Value(ParameterInfo)).Append("',");
+					SQL.Append("FasecoldaSchedule.Description = '").Append(Value(Description)).Append("',");
 					SQL.Append("FasecoldaSchedule.DCreated = '").Append(DCreated.ToString(setDateTimeFormat)).Append("',");
 					SQL.Append("FasecoldaSchedule.ID_AppUser = ").Append(ID_AppUser).Append(",");
 					SQL.Append("FasecoldaSchedule.IsEnabled = ").Append(IsEnabled? 1:0).Append(",");
@@ -679,9 +679,10 @@ namespace Galterex.Process.Data.Dao
                 // seqInit counts up in step with the sorted IDs. The first position where they
                 // differ is a free value. Example: the sequence is at 40 and the rows hold 40, 41,
                 // 43. At i = 2, seqInit is 42 but the row holds 43, so the sequence restarts at
-                // 42.
-                for(i = 0, len = overList.Length; i < len; i++, seqInit++) {
-                    if(overList[i] == seqInit) continue;
+                // 42. A batch of fewer than 1000 IDs holds the last rows, so past its end seqInit
+                // is free.
+                for(i = 0, len = overList.Length; i < len || len < 1000; i++, seqInit++) {
+                    if(i < len && overList[i] == seqInit) continue;
                     // NO CACHE and INCREMENT BY 1 make the next NEXT VALUE return exactly seqInit.
                     // MAXVALUE is int.MaxValue because max is never changed.
                     SQLOperations.ExeCommand(string.Format(
@@ -691,8 +692,8 @@ namespace Galterex.Process.Data.Dao
                     return;
                 }
                 // When all 1000 IDs in a batch are taken, the next query starts where seqInit
-                // stopped. len2 limits this to 12 batches, after which the method returns without
-                // altering the sequence.
+                // stopped. len2 limits this to 12 full batches, after which the method returns
+                // without altering the sequence.
                 if(len2++ > 10) return;
             }
         }
