@@ -6,7 +6,7 @@ namespace AppEngine.Date
 {
     /// <summary>
     /// Computes and caches public holiday dates for one year and one country. The country is chosen
-    /// from the culture name: es-CO, es-PE or es-EC.
+    /// from the culture name: es-CO, es-PE or es-EC; any other culture gets the Colombian calendar.
     /// </summary>
     public class Holidays
     {
@@ -46,6 +46,9 @@ namespace AppEngine.Date
                     break;
                 case "es-EC":
                     InitEcuador();
+                    break;
+                default:
+                    InitColombia();
                     break;
             }
         }
@@ -320,9 +323,9 @@ namespace AppEngine.Date
             DateTime Pascua = GetPascua(Year);
 
             Days.Add(Pascua.AddDays(-2)); // Viernes Santo
-            // From Easter Sunday, -41 is a Monday and -40 the Tuesday after it.
-            Days.Add(Pascua.AddDays(-40));
-            Days.Add(Pascua.AddDays(-41));
+            // Carnival: from Easter Sunday, -48 is a Monday and -47 the Tuesday after it.
+            Days.Add(Pascua.AddDays(-47));
+            Days.Add(Pascua.AddDays(-48));
             this.Days = Days.ToArray();
             Count = this.Days.Length;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using AppEngine.Lib;
 using AppEngine.Web;
@@ -28,6 +29,19 @@ namespace Backend.Tests
             Assert.Equal("admin@x.co", Crypto.Base64Decode("YWRtaW5AeC5jbw=="));
             string cipher = Crypto.qCipherEnc("Admin123!");
             Assert.Equal("Admin123!", Crypto.qCipherDec(cipher));
+            string once = Crypto.SecureEncrypt(secret, "k"), again = Crypto.SecureEncrypt(secret, "k");
+            Assert.NotEqual(once, again);
+            Assert.Equal(secret, Crypto.SecureDecrypt(again, "k"));
+        }
+
+        [Fact]
+        public void DatesHoursAndAddresses()
+        {
+            Assert.True(AppEngine.Date.Holidays.IsHoliday(new DateTime(2024, 2, 12), new CultureInfo("es-EC")));
+            Assert.True(AppEngine.Date.Holidays.IsHoliday(new DateTime(2024, 2, 13), new CultureInfo("es-EC")));
+            Assert.True(AppEngine.Date.Holidays.IsHoliday(new DateTime(2024, 1, 1), new CultureInfo("es")));
+            Assert.Equal("12:30pm", AppEngine.Date.Tools.GetHourFormmatted(750, true));
+            Assert.Equal("URB los Alamos", Text.FixHomeAddress("Urbanización Los Álamos"));
         }
 
         [Fact]

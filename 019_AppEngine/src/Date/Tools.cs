@@ -88,10 +88,11 @@ namespace AppEngine.Date
 				if (hour < 1)
 					hour = 12;
 
-				if (hour > 12)
+				if (hour >= 12)
 				{
 					sufix = "pm";
-					hour -= 12;
+					if (hour > 12)
+						hour -= 12;
 				}
 
 				result = hour.ToString("00") + ":" + minute.ToString("00") + sufix;

@@ -247,12 +247,17 @@ namespace AppEngine.Lib
 
             byte[] encryptedBytes;
             byte[] DataArray = UTF8Encoding.UTF8.GetBytes(data);
-            byte[] Salt = { 1, 2, 3, 4, 5, 6, 7, 8 };
+            byte[] Salt = new byte[8];
+
+            using (var rng = RandomNumberGenerator.Create())
+                rng.GetBytes(Salt);
 
             byte[] passwordBytes = GetSecureKey(secret_key);
 
             using (MemoryStream memory_stream = new MemoryStream())
             {
+                memory_stream.Write(Salt, 0, Salt.Length);
+
                 using (RijndaelManaged crypto_key = new RijndaelManaged())
                 {
                     crypto_key.KeySize = 256;
@@ -292,7 +297,7 @@ namespace AppEngine.Lib
             byte[] DataArray = Convert.FromBase64String(data);
             byte[] decryptedBytes;
             byte[] passwordBytes = GetSecureKey(secret_key);
-            byte[] Salt = { 1, 2, 3, 4, 5, 6, 7, 8 };
+            byte[] Salt = DataArray.Take(8).ToArray();
 
             using (MemoryStream memory_stream = new MemoryStream())
             {
@@ -311,7 +316,7 @@ namespace AppEngine.Lib
 
                     using (var stream = new CryptoStream(memory_stream, crypto_key.CreateDecryptor(), CryptoStreamMode.Write))
                     {
-                        stream.Write(DataArray, 0, DataArray.Length);
+                        stream.Write(DataArray, Salt.Length, DataArray.Length - Salt.Length);
                         stream.Close();
                     }
 

@@ -160,8 +160,8 @@ namespace AppEngine.Lib
         public static string RemoveTildes(this string expression)
         {
             // FormD splits accented letters into a base letter followed by a combining mark. The
-            // marks are kept, so "á" becomes "a" plus U+0301, not a bare "a".
-            return expression.Normalize(System.Text.NormalizationForm.FormD);
+            // marks are then dropped, so "á" becomes a bare "a".
+            return new string(expression.Normalize(System.Text.NormalizationForm.FormD).Where(c => CharUnicodeInfo.GetUnicodeCategory(c) != UnicodeCategory.NonSpacingMark).ToArray());
         }
 
         /// <summary>

@@ -211,7 +211,10 @@ namespace AppEngine.Settings
 		{
 			var config = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("~");
 
-			config.AppSettings.Settings[name].Value = value;
+			if (config.AppSettings.Settings[name] == null)
+				config.AppSettings.Settings.Add(name, value);
+			else
+				config.AppSettings.Settings[name].Value = value;
 
 			config.Save();
 	}
@@ -223,7 +226,10 @@ namespace AppEngine.Settings
 		{
 			var config = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None);
 
-			config.AppSettings.Settings[name].Value = value;
+			if (config.AppSettings.Settings[name] == null)
+				config.AppSettings.Settings.Add(name, value);
+			else
+				config.AppSettings.Settings[name].Value = value;
 
 			config.Save();
 		}
