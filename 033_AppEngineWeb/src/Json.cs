@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using System.Web;
 
@@ -210,14 +211,14 @@ namespace AppEngine.Web
             return this;
         }
         /// <summary>
-        /// Array items are written without escaping, unlike Add(string, string).
+        /// Array items are escaped as in Add(string, string).
         /// </summary>
         public json Add(string Name, string[] array)
         {
             if (array.Length == 0)
                 keyvalue_pair.Add(Name, "[]");
             else
-                keyvalue_pair.Add(Name, "[\"" + String.Join("\",\"", array) + "\"]");
+                keyvalue_pair.Add(Name, "[\"" + String.Join("\",\"", array.Select(v => v == null ? null : v.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace('\n', ' ').Replace('\r', ' '))) + "\"]");
             return this;
         }
         public json Add(string Name, json[] array)

@@ -80,16 +80,16 @@ namespace AppEngine.Web
 
         public static string ClearParam(HttpRequest Request, string name)
         {
-            // A plain text replace, so a name that appears inside another parameter or inside a
-            // value is also removed.
-            return Request.RawUrl.Replace(name + "&", String.Empty).Replace("?" + name, String.Empty);
+            // Only a whole flag, between "?" or "&" and "&" or the end, is removed.
+            string flag = System.Text.RegularExpressions.Regex.Escape(name);
+            return System.Text.RegularExpressions.Regex.Replace(Request.RawUrl, "(?<=[?&])" + flag + "&|[?&]" + flag + "$", String.Empty);
         }
 
         public static string ClearNameValue(HttpRequest Request, string name)
         {
-            // The name is used as a regex pattern without escaping. When the pair is the last one,
-            // its leading "&" or "?" is left in place.
-            var regex = new System.Text.RegularExpressions.Regex(name + "=\\w*($|&)");
+            // Only the whole name, after "?" or "&", matches, with any value up to the next "&".
+            // When the pair is the last one, its leading "&" or "?" is left in place.
+            var regex = new System.Text.RegularExpressions.Regex("(?<=[?&])" + System.Text.RegularExpressions.Regex.Escape(name) + "=[^&]*($|&)");
             return regex.Replace(Request.RawUrl, String.Empty);
         }
     }

@@ -4,17 +4,19 @@ using System.Text;
 namespace AppEngine.Web
 {
     /// <summary>
-    /// Builds JavaScript call strings. All calls share one static buffer and flag, so these methods
-    /// must not run at the same time on more than one thread.
+    /// Builds JavaScript call strings. Each thread has its own buffer and flag, so these methods
+    /// may run at the same time on several threads.
     /// </summary>
     public class jscript
     {
-        private static StringBuilder code = new StringBuilder();
-        private static bool hasStrings = false;
+        [ThreadStatic]
+        private static StringBuilder code;
+        [ThreadStatic]
+        private static bool hasStrings;
 
         public static string getFunctionCall(string functionName, params object[] arguments)
         {
-            code.Clear();
+            code = new StringBuilder();
             fillFunctionCall(functionName, arguments);
             return code.ToString();
         }
@@ -24,7 +26,7 @@ namespace AppEngine.Web
         /// </summary>
         public static string getOnClickCall(string functionName, params object[] arguments)
         {
-            code.Clear();
+            code = new StringBuilder();
             fillFunctionCall(functionName, arguments);
             char q = (hasStrings) ? '\"' : '\'';
             return " onclick=" + q + code + q;
@@ -38,12 +40,17 @@ namespace AppEngine.Web
             {
                 object arg = arguments[i];
                 if (i > 0) code.Append(",");
-                // A null argument throws at GetType; an empty string writes nothing, so it leaves
-                // an empty slot, as in f(1,,2).
+                // A null argument throws at GetType; an empty string is written as '', as in
+                // f(1,'',2).
                 if (arg.GetType() == typeof(string))
                 {
                     string value = (string)arg;
-                    if (value == null || value.Length == 0) continue;
+                    if (value == null || value.Length == 0)
+                    {
+                        code.Append("''");
+                        hasStrings = true;
+                        continue;
+                    }
                     // A leading "~" means the value is written as a raw expression without quotes;
                     // for example "~x" gives f(x).
                     if (value[0] == '~')
@@ -52,7 +59,7 @@ namespace AppEngine.Web
                     }
                     else
                     {
-                        code.AppendFormat("'{0}'", value);
+                        code.AppendFormat("'{0}'", value.Replace("\\", "\\\\").Replace("'", "\\'"));
                         hasStrings = true;
                     }
                 }

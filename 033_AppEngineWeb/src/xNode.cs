@@ -19,13 +19,13 @@ namespace AppEngine.Web
             InitNode();
         }
         /// <summary>
-        /// Skips the XML declaration so the wrapper points at the root element; a document with no
-        /// nodes throws.
+        /// Skips the XML declaration and any comment, processing instruction or DOCTYPE before the
+        /// root element, so the wrapper points at it; a document with no root gives an empty xNode.
         /// </summary>
         public xNode(XmlDocument xmldoc)
         {
             XmlNode n = xmldoc.FirstChild;
-            if (n.NodeType == XmlNodeType.XmlDeclaration) n = n.NextSibling;
+            while (n != null && n.NodeType != XmlNodeType.Element) n = n.NextSibling;
             xml = n;
             InitNode();
         }
@@ -36,7 +36,7 @@ namespace AppEngine.Web
             doc.XmlResolver = null;
             doc.LoadXml(xml_text);
             XmlNode n = doc.FirstChild;
-            if (n.NodeType == XmlNodeType.XmlDeclaration) n = n.NextSibling;
+            while (n != null && n.NodeType != XmlNodeType.Element) n = n.NextSibling;
             xml = n;
             InitNode();
         }

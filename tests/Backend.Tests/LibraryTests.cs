@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Web;
 using AppEngine.Lib;
 using AppEngine.Web;
 using AppEngine.Web.HTML;
@@ -42,6 +43,17 @@ namespace Backend.Tests
             Assert.True(AppEngine.Date.Holidays.IsHoliday(new DateTime(2024, 1, 1), new CultureInfo("es")));
             Assert.Equal("12:30pm", AppEngine.Date.Tools.GetHourFormmatted(750, true));
             Assert.Equal("URB los Alamos", Text.FixHomeAddress("Urbanización Los Álamos"));
+        }
+
+        [Fact]
+        public void WebHelpersQuoteAndCutExactly()
+        {
+            Assert.Contains("\"2024/03/05 14:07:09\"", Render.div().Data("d", new DateTime(2024, 3, 5, 14, 7, 9)).ToString());
+            Assert.Equal("{ \"l\":[\"a\\\"b\",\"c\\\\\"]}", new json(false).Add("l", new[] { "a\"b", "c\\" }).ToString());
+            Assert.Equal("f('it\\'s','',1);", jscript.getFunctionCall("f", "it's", "", 1));
+            Assert.Equal("x", new xNode("<!-- c --><a><b>x</b></a>").Child("b").InnerText);
+            Assert.Equal("/p.aspx?x=enclose&y=1", URLParams.ClearParam(new HttpRequest("p.aspx", "http://h/p.aspx", "close&x=enclose&y=1"), "close"));
+            Assert.Equal("/p.aspx?myid=5", URLParams.ClearNameValue(new HttpRequest("p.aspx", "http://h/p.aspx", "id=a-b&myid=5"), "id"));
         }
 
         [Fact]

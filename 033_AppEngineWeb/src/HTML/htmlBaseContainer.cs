@@ -130,7 +130,7 @@ namespace AppEngine.Web.HTML
         /// <summary>
         /// Add a data attribute to the tag
         /// </summary>
-        public htmlBaseContainer Data(string name, DateTime value) => Data(name, value.ToString("yyyy/MM/dd HH:mm"));
+        public htmlBaseContainer Data(string name, DateTime value) => Data(name, value.ToString("yyyy/MM/dd HH:mm:ss"));
 
 
 

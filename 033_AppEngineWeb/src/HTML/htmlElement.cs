@@ -166,7 +166,7 @@ namespace AppEngine.Web.HTML
         /// <summary>
         /// Add a data attribute to the tag
         /// </summary>
-        public htmlElement Data(string name, DateTime value) => Data(name, value.ToString("yyyy/MM/dd HH:mm"));
+        public htmlElement Data(string name, DateTime value) => Data(name, value.ToString("yyyy/MM/dd HH:mm:ss"));
 
 
 
