@@ -1,6 +1,8 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Threading;
 using System.Web;
 using AppEngine.Lib;
 using AppEngine.Web;
@@ -54,6 +56,29 @@ namespace Backend.Tests
             Assert.Equal("x", new xNode("<!-- c --><a><b>x</b></a>").Child("b").InnerText);
             Assert.Equal("/p.aspx?x=enclose&y=1", URLParams.ClearParam(new HttpRequest("p.aspx", "http://h/p.aspx", "close&x=enclose&y=1"), "close"));
             Assert.Equal("/p.aspx?myid=5", URLParams.ClearNameValue(new HttpRequest("p.aspx", "http://h/p.aspx", "id=a-b&myid=5"), "id"));
+        }
+
+        class Cached { }
+
+        [Fact]
+        public void SharedStateHoldsUnderThreads()
+        {
+            int made = 0, wrong = 0;
+            CacheManager.RegisterType(typeof(Cached), id => { Interlocked.Increment(ref made); Thread.Sleep(100); return new Cached(); });
+            var threads = Enumerable.Range(0, 4).Select(t => new Thread(() =>
+            {
+                try
+                {
+                    CacheManager.Get<Cached>(1);
+                    for (int i = 0; i < 5000; i++)
+                        if (jscript.getFunctionCall("f", t, i) != "f(" + t + "," + i + ");") Interlocked.Increment(ref wrong);
+                }
+                catch { Interlocked.Increment(ref wrong); }
+            })).ToList();
+            threads.ForEach(t => t.Start());
+            threads.ForEach(t => t.Join());
+            Assert.Equal(1, made);
+            Assert.Equal(0, wrong);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using AppEngine.Settings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -64,6 +65,7 @@ namespace AppEngine.Lib
                 run = false;
             }
 
+            [MethodImpl(MethodImplOptions.Synchronized)]
             public T Get(int id)
             {
                 T obj;
@@ -106,12 +108,14 @@ namespace AppEngine.Lib
                 return obj;
             }
 
+            [MethodImpl(MethodImplOptions.Synchronized)]
             public void Add(T value, int id)
             {
                 dictionary[id] = value;
                 last_use[id] = DateTime.UtcNow;               
             }
 
+            [MethodImpl(MethodImplOptions.Synchronized)]
             public void Clear(int id)
             {
                 if (dictionary.ContainsKey(id))
@@ -128,6 +132,7 @@ namespace AppEngine.Lib
                 }
             }
 
+            [MethodImpl(MethodImplOptions.Synchronized)]
             private void Internal_Clear(int id)
             {
                 if (dictionary.ContainsKey(id))
@@ -142,6 +147,7 @@ namespace AppEngine.Lib
                 create_instance = instancer;
             }
 
+            [MethodImpl(MethodImplOptions.Synchronized)]
             public void ClearAll()
             {
                 if (is_debug)
@@ -170,9 +176,10 @@ namespace AppEngine.Lib
                     List<int> to_remove = new List<int>();
 
                     to_remove.Clear();
-                    foreach (int id in last_use.Keys)
-                        if (last_use[id] < now)
-                            to_remove.Add(id);
+                    lock (this)
+                        foreach (int id in last_use.Keys)
+                            if (last_use[id] < now)
+                                to_remove.Add(id);
 
                     if (to_remove.Count > 0)
                     {
@@ -246,8 +253,9 @@ namespace AppEngine.Lib
         {
             int hash_code = typeof(T).GetHashCode();
 
-            if (!cache_list.ContainsKey(hash_code))
-                CreateCache<T>(hash_code);
+            lock (instancer_list)
+                if (!cache_list.ContainsKey(hash_code))
+                    CreateCache<T>(hash_code);
 
             return ((Cache<T>)cache_list[hash_code]).Get(ID);
         }
@@ -256,8 +264,9 @@ namespace AppEngine.Lib
         {
             int hash_code = typeof(T).GetHashCode();
 
-            if (!cache_list.ContainsKey(hash_code))
-                CreateCache<T>(hash_code);
+            lock (instancer_list)
+                if (!cache_list.ContainsKey(hash_code))
+                    CreateCache<T>(hash_code);
 
             ((Cache<T>)cache_list[hash_code]).Add(value_object, id);            
         }
