@@ -54,8 +54,18 @@ namespace Backend.Tests
             Assert.Equal("{ \"l\":[\"a\\\"b\",\"c\\\\\"]}", new json(false).Add("l", new[] { "a\"b", "c\\" }).ToString());
             Assert.Equal("f('it\\'s','',1);", jscript.getFunctionCall("f", "it's", "", 1));
             Assert.Equal("x", new xNode("<!-- c --><a><b>x</b></a>").Child("b").InnerText);
-            Assert.Equal("/p.aspx?x=enclose&y=1", URLParams.ClearParam(new HttpRequest("p.aspx", "http://h/p.aspx", "close&x=enclose&y=1"), "close"));
-            Assert.Equal("/p.aspx?myid=5", URLParams.ClearNameValue(new HttpRequest("p.aspx", "http://h/p.aspx", "id=a-b&myid=5"), "id"));
+            // An HttpRequest starts Mono's web configuration, which hides the test's connection string: in a domain of its own.
+            AppDomain domain = AppDomain.CreateDomain("url", null, AppDomain.CurrentDomain.SetupInformation);
+            domain.DoCallBack(CutUrls);
+            Assert.Equal("/p.aspx?x=enclose&y=1", domain.GetData("param"));
+            Assert.Equal("/p.aspx?myid=5", domain.GetData("pair"));
+            AppDomain.Unload(domain);
+        }
+
+        static void CutUrls()
+        {
+            AppDomain.CurrentDomain.SetData("param", URLParams.ClearParam(new HttpRequest("p.aspx", "http://h/p.aspx", "close&x=enclose&y=1"), "close"));
+            AppDomain.CurrentDomain.SetData("pair", URLParams.ClearNameValue(new HttpRequest("p.aspx", "http://h/p.aspx", "id=a-b&myid=5"), "id"));
         }
 
         class Cached { }
