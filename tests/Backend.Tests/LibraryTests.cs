@@ -1,5 +1,9 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Web;
 using AppEngine.Lib;
 using AppEngine.Web;
 using AppEngine.Web.HTML;
@@ -28,6 +32,63 @@ namespace Backend.Tests
             Assert.Equal("admin@x.co", Crypto.Base64Decode("YWRtaW5AeC5jbw=="));
             string cipher = Crypto.qCipherEnc("Admin123!");
             Assert.Equal("Admin123!", Crypto.qCipherDec(cipher));
+            string once = Crypto.SecureEncrypt(secret, "k"), again = Crypto.SecureEncrypt(secret, "k");
+            Assert.NotEqual(once, again);
+            Assert.Equal(secret, Crypto.SecureDecrypt(again, "k"));
+        }
+
+        [Fact]
+        public void DatesHoursAndAddresses()
+        {
+            Assert.True(AppEngine.Date.Holidays.IsHoliday(new DateTime(2024, 2, 12), new CultureInfo("es-EC")));
+            Assert.True(AppEngine.Date.Holidays.IsHoliday(new DateTime(2024, 2, 13), new CultureInfo("es-EC")));
+            Assert.True(AppEngine.Date.Holidays.IsHoliday(new DateTime(2024, 1, 1), new CultureInfo("es")));
+            Assert.Equal("12:30pm", AppEngine.Date.Tools.GetHourFormmatted(750, true));
+            Assert.Equal("URB los Alamos", Text.FixHomeAddress("Urbanización Los Álamos"));
+        }
+
+        [Fact]
+        public void WebHelpersQuoteAndCutExactly()
+        {
+            Assert.Contains("\"2024/03/05 14:07:09\"", Render.div().Data("d", new DateTime(2024, 3, 5, 14, 7, 9)).ToString());
+            Assert.Equal("{ \"l\":[\"a\\\"b\",\"c\\\\\"]}", new json(false).Add("l", new[] { "a\"b", "c\\" }).ToString());
+            Assert.Equal("f('it\\'s','',1);", jscript.getFunctionCall("f", "it's", "", 1));
+            Assert.Equal("x", new xNode("<!-- c --><a><b>x</b></a>").Child("b").InnerText);
+            // An HttpRequest starts Mono's web configuration, which hides the test's connection string: in a domain of its own.
+            AppDomain domain = AppDomain.CreateDomain("url", null, AppDomain.CurrentDomain.SetupInformation);
+            domain.DoCallBack(CutUrls);
+            Assert.Equal("/p.aspx?x=enclose&y=1", domain.GetData("param"));
+            Assert.Equal("/p.aspx?myid=5", domain.GetData("pair"));
+            AppDomain.Unload(domain);
+        }
+
+        static void CutUrls()
+        {
+            AppDomain.CurrentDomain.SetData("param", URLParams.ClearParam(new HttpRequest("p.aspx", "http://h/p.aspx", "close&x=enclose&y=1"), "close"));
+            AppDomain.CurrentDomain.SetData("pair", URLParams.ClearNameValue(new HttpRequest("p.aspx", "http://h/p.aspx", "id=a-b&myid=5"), "id"));
+        }
+
+        class Cached { }
+
+        [Fact]
+        public void SharedStateHoldsUnderThreads()
+        {
+            int made = 0, wrong = 0;
+            CacheManager.RegisterType(typeof(Cached), id => { Interlocked.Increment(ref made); Thread.Sleep(100); return new Cached(); });
+            var threads = Enumerable.Range(0, 4).Select(t => new Thread(() =>
+            {
+                try
+                {
+                    CacheManager.Get<Cached>(1);
+                    for (int i = 0; i < 5000; i++)
+                        if (jscript.getFunctionCall("f", t, i) != "f(" + t + "," + i + ");") Interlocked.Increment(ref wrong);
+                }
+                catch { Interlocked.Increment(ref wrong); }
+            })).ToList();
+            threads.ForEach(t => t.Start());
+            threads.ForEach(t => t.Join());
+            Assert.Equal(1, made);
+            Assert.Equal(0, wrong);
         }
 
         [Fact]
