@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System;
 using System.Linq;
+using System.Globalization;
 
 namespace AppEngine.Data.SqlQueryBuilder
 {
@@ -43,12 +44,12 @@ namespace AppEngine.Data.SqlQueryBuilder
 
         public T AND(string field, double value)
         {
-            return AND_OR(false, field, "=", value.ToString());
+            return AND_OR(false, field, "=", value.ToString(CultureInfo.InvariantCulture));
         }
 
         public T AND(string field, float value)
         {
-            return AND_OR(false, field, "=", value.ToString());
+            return AND_OR(false, field, "=", value.ToString(CultureInfo.InvariantCulture));
         }
 
         public T AND(string field, bool value)
@@ -85,12 +86,12 @@ namespace AppEngine.Data.SqlQueryBuilder
 
         public T AND(string field, string @operator, double value)
         {
-            return AND_OR(false, field, @operator, value.ToString());
+            return AND_OR(false, field, @operator, value.ToString(CultureInfo.InvariantCulture));
         }
 
         public T AND(string field, string @operator, float value)
         {
-            return AND_OR(false, field, @operator, value.ToString());
+            return AND_OR(false, field, @operator, value.ToString(CultureInfo.InvariantCulture));
         }
 
         public T AND(string field, string @operator, bool value)
@@ -174,12 +175,12 @@ namespace AppEngine.Data.SqlQueryBuilder
 
         public T AND_Between(string field, double value1, double value2)
         {
-            return AND_OR_BETWEEN(false, field, value1.ToString(), value2.ToString());
+            return AND_OR_BETWEEN(false, field, value1.ToString(CultureInfo.InvariantCulture), value2.ToString(CultureInfo.InvariantCulture));
         }
 
         public T AND_Between(string field, float value1, float value2)
         {
-            return AND_OR_BETWEEN(false, field, value1.ToString(), value2.ToString());
+            return AND_OR_BETWEEN(false, field, value1.ToString(CultureInfo.InvariantCulture), value2.ToString(CultureInfo.InvariantCulture));
         }
 
         public T AND_Between(string field, DateTime value1, DateTime value2)
@@ -211,12 +212,12 @@ namespace AppEngine.Data.SqlQueryBuilder
 
         public T OR(string field, double value)
         {
-            return AND_OR(true, field, "=", value.ToString());
+            return AND_OR(true, field, "=", value.ToString(CultureInfo.InvariantCulture));
         }
 
         public T OR(string field, float value)
         {
-            return AND_OR(true, field, "=", value.ToString());
+            return AND_OR(true, field, "=", value.ToString(CultureInfo.InvariantCulture));
         }
 
         public T OR(string field, bool value)
@@ -253,12 +254,12 @@ namespace AppEngine.Data.SqlQueryBuilder
 
         public T OR(string field, string @operator, double value)
         {
-            return AND_OR(true, field, @operator, value.ToString());
+            return AND_OR(true, field, @operator, value.ToString(CultureInfo.InvariantCulture));
         }
 
         public T OR(string field, string @operator, float value)
         {
-            return AND_OR(true, field, @operator, value.ToString());
+            return AND_OR(true, field, @operator, value.ToString(CultureInfo.InvariantCulture));
         }
 
         public T OR(string field, string @operator, bool value)
@@ -342,12 +343,12 @@ namespace AppEngine.Data.SqlQueryBuilder
 
         public T OR_Between(string field, double value1, double value2)
         {
-            return AND_OR_BETWEEN(true, field, value1.ToString(), value2.ToString());
+            return AND_OR_BETWEEN(true, field, value1.ToString(CultureInfo.InvariantCulture), value2.ToString(CultureInfo.InvariantCulture));
         }
 
         public T OR_Between(string field, float value1, float value2)
         {
-            return AND_OR_BETWEEN(true, field, value1.ToString(), value2.ToString());
+            return AND_OR_BETWEEN(true, field, value1.ToString(CultureInfo.InvariantCulture), value2.ToString(CultureInfo.InvariantCulture));
         }
 
         public T OR_Between(string field, DateTime value1, DateTime value2)

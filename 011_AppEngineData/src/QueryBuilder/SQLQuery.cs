@@ -153,14 +153,14 @@ namespace AppEngine.Data.SqlQueryBuilder
                 STR.Append(" ").Append(select_list[0]);
             else
             {
-                // A leading TOP item is kept on its own line without a comma. That branch needs at
-                // least 3 items; with exactly 2 it throws ArgumentOutOfRangeException.
+                // A leading TOP item is kept on its own line without a comma; with exactly 2 items
+                // the one column follows it and no comma is written.
                 if(select_list[0].ToUpper().StartsWith("TOP"))
                     STR.Append("\n[#]\t  ")
                         .Append(select_list[0])
                       .Append("\n[#]\t  ")
                         .Append(select_list[1])
-                      .Append("\n[#]\t, ")
+                      .Append(select_list.Length > 2 ? "\n[#]\t, " : "")
                         .Append(string.Join("\n\t, ", select_list, 2, select_list.Length - 2));
                 else
                     STR.Append("\n[#]\t  ")

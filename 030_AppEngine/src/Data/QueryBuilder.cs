@@ -173,9 +173,9 @@ namespace AppEngine.Data
     public QueryBuilder OR (Enum field1, Operators Operator, Enum field2)
     {
       return this.OR (q.Clear ()
-                       .Append (field1)
+                       .Append (table._FieldNames[field1.GetHashCode ()])
                        .Append (_operators[(int)Operator])
-                       .Append (field2)
+                       .Append (table._FieldNames[field2.GetHashCode ()])
                        );
     }
 
@@ -204,7 +204,7 @@ namespace AppEngine.Data
       return this.OR (q.Clear ()
                        .Append (table._FieldNames[field.GetHashCode ()])
                        .Append (_operators[(int)Operator])
-                       .Append (value)
+                       .Append (value.ToString (CultureInfo.InvariantCulture))
                        );
     }
 
@@ -213,7 +213,7 @@ namespace AppEngine.Data
       return this.OR (q.Clear ()
                        .Append (table._FieldNames[field.GetHashCode ()])
                        .Append (_operators[(int)Operator])
-                       .Append (value)
+                       .Append (value.ToString (CultureInfo.InvariantCulture))
                        );
     }
 
@@ -420,9 +420,9 @@ namespace AppEngine.Data
     public QueryBuilder AND (Enum field1, Operators Operator, Enum field2)
     {
       return this.AND (q.Clear ()
-                        .Append (field1)
+                        .Append (table._FieldNames[field1.GetHashCode ()])
                         .Append (_operators[(int)Operator])
-                        .Append (field2)
+                        .Append (table._FieldNames[field2.GetHashCode ()])
                         );
     }
 
@@ -462,7 +462,7 @@ namespace AppEngine.Data
       return this.AND (q.Clear ()
                         .Append (table._FieldNames[field.GetHashCode ()])
                         .Append (_operators[(int)Operator])
-                        .Append (value)
+                        .Append (value.ToString (CultureInfo.InvariantCulture))
                         );
     }
 
@@ -471,7 +471,7 @@ namespace AppEngine.Data
       return this.AND (q.Clear ()
                         .Append (table._FieldNames[field.GetHashCode ()])
                         .Append (_operators[(int)Operator])
-                        .Append (value)
+                        .Append (value.ToString (CultureInfo.InvariantCulture))
                         );
     }
 
@@ -595,9 +595,9 @@ namespace AppEngine.Data
       return this.AND (q.Clear ()
                         .Append (table._FieldNames[field.GetHashCode ()])
                         .Append (" BETWEEN ")
-                        .Append (startValue)
+                        .Append (startValue.ToString (CultureInfo.InvariantCulture))
                         .Append (" AND ")
-                        .Append (endValue)
+                        .Append (endValue.ToString (CultureInfo.InvariantCulture))
                         );
     }
     public QueryBuilder BETWEEN (Enum field, DateTime startValue, DateTime endValue)
@@ -904,11 +904,11 @@ namespace AppEngine.Data
     {
       if (fields == null) {
         fields = new StringBuilder ();
-        fields.Append (constant_value);
+        fields.Append (constant_value.ToString (CultureInfo.InvariantCulture));
         return this;
       }
 
-      fields.Append (", ").Append (constant_value);
+      fields.Append (", ").Append (constant_value.ToString (CultureInfo.InvariantCulture));
       return this;
     }
 
@@ -916,11 +916,11 @@ namespace AppEngine.Data
     {
       if (fields == null) {
         fields = new StringBuilder ();
-        fields.Append (constant_value);
+        fields.Append (constant_value.ToString (CultureInfo.InvariantCulture));
         return this;
       }
 
-      fields.Append (", ").Append (constant_value);
+      fields.Append (", ").Append (constant_value.ToString (CultureInfo.InvariantCulture));
       return this;
     }
 
@@ -1167,16 +1167,16 @@ namespace AppEngine.Data
         q.Append (" GROUP BY ").Append (groupby);
       }
 
+      if (having != null) {
+        q.Append (having);
+      }
+
       if (union != null) {
         q.Append (union);
       }
 
       if (orderby != null) {
         q.Append (" ORDER BY ").Append (orderby);
-      }
-
-      if (having != null) {
-        q.Append (having);
       }
 
       if (!string.IsNullOrEmpty (offset)) {
@@ -1201,16 +1201,16 @@ namespace AppEngine.Data
         q.Append (conditions);
       }
 
-      if (orderby != null) {
-        q.Append (" ORDER BY ").Append (orderby);
-      }
-
       if (IncludeGroupBy && groupby != null) {
         q.Append (" GROUP BY ").Append(groupby);
       }
 
       if (IncludeGroupBy && having != null) {
         q.Append (having);
+      }
+
+      if (orderby != null) {
+        q.Append (" ORDER BY ").Append (orderby);
       }
 
       return q.ToString ();
@@ -1324,15 +1324,17 @@ namespace AppEngine.Data
 
     private string getFormmatedData (object value)
     {
-      Type tItem = value.GetType ();
-      if (tItem == typeof (string)) {
+      Type tItem = value?.GetType ();
+      if (tItem == null) {
+        return "NULL";
+      } else if (tItem == typeof (string)) {
         return "'" + ((string)value).Replace ("'", "''") + "'";
       } else if (tItem == typeof (DateTime)) {
         return "'" + ((DateTime)value).ToString (TableBase.setDateTimeFormat) + "'";
       } else if (tItem == typeof (bool)) {
         return (((bool)value) ? "1" : "0");
       } else {
-        return value.ToString ();
+        return Convert.ToString (value, CultureInfo.InvariantCulture);
       }
     }
 

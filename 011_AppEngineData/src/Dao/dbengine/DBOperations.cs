@@ -2,6 +2,7 @@ using AppEngine.Data.SqlQueryBuilder;
 using System;
 using System.Data;
 using System.Data.Common;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -204,12 +205,12 @@ namespace AppEngine.Data.Dao.dbengine
 
         public string LiteralString(float value)
         {
-            return LiteralString(value.ToString());
+            return LiteralString(value.ToString(CultureInfo.InvariantCulture));
         }
 
         public string LiteralString(double value)
         {
-            return LiteralString(value.ToString());
+            return LiteralString(value.ToString(CultureInfo.InvariantCulture));
         }
 
         public string LiteralString(bool value)
