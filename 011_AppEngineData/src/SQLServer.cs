@@ -415,6 +415,9 @@ namespace AppEngine.Data
                 case TypeCode.Double:
                     return SqlDbType.Float;
 
+                case TypeCode.String:
+                    return SqlDbType.NVarChar;
+
                 default:
                     return SqlDbType.VarChar;
             }
@@ -434,7 +437,7 @@ namespace AppEngine.Data
             {
                 SP_PARAM = new SqlParameter(param.Name, GetDBType(param.Type));
                 SP_PARAM.Direction = ParameterDirection.Input;
-                SP_PARAM.Value = param.Value;
+                SP_PARAM.Value = param.Value ?? DBNull.Value;
 
                 COMMAND.Parameters.Add(SP_PARAM);
             }

@@ -229,7 +229,7 @@ sealed class Exec
     {
         this.c = c; this.session = session; this.outs = outs;
         void G(string n, object v, string t) => vars["__" + n] = new Var { Value = v, Type = t };
-        G("SPID", (long)(session?.Spid ?? 0), "int"); // smallint in SQL Server; the code reads it as int
+        G("SPID", (long)(session?.Spid ?? 0), "smallint"); // as in SQL Server
         G("VERSION", "Microsoft SQL Server 2014 - 12.0.4100.1 (X64) (SQL Server stand-in over SQLite)", "nvarchar");
         G("SERVERNAME", "SQLSTUB", "nvarchar");
         G("SERVICENAME", "MSSQLSERVER", "nvarchar");

@@ -360,9 +360,9 @@ sealed class TdsSession
             {
                 int n = m[p++];
                 string name = Encoding.Unicode.GetString(m, p, n * 2); p += n * 2;
-                p++; // status flags (output parameters are not returned)
+                int status = m[p++]; // status flags (output parameters are not returned)
                 var (value, typeName) = ReadValue(m, ref p);
-                args.Add(new Arg(name, value, typeName));
+                if ((status & 0x02) == 0) args.Add(new Arg(name, value, typeName)); // 0x02: the default value, as not supplied
             }
             if (Server.Trace)
                 Console.Error.WriteLine($"[{Spid} {catalog?.Name}] rpc {proc}: " +

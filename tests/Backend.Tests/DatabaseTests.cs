@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using AppEngine.AppException;
+using AppEngine.Data;
 using AppEngine.Data.Dao.dbengine;
 using Galterex.Process.Data;
 using Xunit;
@@ -28,6 +33,7 @@ namespace Backend.Tests
             TAppLog loaded = new TAppLog(log._ID);
             Assert.Equal(new DateTime(2026, 3, 4, 5, 6, 7), loaded._DCreated);
             Assert.Equal("d'escripción", loaded._Description);
+            Assert.Single(new HashSet<TAppLog> { loaded, new TAppLog(log._ID) });
 
             loaded._ActionName = "updated";
             loaded.Save();
@@ -93,6 +99,47 @@ namespace Backend.Tests
             var list = TFasecoldaSchedule.GetList();
             Assert.True(list.Single(s => s._ID == kept._ID)._ClearData);
             Assert.DoesNotContain(list, s => s._ID == deleted._ID);
+        }
+
+        [Fact]
+        public void AnOpenReaderKeepsItsConnectionAndTheSessionIdIsRead()
+        {
+            Assert.True(EngineInfo.SPID() > 0);
+            NewLog("reader").Save();
+            using (var reader = SQLOperations.GetReader("SELECT ID FROM AppLog"))
+            {
+                Assert.NotNull(SQLOperations.GetUniqueValue("SELECT COUNT(0) FROM AppLog"));
+                Assert.True(reader.Read());
+            }
+        }
+
+        [Fact]
+        public void ProceduresTakeNullParametersAndReturnABigintAsInt()
+        {
+            SQLOperations.ExeCommand("CREATE PROCEDURE DatabaseTestsLast @texto varchar(20) AS SELECT CAST(MAX(ID) AS bigint) FROM AppLog WHERE @texto IS NULL");
+            NewLog("procedure").Save();
+            int last = (int)SQLOperations.GetUniqueValue("SELECT MAX(ID) FROM AppLog");
+            Assert.Equal(last, new StoreProcedureCall("DatabaseTestsLast").AddParam("texto", null).GetUniqueInt());
+            var db = new SQLServer(System.Configuration.ConfigurationManager.ConnectionStrings[0].ConnectionString);
+            Assert.Equal((long)last, db.UniqueValue(new SPCall("DatabaseTestsLast").AddParam("texto", null)));
+        }
+
+        [Fact]
+        public void AnUnreachableServerFailsTheQueryInsteadOfHanging()
+        {
+            string config = Path.Combine(Path.GetTempPath(), "unreachable" + Guid.NewGuid().ToString("N") + ".config");
+            File.WriteAllText(config, Regex.Replace(File.ReadAllText(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile).Replace("127.0.0.1," + Stack.SqlPort, "127.0.0.1,1"), @"Connect Timeout=\d+", "Connect Timeout=1"));
+            var domain = AppDomain.CreateDomain("unreachable", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+            Assert.True(Task.Run(() => domain.DoCallBack(QueryUnreachable)).Wait(TimeSpan.FromSeconds(60)), "the query hangs");
+            Assert.Equal(nameof(DBConnectionException), domain.GetData("error"));
+            AppDomain.Unload(domain);
+            File.Delete(config);
+        }
+
+        private static void QueryUnreachable()
+        {
+            try { SQLOperations.GetUniqueValue("SELECT 1"); }
+            catch (Exception e) { AppDomain.CurrentDomain.SetData("error", e.GetType().Name); }
         }
     }
 }

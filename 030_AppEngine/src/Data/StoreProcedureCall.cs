@@ -63,13 +63,15 @@ namespace AppEngine.Data
 
 				private SqlDbType GetDBType(Type Type)
 				{
-						// Any type not listed, string included, maps to VarChar.
+						// Any type not listed maps to VarChar; a string maps to NVarChar.
 						if (Type == typeof(int))
 								return SqlDbType.Int;
 						else if (Type == typeof(DateTime))
 								return SqlDbType.DateTime;
 						else if (Type == typeof(decimal))
 								return SqlDbType.Decimal;
+						else if (Type == typeof(string))
+								return SqlDbType.NVarChar;
 						else
 								return SqlDbType.VarChar;
 				}
@@ -142,16 +144,9 @@ namespace AppEngine.Data
 				{
 						int result;
 						object temp = SQLOperations.GetUniqueValueFromProcedure(GetProc());
-						try
-						{
-								// Unboxing needs an exact int, so a bigint, decimal, null or
-								// DBNull result yields -1 rather than an exception.
-								result = (int)temp;
-						}
-						catch
-						{
-								result = -1;
-						}
+						// A null or DBNull result (no value) yields -1; a bigint or decimal result is
+						// converted, and one that is no int (too large, not a number) throws.
+						result = temp == null ? -1 : Convert.ToInt32(temp);
 						return result;
 				}
 				/// <summary>
@@ -164,7 +159,7 @@ namespace AppEngine.Data
 						try
 						{
 								// A non-string result falls through to ToString(); a null result
-								// makes that call throw NullReferenceException.
+								// (no value) passes the cast and is returned as null.
 								return (string)temp;
 						}
 						catch
@@ -230,7 +225,7 @@ namespace AppEngine.Data
 						{
 								param = new SqlParameter(p.Pname, GetDBType(p.PType));
 								param.Direction = ParameterDirection.Input;
-								param.Value = p.PValue;
+								param.Value = p.PValue ?? DBNull.Value;
 								com.Parameters.Add(param);
 						}
 

@@ -33,11 +33,11 @@ namespace AppEngine.Data.Dao.dbengine
 		{
 			cache = null;
 
-			// The interval is in minutes from configuration, default 60 (3,600,000 ms). The timer
-			// is never enabled here, so Elapsed runs only if it is started somewhere else.
+			// The interval is in minutes from configuration, default 60 (3,600,000 ms).
 			Timer aTimer = new Timer(1000 * 60 * ConfigurationManager.GetInt("DatabaseStructureChecks", 60));
 
 			aTimer.Elapsed += Check_tables_Elapsed;
+			aTimer.Start();
 		}
 		public static void ResetState()
 		{

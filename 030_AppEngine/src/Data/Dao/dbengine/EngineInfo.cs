@@ -20,7 +20,7 @@ namespace AppEngine.Data.Dao.dbengine
 				}
 				public static int SPID()
 				{
-						return (int)SQLOperations.GetUniqueValue("SELECT @@SPID;");
+						return (short)SQLOperations.GetUniqueValue("SELECT @@SPID;");
 				}
 				public static string ServiceName()
 				{

@@ -148,6 +148,8 @@ namespace AppEngine.Data.Dao.dbengine
             }
         }
         static List<ConnectionManager> Connections;
+        // Guards Connections and each connection's IsWorking between request threads and the idle check.
+        static readonly object ConnectionsLock = new object();
         static int CurrentCountConnections;
         static int MAX_CONNECTIONS;
         static string StringConnection;
@@ -402,6 +404,7 @@ namespace AppEngine.Data.Dao.dbengine
                                 "");
             }
             
+            lock (ConnectionsLock)
             for (int index = 0; index < CurrentCountConnections;) 
             {
                 var connection = Connections[index];
@@ -444,6 +447,7 @@ namespace AppEngine.Data.Dao.dbengine
 
             if (closedConnections > 0 && CurrentCountConnections > 1)
             {
+                lock (ConnectionsLock)
                 for (int index = 1; index < CurrentCountConnections; index++)
                 {
                     Connections[index].CurrentIndex = index;
@@ -456,6 +460,7 @@ namespace AppEngine.Data.Dao.dbengine
                 {
                     Log.RegisterEvent("CheckConnections. Apagando verificador de conexiones asíncrono", Log.RegisterEventType.INFORMATION);
                 }
+                lock (ConnectionsLock)
                 if (check_connections != null)
                 {
                     check_connections.Stop();
@@ -467,6 +472,7 @@ namespace AppEngine.Data.Dao.dbengine
         private static void add_connection()
         {
             ConnectionManager connection;
+            int tries = 0;
             do
             {
                 AddConnectionRequestCount++;
@@ -481,14 +487,20 @@ namespace AppEngine.Data.Dao.dbengine
                 connection.last_use = DateTime.UtcNow;
                 connection.CurrentIndex = -1;
                 connection.Connect();
-            } while (!connection.IsOpened);      
-                   
-            connection.CurrentIndex = Connections.Count;
-            Connections.Add(connection);
-            CurrentCountConnections = Connections.Count;
-            if (CurrentCountConnections >0)
+            } while (!connection.IsOpened && ++tries < MAX_TRY_EXECUTIONS);      
+            if (!connection.IsOpened)
             {
-                start_check_connections();
+                return;
+            }
+            lock (ConnectionsLock)
+            {
+                connection.CurrentIndex = Connections.Count;
+                Connections.Add(connection);
+                CurrentCountConnections = Connections.Count;
+                if (CurrentCountConnections >0)
+                {
+                    start_check_connections();
+                }
             }
             Log.RegisterEvent("Conexión creada", Log.RegisterEventType.INFORMATION, new string[] { "CurrentIndexConnection: [" + connection.CurrentIndex + "]", "CurrentCountConnections: [" + CurrentCountConnections + "]" }, "");
             TopConnections = TopConnections < CurrentCountConnections ? CurrentCountConnections : TopConnections;
@@ -502,6 +514,7 @@ namespace AppEngine.Data.Dao.dbengine
 
             if ( ! ForceNewConnection)
             {
+                lock (ConnectionsLock)
                 for (int i = 0; i < CurrentCountConnections; i++)
                 {
                     connection = Connections[i];
@@ -531,6 +544,7 @@ namespace AppEngine.Data.Dao.dbengine
                     continue;
                 }
                 bool tiene_algunaAbierta = false;
+                lock (ConnectionsLock)
                 for (int i = 0; i < CurrentCountConnections; i++)
                 {
                     if (Connections[i].IsOpened)
@@ -547,6 +561,7 @@ namespace AppEngine.Data.Dao.dbengine
 
             for (var intentos = 0; intentos < MAX_TRY_EXECUTIONS; intentos++)
             {
+                lock (ConnectionsLock)
                 for (int i = 0; i < CurrentCountConnections; i ++)
                 {                    
                     connection = Connections[i];
@@ -766,7 +781,14 @@ namespace AppEngine.Data.Dao.dbengine
 
                         try
                         {                       
-                            return command.ExecuteReader();
+                            SqlDataReader reader = command.ExecuteReader(CommandBehavior.CloseConnection);
+                            // The reader holds the connection until the caller closes it, so it leaves the pool.
+                            lock (ConnectionsLock)
+                            {
+                                Connections.Remove(connection);
+                                CurrentCountConnections = Connections.Count;
+                            }
+                            return reader;
                         }
                         catch (SqlException e)
                         {

@@ -124,12 +124,12 @@ namespace AppEngine.Data.Dao.dbengine
         }
 
         /// <summary>
-        /// Equality depends on the ID, but this hash comes from the object reference. Two records
-        /// with the same ID can therefore land in different buckets of a hash-based collection.
+        /// Taken from the ID as text, as equality compares it, so records with the same ID share a
+        /// hash-based collection's bucket.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Convert.ToString(GetThisAsArray()[0]).GetHashCode();
         }
 
         public override bool Equals(Object obj)
