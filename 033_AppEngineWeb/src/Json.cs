@@ -68,12 +68,15 @@ namespace AppEngine.Web
         /// <returns>Current instance</returns>
         public json Add(string Name, string Value)
         {
-            // Backslashes are escaped first so the backslashes added for quotes are not doubled.
-            // Newlines become spaces. A null Value is written as an empty string, "".
-            string s = (Value == null) ? null : Value.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace('\n', ' ').Replace('\r', ' ');
-            keyvalue_pair.Add(Name, "\"" + s + "\"");
+            // A null Value is written as an empty string, "".
+            keyvalue_pair.Add(Name, "\"" + Escape(Value) + "\"");
             return this;
         }
+        /// <summary>
+        /// Backslashes are escaped first so the backslashes added for quotes are not doubled.
+        /// Newlines become spaces; null stays null.
+        /// </summary>
+        private static string Escape(string Value) => (Value == null) ? null : Value.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace('\n', ' ').Replace('\r', ' ');
         public json Add(string Name, int Value)
         {
             keyvalue_pair.Add(Name, Value.ToString());
@@ -218,7 +221,7 @@ namespace AppEngine.Web
             if (array.Length == 0)
                 keyvalue_pair.Add(Name, "[]");
             else
-                keyvalue_pair.Add(Name, "[\"" + String.Join("\",\"", array.Select(v => v == null ? null : v.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace('\n', ' ').Replace('\r', ' '))) + "\"]");
+                keyvalue_pair.Add(Name, "[\"" + String.Join("\",\"", array.Select(Escape)) + "\"]");
             return this;
         }
         public json Add(string Name, json[] array)

@@ -24,9 +24,7 @@ namespace AppEngine.Web
         /// </summary>
         public xNode(XmlDocument xmldoc)
         {
-            XmlNode n = xmldoc.FirstChild;
-            while (n != null && n.NodeType != XmlNodeType.Element) n = n.NextSibling;
-            xml = n;
+            xml = xmldoc.DocumentElement;
             InitNode();
         }
         public xNode(string xml_text)
@@ -35,9 +33,7 @@ namespace AppEngine.Web
             // A null resolver stops LoadXml from fetching external entities or DTDs.
             doc.XmlResolver = null;
             doc.LoadXml(xml_text);
-            XmlNode n = doc.FirstChild;
-            while (n != null && n.NodeType != XmlNodeType.Element) n = n.NextSibling;
-            xml = n;
+            xml = doc.DocumentElement;
             InitNode();
         }
         private xNode() { }

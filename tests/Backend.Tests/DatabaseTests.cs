@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
 using System.Threading.Tasks;
 using AppEngine.AppException;
 using AppEngine.Data;
@@ -128,26 +126,20 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void ValuesKeepTheirFractionUnderACultureWithADecimalComma()
+        public void ValuesKeepTheirFractionUnderACultureWithADecimalComma() => QueryBuilderTests.InColombia(() =>
         {
-            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("es-CO");
-            try
-            {
-                var guia = new TFasecoldaCambiosGuia { _RowGroup = "coma", _DCreated = DateTime.UtcNow, _Field_valorUM = 1250.5 };
-                guia.Save();
-                guia._Field_valor = 2.25;
-                guia.Save();
-                var modelo = new TFasecoldaCambiosGuiaModelo { _ID_FasecoldaCambiosGuia = guia._ID, _RowGroup = "coma", _DCreated = DateTime.UtcNow, _valor = 28900.5 };
-                modelo.Save();
+            var guia = new TFasecoldaCambiosGuia { _RowGroup = "coma", _DCreated = DateTime.UtcNow, _Field_valorUM = 1250.5 };
+            guia.Save();
+            guia._Field_valor = 2.25;
+            guia.Save();
+            var modelo = new TFasecoldaCambiosGuiaModelo { _ID_FasecoldaCambiosGuia = guia._ID, _RowGroup = "coma", _DCreated = DateTime.UtcNow, _valor = 28900.5 };
+            modelo.Save();
 
-                var stored = new TFasecoldaCambiosGuia(guia._ID);
-                Assert.Equal(1250.5, stored._Field_valorUM);
-                Assert.Equal(2.25, stored._Field_valor);
-                Assert.Equal(28900.5, new TFasecoldaCambiosGuiaModelo(modelo._ID)._valor);
-            }
-            finally { Thread.CurrentThread.CurrentCulture = culture; }
-        }
+            var stored = new TFasecoldaCambiosGuia(guia._ID);
+            Assert.Equal(1250.5, stored._Field_valorUM);
+            Assert.Equal(2.25, stored._Field_valor);
+            Assert.Equal(28900.5, new TFasecoldaCambiosGuiaModelo(modelo._ID)._valor);
+        });
 
         [Fact]
         public void AnOpenReaderKeepsItsConnectionAndTheSessionIdIsRead()

@@ -21,7 +21,7 @@ namespace Backend.Tests
         public QueryBuilderTests(Stack stack) { }
 
         /// <summary>Runs the test under Colombia's culture (decimal comma).</summary>
-        private static void InColombia(Action test)
+        internal static void InColombia(Action test)
         {
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("es-CO");

@@ -200,6 +200,7 @@ namespace Backend.Tests
         /// <summary>
         /// A Fasecolda API of the test's own on a free port: /token answers a token (TokenStatus 200) or a text body
         /// with TokenStatus; the changes' first page links to a second one that is always denied (counted in Denied).
+        /// FasecoldaToken asks it for its tokens.
         /// </summary>
         private sealed class DenyingApi : IDisposable
         {
@@ -211,6 +212,8 @@ namespace Backend.Tests
             {
                 listener.Start();
                 Url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+                // FasecoldaToken reads its token URL once per process: it is pointed here.
+                typeof(FasecoldaToken).GetProperty("Urltoken", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Url + "/token");
                 new Thread(() => { try { while (true) using (var client = listener.AcceptTcpClient()) Answer(client.GetStream()); } catch (Exception) { } }) { IsBackground = true }.Start();
             }
 
@@ -244,9 +247,8 @@ namespace Backend.Tests
         [Fact]
         public void ATokenEndpointErrorWithATextBodyGivesNoToken()
         {
-            using (var api = new DenyingApi { TokenStatus = 500 })
+            using (new DenyingApi { TokenStatus = 500 })
             {
-                typeof(FasecoldaToken).GetProperty("Urltoken", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, api.Url + "/token");
                 Assert.Equal("", FasecoldaToken.GetToken(true));
             }
         }
@@ -256,7 +258,6 @@ namespace Backend.Tests
         {
             using (var api = new DenyingApi())
             {
-                typeof(FasecoldaToken).GetProperty("Urltoken", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, api.Url + "/token");
                 var service = new Service();
                 typeof(Service).GetProperty("KeepRunning").SetValue(service, true);
                 foreach (int retries in new[] { 0, 1 })
