@@ -1,5 +1,5 @@
 -- Schema of the application database, its own SQL Server catalog (Initial Catalog of ConnectionStrings[0]).
--- One table per DAO in 031_GalterexProcessDataDao/src/Table*.cs. The DAOs read rows by position
+-- One table per DAO in src/Galterex/Process/Data/Dao/Table*.cs. The DAOs read rows by position
 -- (SELECT * and R[n]), so the column order below must follow the Fields enum of each DAO.
 -- Keys come from the <Table>_ID sequences (NEXT VALUE FOR), not from IDENTITY columns.
 -- FasecoldaScheduleLastExecution takes its ID from the caller, UserModule has a composite key.

@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
 """Stand-in for Fasecolda's "Cexper" SOAP 1.1 service (policy and claim history), for this
 project's runs and tests. It is not the real service: it answers from its own data file
-(cexper.json) to 020_Tools/src/Galterex/Modules/CalculateExperience/CexperData.cs.
+(cexper.json) to src/Galterex/Modules/CalculateExperience/CexperData.cs.
 
   python3 stubs/Cexper/cexper.py --port 8092 [--data FILE]
   endpoint: http://127.0.0.1:8092/Cexper.asmx (any path is served the same; GET returns this text)

@@ -2,7 +2,7 @@
 """Stand-in for the Fasecolda token and vehicle-changes API, for this project's runs and tests.
 
 It is not the real service: it serves the vehicles of its own data file (fasecolda.json) to
-029_ConsultaFasecolda (FasecoldaInfo.cs, FasecoldaInfo.4.cs, FasecoldaInfo.2.cs).
+src/ConsultaFasecolda (FasecoldaInfo.cs, FasecoldaToken.cs, FasecoldaInfo.Items.cs).
 
   python3 stubs/Fasecolda/fasecolda.py --port 8091 [--data FILE] [--expires-in SECONDS] [--day-first]
 

@@ -24,7 +24,7 @@ SELECT 'OSIRIS' AS OWNER, upper(m.name) AS TABLE_NAME, upper(c.name) AS COLUMN_N
 FROM sqlite_master m JOIN pragma_table_info(m.name) c
 WHERE m.type IN ('table', 'view') AND m.name NOT LIKE 'sqlite%' AND m.name <> 'STUB_USERS';
 
--- SOAT claim pre-liquidation rows written by 015 save.aspx (22 columns).
+-- SOAT claim pre-liquidation rows written by svPreliq (src/svPreliq.cs, 22 columns).
 CREATE TABLE PRELIQUIDACIONSINIESTROSOAT (
     PARALIQUIDAR NUMBER(1), ERROR NUMBER(1), ENCUARENTENA NUMBER(1), FECHAMODIFICACION DATE,
     USUARIO VARCHAR2(60), SINIESTRO VARCHAR2(30), FECHAPAGO DATE, CODIGOAMPARO VARCHAR2(10),
@@ -33,7 +33,7 @@ CREATE TABLE PRELIQUIDACIONSINIESTROSOAT (
     V_FECDOC DATE, V_FECVEN DATE, V_FECCAM DATE, V_FECCON DATE, COMENTARIO VARCHAR2(4000),
     P_NUMERO_SINIESTRO VARCHAR2(30), CONSECUTIVO VARCHAR2(30));
 
--- SOAT policy movements read by position (0..40) by 020 Policies.cs and 003 gtAdresPol/gtAdresSin.
+-- SOAT policy movements read by position (0..40) by src/Galterex/Modules/SOATLawReports/Policies.cs and src/gtAdresPol.cs, src/gtAdresSin.cs.
 CREATE TABLE REPORTEPRO (
     POLIZA VARCHAR2(20), NO_POLIZA NUMBER(12), MOVIMIENTO VARCHAR2(20), CERTIF VARCHAR2(20),
     PRIMA NUMBER(14), CONTRIBUCION NUMBER(14), RUNT NUMBER(14), DESTOMADOR VARCHAR2(120),
@@ -61,7 +61,7 @@ INSERT INTO REPORTEPRO VALUES ('0201-003-1003', 1003, 'EMISION', '5003', 900000,
     '2021', '3', 'AVENIDA 10 # 20-30', '76001', 'TRK456', 'MOT456', 'CHA456', 'VIN456', '4', '4500', 8, 2,
     'COLOMBIA', '', '', '');
 
--- Osiris certificates and their details (003 gtAdresPol: S03020 and S03035).
+-- Osiris certificates and their details (src/gtAdresPol.cs: S03020 and S03035).
 CREATE TABLE S03020 (
     CODPLA VARCHAR2(10), SUCUR VARCHAR2(10), TOMADOR VARCHAR2(120), POLIZA VARCHAR2(20), NUMDOC VARCHAR2(20),
     CERTIF VARCHAR2(20), VPRIMA NUMBER(14), TIPCER VARCHAR2(10), FECINI DATE, FECMOD DATE, FECTER DATE,

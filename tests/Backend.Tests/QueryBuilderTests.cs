@@ -11,7 +11,7 @@ using static AppEngine.Data.QueryBuilder;
 namespace Backend.Tests
 {
     /// <summary>
-    /// The query builders (011 SQLQuery, 030 QueryBuilder) under a comma-decimal culture, against the SQL Server stand-in.
+    /// The query builders (SqlQueryBuilder.SQLQuery, Data.QueryBuilder) under a comma-decimal culture, against the SQL Server stand-in.
     /// </summary>
     [Collection("stack")]
     public class QueryBuilderTests

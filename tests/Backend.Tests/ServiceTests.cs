@@ -21,7 +21,7 @@ using static AppEngine.Data.QueryBuilder;
 namespace Backend.Tests
 {
     /// <summary>
-    /// The ConsultaFasecolda service (029): a scheduled run against the Fasecolda stand-in, the purge of staged
+    /// The ConsultaFasecolda service (src/ConsultaFasecolda): a scheduled run against the Fasecolda stand-in, the purge of staged
     /// rows and the ParameterInfo date rules.
     /// </summary>
     [Collection("stack")]

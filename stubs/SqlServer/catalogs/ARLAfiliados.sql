@@ -1,4 +1,4 @@
--- ARLAfiliados: the ARL affiliates SQL Server of module ARLConsultaAfiliado (settings _1; 020 ARLTools.QueryAffiliate).
+-- ARLAfiliados: the ARL affiliates SQL Server of module ARLConsultaAfiliado (settings _1; src/ARLConsultaAfiliado/ARLTools.cs QueryAffiliate).
 -- An employee row per employment: the latest hire date (emple_fecing) is the one answered.
 
 CREATE TABLE empresa (

@@ -1,4 +1,4 @@
--- ARLIncapacidades: the ARL disabilities SQL Server of module ARLConsultaAfiliado (settings _2; 020 ARLTools.QueryDisability).
+-- ARLIncapacidades: the ARL disabilities SQL Server of module ARLConsultaAfiliado (settings _2; src/ARLConsultaAfiliado/ARLTools.cs QueryDisability).
 -- movindiv names the affiliate (numdocum) and the company (empresa) of each disability (numunico).
 
 CREATE TABLE movindiv (

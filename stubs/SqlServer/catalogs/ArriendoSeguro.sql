@@ -1,4 +1,4 @@
--- ArriendoSeguro: the external SQL Server of module ArriendoSeguroClients (020 ArriendoSeguroClients/Tools.cs).
+-- ArriendoSeguro: the external SQL Server of module ArriendoSeguroClients (src/ArriendoSeguroClients/Tools.cs).
 -- The report procedure takes the report type and the first and last day ('yyyyMMdd HH:mm:ss' text).
 
 CREATE TABLE Clientes (
