@@ -42,9 +42,9 @@ namespace AppEngine.Web.HTML
         /// This is a direct cast, so asking for a type the element is not throws
         /// InvalidCastException.
         /// </summary>
-        public htmlElement GetElement<htmlElement>() where htmlElement : htmlBase
+        public TElement GetElement<TElement>() where TElement : htmlBase
         {
-            return (htmlElement)element;
+            return (TElement)element;
         }
 
 
