@@ -42,35 +42,35 @@ public class ConsultaAfiliado : SOAPServiceBase
         // An empty query_error is the success signal from QueryAffiliate.
         if (string.IsNullOrEmpty(info.query_error))
         {
-            AfiliadoInfoResult prd = new AfiliadoInfoResult();
-            prd.FirstName = info.first_name;
-            prd.LastName = info.last_name;
-            prd.FullName = info.first_name + " " + info.last_name;
-            prd.Company = info.company_name;
-            prd.Exist = true;
+            AfiliadoInfoResult affiliate = new AfiliadoInfoResult();
+            affiliate.FirstName = info.first_name;
+            affiliate.LastName = info.last_name;
+            affiliate.FullName = info.first_name + " " + info.last_name;
+            affiliate.Company = info.company_name;
+            affiliate.Exist = true;
 
-            response = prd;
+            response = affiliate;
 
             // The response is serialized here only to store its XML text in the query log.
-            DataContractSerializer productoSerializer = new DataContractSerializer(typeof(AfiliadoInfoResult));
-            productoSerializer.WriteObject(mem, prd);
+            DataContractSerializer serializer = new DataContractSerializer(typeof(AfiliadoInfoResult));
+            serializer.WriteObject(mem, affiliate);
         }
         else
         {
-            ErrorResult prd = new ErrorResult();
+            ErrorResult error = new ErrorResult();
 
-            prd.ErrorDescription = info.query_error;
+            error.ErrorDescription = info.query_error;
 
             // Exact text match; any other error keeps the default 500.
             if(info.query_error == "NOT FOUND")
             {
-                prd.ResultCode = 404;
+                error.ResultCode = 404;
             }
 
-            response = prd;
+            response = error;
 
-            DataContractSerializer productoSerializer = new DataContractSerializer(typeof(ErrorResult));
-            productoSerializer.WriteObject(mem, prd);
+            DataContractSerializer serializer = new DataContractSerializer(typeof(ErrorResult));
+            serializer.WriteObject(mem, error);
         }
         // The log is written after the response is built, so a log failure surfaces as a fault
         // instead of a result.
@@ -119,9 +119,9 @@ public class ConsultaAfiliado : SOAPServiceBase
 
         Response response = new IncapacidadInfoResult() { Exist = exist };
 
-        DataContractSerializer productoSerializer = new DataContractSerializer(typeof(IncapacidadInfoResult));
+        DataContractSerializer serializer = new DataContractSerializer(typeof(IncapacidadInfoResult));
         MemoryStream mem = new MemoryStream();
-        productoSerializer.WriteObject(mem, response);
+        serializer.WriteObject(mem, response);
 
         string result = Encoding.UTF8.GetString(mem.ToArray());
         // This overload records the requested date range alongside the result.

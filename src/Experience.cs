@@ -25,8 +25,8 @@ public class Experience
     public ExperinceCode GetExperiece(string docType, string docNumber, string plateNumber)
     {
         ExperinceCode experience = new ExperinceCode();
-        CexperData testData = new CexperData(docType, docNumber, plateNumber);
-        experience.codigoExperiencia = testData.ExperienceCode;
+        CexperData cexperData = new CexperData(docType, docNumber, plateNumber);
+        experience.codigoExperiencia = cexperData.ExperienceCode;
         return experience;
     }
 }

@@ -82,23 +82,23 @@ namespace Tools {
           dic.Add(i, string.Format("<pre>{0}</pre> -> <pre>{1}</pre>", System.Net.WebUtility.HtmlEncode(cva), System.Net.WebUtility.HtmlEncode(cvb)));
         }
       }
-      List<string> ars = new List<string>();
+      List<string> rows = new List<string>();
       foreach (int key in dic.Keys) {
-        string tt = FieldLabel(previous.TableName, key);
-        if (!AppEngine.Lib.Text.IsNullOrEmpty(tt))
-          ars.Add(string.Format("<div class='rw'><label>{0}</label><span>{1}</span></div>", tt, dic[key]));
+        string label = FieldLabel(previous.TableName, key);
+        if (!AppEngine.Lib.Text.IsNullOrEmpty(label))
+          rows.Add(string.Format("<div class='rw'><label>{0}</label><span>{1}</span></div>", label, dic[key]));
       }
-      if (ars.Count > 0)
-        return string.Join("", ars);
+      if (rows.Count > 0)
+        return string.Join("", rows);
       return string.Empty;
     }
 
     private static string FieldLabel(string table_name, int field_index) {
       TableInfo tbinfo = new TableInfo(table_name);
-      string tt = tbinfo._Fields[field_index];
-      if (tt.Contains("_ID"))
+      string label = tbinfo._Fields[field_index];
+      if (label.Contains("_ID"))
         return string.Empty;
-      return tt; ;
+      return label;
     }
   }
 }

@@ -119,7 +119,7 @@ namespace Galterex.Modules.CalculateExperience
 				return NO_EXPERIENCE_CODE.ToString("00");
 			}
 
-			Period[] array = period_list.OrderBy(p => p.start).ToArray();
+			Period[] periods = period_list.OrderBy(p => p.start).ToArray();
 
 			double months_without_renew = 0.0;
 			DateTime last_end, today;
@@ -129,9 +129,9 @@ namespace Galterex.Modules.CalculateExperience
 
 			List<Period> gaps = new List<Period>();
 
-			for (int index = 0, size = array.Length; index < size; index++)
+			for (int index = 0, size = periods.Length; index < size; index++)
 			{
-				Period p = array[index];
+				Period p = periods[index];
 
 				DateTime start = p.start;
 				DateTime end = p.end;
@@ -164,7 +164,7 @@ namespace Galterex.Modules.CalculateExperience
 
 					if (last_end < start)
 					{
-						if ((double)(start - last_end).TotalDays > 1.0)
+						if ((start - last_end).TotalDays > 1.0)
 						{
 							gaps.Add(new Period()
 							{
@@ -196,7 +196,7 @@ namespace Galterex.Modules.CalculateExperience
 			}
 
 			Months = months_without_renew;
-			Periods = array;
+			Periods = periods;
 			Years = tmp_years;
 			Gaps = gaps.ToArray();
 

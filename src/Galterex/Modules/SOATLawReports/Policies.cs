@@ -73,7 +73,7 @@ namespace Galterex.Modules.SOATLawReports
             company_code = TAppConfiguration.GetConfiguration(
                 "SOATLawReports",
                 "company_code",
-                (int)1501);
+                1501);
 
             max_threads = threads;
             get_data(start, end);
@@ -193,7 +193,7 @@ namespace Galterex.Modules.SOATLawReports
         /// </summary>
         private void ProcessRows(int start_index, int end_index)
         { 
-            DBOracle ep = create_connection();
+            DBOracle db = create_connection();
 
             // A company code of 1501 gives "AT1501", and the policy stationery number is this
             // prefix followed by NO_POLIZA.
@@ -223,7 +223,7 @@ namespace Galterex.Modules.SOATLawReports
                 record.cod_novedad =
                     isEmision ?
                     ResultAdresPol.TIPO_NOVEDAD.Niguna :
-                    get_novedad(row.MOVIMIENTO, ep);
+                    get_novedad(row.MOVIMIENTO, db);
 
                 record.fecha_expedicion = row.FECHA_EMISION;
                 record.fecha_inicio_vigencia = row.INICIO_VIGENCIA;
@@ -278,12 +278,12 @@ namespace Galterex.Modules.SOATLawReports
         private bool get_data(DateTime start, DateTime end)
         {
             OracleDataReader dr;
-            DBOracle ep = create_connection();
+            DBOracle db = create_connection();
             int index = 0;
 
             // Oracle returns COUNT as NUMBER, so the result is read as a decimal and then cast to
             // int.
-            count_results = (int)ep.GetValue<decimal>($@"
+            count_results = (int)db.GetValue<decimal>($@"
 				SELECT COUNT(0) 
 				FROM Osiris.REPORTEPRO 
 				WHERE fecha_emision between 
@@ -305,7 +305,7 @@ namespace Galterex.Modules.SOATLawReports
 
             try
             {
-                dr = (OracleDataReader)ep.Reader($@"
+                dr = (OracleDataReader)db.Reader($@"
 					SELECT * 
 					FROM Osiris.REPORTEPRO 
 					WHERE fecha_emision between 
