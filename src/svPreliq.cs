@@ -61,9 +61,9 @@ public class svPreliq : JSonRequest
 
         string[] hIData = Crypto.Base64Decode(sDataIn).Split(new char[] { '\x1E' });
 
-        foreach (string nfo2 in hIData)
+        foreach (string pair in hIData)
         {
-            string[] nfo = nfo2.Split(new char[] { '\x1F' });
+            string[] nfo = pair.Split(new char[] { '\x1F' });
             string field = nfo[0];
             string value = nfo[1];
             string type = hValidator[field];
