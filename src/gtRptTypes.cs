@@ -23,11 +23,11 @@ public class gtRptTypes : AppEngine.Ajax.UserSession.JSonRequest {
             if (lbl.Length < 2)
                 continue;
             // An unparsable code becomes 0.
-            int num = TypeTools.Parse(lbl[0], 0, (TypeTools.invokeOnError)null);
+            int code = TypeTools.Parse(lbl[0], 0);
             string name = lbl[1].Trim();
             // A repeated code reaches js.Add again and also appears twice in the types list.
-            js.Add(num.ToString(), name);
-            lst.Add(num);
+            js.Add(code.ToString(), name);
+            lst.Add(code);
         }
         Response.Write(js.Add("types", lst.ToArray()).AddResult());
 	}
