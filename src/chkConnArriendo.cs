@@ -77,7 +77,7 @@ public class chkConnArriendo : JSonRequest
         catch (QueryException qex)
         {
             List<string> err_pile = new List<string>();
-            err_pile.Add((qex).Message);
+            err_pile.Add(qex.Message);
             // Messages from the whole inner-exception chain are joined with newlines, outermost
             // first, before encoding.
             for (Exception cex = qex.InnerException; cex != null; cex = cex.InnerException)
@@ -88,7 +88,7 @@ public class chkConnArriendo : JSonRequest
         catch (ConnectionException cex)
         {
             List<string> err_pile = new List<string>();
-            err_pile.Add((cex).Message);
+            err_pile.Add(cex.Message);
             for (Exception iex = cex.InnerException; iex != null; iex = iex.InnerException)
                 err_pile.Add(iex.Message);
 
