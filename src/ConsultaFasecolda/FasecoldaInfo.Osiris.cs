@@ -374,7 +374,7 @@ END LOOP;
 COMMIT;
 END;";
 
-				int rows = dbOracle.Execute(query.ToString());
+				int rows = dbOracle.Execute(query);
 				foreach (var g in guide_to_update)
 				{
 					g._ProcState = 2;

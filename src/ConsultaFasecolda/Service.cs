@@ -224,8 +224,8 @@ namespace ConsultaFasecolda
                             {
                                 MainController.WriteLog("Execute()", string.Format("Programación [{0}] omitida por día de ejecución. Días:[{1}]. DíaActual:{2}", 
                                     sch._ID, 
-                                    Convert.ToString(sch._ScheduleDays, 2).ToString(),
-                                    Convert.ToString(today,2).ToString()));
+                                    Convert.ToString(sch._ScheduleDays, 2),
+                                    Convert.ToString(today,2)));
                             }else if (!hit_time)
                             {
                                 MainController.WriteLog("Execute()", string.Format("Programación [{0}] omitida por minuto de ejecución. StartTime:{1}mins. CurrentTime: {2}mins.", 
@@ -259,11 +259,11 @@ namespace ConsultaFasecolda
                     {
                         var information = new Dictionary<string, string>();
                         information.Add("Count", Schedules.Length.ToString());
-                        foreach(var athm in Schedules)
+                        foreach(var sch in Schedules)
                         {
-                            if (athm._IsEnabled)
+                            if (sch._IsEnabled)
                             {
-                                information.Add("ID:"+athm._ID.ToString(), athm._Description);
+                                information.Add("ID:"+sch._ID.ToString(), sch._Description);
                             }
                         }
                         MainController.WriteLog("Execute()", "Operando lista de programaciones en caché.", false, information);
@@ -277,11 +277,11 @@ namespace ConsultaFasecolda
             {
                 var information = new Dictionary<string, string>();
                 information.Add("Count", Schedules.Length.ToString());
-                foreach (var athm in Schedules)
+                foreach (var sch in Schedules)
                 {
-                    if (athm._IsEnabled)
+                    if (sch._IsEnabled)
                     {
-                        information.Add("ID:" + athm._ID.ToString(), athm._Description);
+                        information.Add("ID:" + sch._ID.ToString(), sch._Description);
                     }
                 }
                 MainController.WriteLog("Execute()", "Consultando lista de programaciones desde la base de datos.",false, information);
