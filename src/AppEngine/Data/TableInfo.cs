@@ -67,7 +67,7 @@ namespace AppEngine.Data
 				/// Número de registros que tiene la tabla
 				/// </summary>
 				public int _Count
-				{ get { return this.Query().Result(QueryBuilder.AggregateFunction.COUNT, (Enum)null, false).GetInt(); } }
+				{ get { return this.Query().Result(QueryBuilder.AggregateFunction.COUNT, null, false).GetInt(); } }
 				/// <summary>
 				/// Número de columnas que tiene la tabla
 				/// </summary>

@@ -51,7 +51,7 @@ namespace AppEngine.Data.Dao.dbengine
 
 			string name;
 			DateTime d;
-			TableStructureInformation ji = null;
+			TableStructureInformation info = null;
 
 			// Only the 10 most recently modified tables are checked, so a cached table that
 			// changed further back is not evicted in this pass.
@@ -63,8 +63,8 @@ namespace AppEngine.Data.Dao.dbengine
 
 					// The cache is keyed by the name the caller passed, so an entry is matched
 					// only when that name equals sys.tables.name exactly.
-					if (cache.TryGetValue(name, out ji))
-						if (ji.Hash != Crypto.GetMD5(d.ToString(HASH_DATETIME_FORMAT)))
+					if (cache.TryGetValue(name, out info))
+						if (info.Hash != Crypto.GetMD5(d.ToString(HASH_DATETIME_FORMAT)))
 							cache.Remove(name);
 				}
 		}

@@ -525,7 +525,7 @@ namespace AppEngine.Data.Dao.dbengine
                     if (! connection.IsOpened)
                     {
                         var pending = connection;
-                        var t=Task.Run(() => { pending.Connect(); });
+                        Task.Run(() => { pending.Connect(); });
                     }
                     else
                     {
