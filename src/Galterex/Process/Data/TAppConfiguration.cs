@@ -229,7 +229,7 @@ namespace Galterex.Process.Data {
             string values = GetConfigurationValue(ModuleName, ConfigurationName, value);
             // Return values. If empty, return empty array, else, return splitted values.
             if (String.IsNullOrEmpty(values)) return new string[0];
-            else return values.Split('\u001F');
+            else return values.Split(Text.SP_UNIT);
         }
         
         /// <summary>
@@ -487,20 +487,20 @@ namespace Galterex.Process.Data {
             int size = md5.Length;
             int finalcut = size - 6;
 
-            // Generate password.
-            StringBuilder password = new StringBuilder();
+            // Generate key.
+            StringBuilder key = new StringBuilder();
             // Add head of cut with sign.
-            password.Append("{");
+            key.Append("{");
             for (int i = 0; i < size; i++)
             {
-                password.Append(md5[i]);
+                key.Append(md5[i]);
                 if (i < finalcut && ((i % 6) == 0))
-                    password.Append("-");
+                    key.Append("-");
             }
             // Add end of cut with sign.
-            password.Append("}");
+            key.Append("}");
 
-            return password.ToString().ToUpper();
+            return key.ToString().ToUpper();
         }
     }
 }

@@ -94,7 +94,7 @@ namespace Galterex.Process.Data {
             string values = getConfigurationValue(ID_AppUser, ConfigurationName, value);
             // Return values. If empty, return empty array, else, return splitted values.
             if (String.IsNullOrEmpty(values)) return new string[0];
-            else return values.Split('\u001F');
+            else return values.Split(AppEngine.Lib.Text.SP_UNIT);
         }
         
         /// <summary>
