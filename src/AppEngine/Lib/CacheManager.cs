@@ -23,7 +23,7 @@ namespace AppEngine.Lib
             /*
              * Tiempo de espera para correr el cleaner en ms
              */
-            private int cleaner_sleep_seconds_check;
+            private int cleaner_sleep_ms;
             /*
              * Establece el umbral en minutos para eliminar objetos
              */
@@ -39,7 +39,7 @@ namespace AppEngine.Lib
                 is_debug = ConfigurationManager.GetBool("TraceCacheManager");
 
                 /* Obtiene la configuración del sleep */
-                cleaner_sleep_seconds_check = ConfigurationManager.GetInt("CacheManager_CleanerCheckSeconds", 120) * 1000;
+                cleaner_sleep_ms = ConfigurationManager.GetInt("CacheManager_CleanerCheckSeconds", 120) * 1000;
 
                 /* Obtiene la configuración del tiempo de vida */
                 cleaner_unused_time = ConfigurationManager.GetInt("CacheManager_CleanerUnsedMinutes", 120) * -1;
@@ -170,15 +170,15 @@ namespace AppEngine.Lib
 
                 while (run)
                 {
-                    Thread.Sleep(cleaner_sleep_seconds_check);
+                    Thread.Sleep(cleaner_sleep_ms);
 
-                    DateTime now = DateTime.UtcNow.AddMinutes(cleaner_unused_time);
+                    DateTime threshold = DateTime.UtcNow.AddMinutes(cleaner_unused_time);
                     List<int> to_remove = new List<int>();
 
                     to_remove.Clear();
                     lock (this)
                         foreach (int id in last_use.Keys)
-                            if (last_use[id] < now)
+                            if (last_use[id] < threshold)
                                 to_remove.Add(id);
 
                     if (to_remove.Count > 0)

@@ -77,7 +77,7 @@ namespace AppEngine.Lib
 			if (string.IsNullOrEmpty(data))
 				return string.Empty;
 
-			var data1 = UTF8Encoding.UTF8.GetBytes(data);
+			var bytes = UTF8Encoding.UTF8.GetBytes(data);
 			byte[] result;
 
 			using (var tDes = new TripleDESCryptoServiceProvider())
@@ -98,7 +98,7 @@ namespace AppEngine.Lib
 					return null;
 				}
 
-				result = cryptoTransform.TransformFinalBlock(data1, 0, data1.Length);
+				result = cryptoTransform.TransformFinalBlock(bytes, 0, bytes.Length);
 				tDes.Clear();
 			}
 
@@ -115,7 +115,7 @@ namespace AppEngine.Lib
 			if (string.IsNullOrEmpty(data))
 				return string.Empty;
 
-			var data1 = Convert.FromBase64String(data);
+			var bytes = Convert.FromBase64String(data);
 			byte[] result;
 
 			using (var tDes = new TripleDESCryptoServiceProvider())
@@ -136,7 +136,7 @@ namespace AppEngine.Lib
 					return null;
 				}
 
-				result = cryptoTransform.TransformFinalBlock(data1, 0, data1.Length);
+				result = cryptoTransform.TransformFinalBlock(bytes, 0, bytes.Length);
 				tDes.Clear();
 			}
 
@@ -212,8 +212,8 @@ namespace AppEngine.Lib
 			if (string.IsNullOrEmpty(data))
 				return string.Empty;
 
-			var data1 = UTF8Encoding.UTF8.GetBytes(data);
-			return Convert.ToBase64String(data1);
+			var bytes = UTF8Encoding.UTF8.GetBytes(data);
+			return Convert.ToBase64String(bytes);
 		}
 
 		public static string Base64Decode(this string data)
@@ -221,8 +221,8 @@ namespace AppEngine.Lib
 			if (string.IsNullOrEmpty(data))
 				return string.Empty;
 
-			var data1 = Convert.FromBase64String(data);
-			return UTF8Encoding.UTF8.GetString(data1);
+			var bytes = Convert.FromBase64String(data);
+			return UTF8Encoding.UTF8.GetString(bytes);
 		}
 
         /// <summary>

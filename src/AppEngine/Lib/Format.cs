@@ -158,11 +158,11 @@ namespace AppEngine.Lib
 			// Extract values
 			int degrees = (int)position;
 			double fraction = (position - degrees) * 60;
-			double minutes = (fraction - (int)fraction) * 60;
+			double seconds = (fraction - (int)fraction) * 60;
 
 			dsm.Degress = degrees;
 			dsm.Minutes = (int)fraction;
-			dsm.Seconds = minutes;
+			dsm.Seconds = seconds;
 			// Return indicator
 			dsm.Geo = isLongitude ? (sign > 0 ? "E" : "W") : (sign > 0 ? "N" : "S");
 			return dsm;

@@ -198,14 +198,14 @@ namespace AppEngine.Lib
             // Empty or null input gives an empty array. Any element that fails to parse, including
             // an empty piece between two adjacent separators, becomes 0.
             if (string.IsNullOrEmpty(expression)) { return new int[] { }; }
-            string[] voseos = expression.Split(separators);
-            int l = voseos.Length;
+            string[] parts = expression.Split(separators);
+            int l = parts.Length;
             int[] values = new int[l];
             for (int i = 0; i < l; i++)
             {
                 try
                 {
-                    values[i] = int.Parse(voseos[i]);
+                    values[i] = int.Parse(parts[i]);
                 }
                 catch
                 {
@@ -238,14 +238,14 @@ namespace AppEngine.Lib
         public static bool[] ToBoolArray(this string expression, char[] separators)
         {
             if (string.IsNullOrEmpty(expression)) { return new bool[] { }; }
-            string[] voseos = expression.Split(separators);
-            int l = voseos.Length;
+            string[] parts = expression.Split(separators);
+            int l = parts.Length;
             bool[] values = new bool[l];
             for (int i = 0; i < l; i++)
             {
                 try
                 {
-                    values[i] = bool.Parse(voseos[i]);
+                    values[i] = bool.Parse(parts[i]);
                 }
                 catch
                 {
@@ -263,18 +263,18 @@ namespace AppEngine.Lib
         {
             if (expression.IsNullOrEmpty()) { return DateTime.MinValue; }
 
-            int[] voveos = expression.ToIntArray(new char[] { '/', '-', '.' });
+            int[] parts = expression.ToIntArray(new char[] { '/', '-', '.' });
             // The range checks run before the constructor, and the try below still catches
             // day-of-month overflow. For example, 2023-02-30 passes the "<= 31" check but the
             // constructor throws, so the method returns MinValue.
-            if (voveos.Length < 3 ||
-                 voveos[0] < 1900 ||
-                 voveos[1] < 1 || voveos[1] > 12 ||
-                 voveos[2] < 1 || voveos[2] > 31)
+            if (parts.Length < 3 ||
+                 parts[0] < 1900 ||
+                 parts[1] < 1 || parts[1] > 12 ||
+                 parts[2] < 1 || parts[2] > 31)
             { return DateTime.MinValue; }
 
             DateTime d;
-            try { d = new DateTime(voveos[0], voveos[1], voveos[2]); }
+            try { d = new DateTime(parts[0], parts[1], parts[2]); }
             catch { return DateTime.MinValue; }
 
             return d;
@@ -288,18 +288,18 @@ namespace AppEngine.Lib
         {
             if (expression.IsNullOrEmpty()) { return DateTime.MinValue; }
 
-            int[] voveos = expression.ToIntArray(new char[] { '/', '-', '.', ':', ' ' });
-            if (voveos.Length < 6 ||
-                 voveos[0] < 1900 ||
-                 voveos[1] < 1 || voveos[1] > 12 ||
-                 voveos[2] < 1 || voveos[2] > 31 ||
-                 voveos[3] < 0 || voveos[3] > 23 ||
-                 voveos[4] < 0 || voveos[4] > 59 ||
-                 voveos[5] < 0 || voveos[5] > 59)
+            int[] parts = expression.ToIntArray(new char[] { '/', '-', '.', ':', ' ' });
+            if (parts.Length < 6 ||
+                 parts[0] < 1900 ||
+                 parts[1] < 1 || parts[1] > 12 ||
+                 parts[2] < 1 || parts[2] > 31 ||
+                 parts[3] < 0 || parts[3] > 23 ||
+                 parts[4] < 0 || parts[4] > 59 ||
+                 parts[5] < 0 || parts[5] > 59)
             { return DateTime.MinValue; }
 
             DateTime d;
-            try { d = new DateTime(voveos[0], voveos[1], voveos[2], voveos[3], voveos[4], voveos[5]); }
+            try { d = new DateTime(parts[0], parts[1], parts[2], parts[3], parts[4], parts[5]); }
             catch { return DateTime.MinValue; }
 
             return d;
