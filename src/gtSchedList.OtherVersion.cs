@@ -24,17 +24,17 @@ using AppEngine.Ajax.UserSession;
 
 #endregion
 
-public class component : JSonRequest
+public class gtSchedList : JSonRequest
 	{
 		public override void Load(HttpResponse Response, HttpRequest Request, HttpContext Context, TAppUser user, json js)
 		{
-			List<json> jx = new List<json> ();
+			List<json> items = new List<json> ();
 
 			foreach(TFasecoldaSchedule item in TFasecoldaSchedule.GetList())
             {
 				// The hash is built from the signed-in user's ID and the job ID, so each user gets
 				// a different value for the same job.
-				jx.Add (new json (false)
+				items.Add (new json (false)
 				        .Add ("id", item._ID)
 				        .Add ("hsh", Text.GetDefaultHash (user._ID, item._ID))
 				        .Add ("scheduleDays", item._ScheduleDays)
@@ -51,6 +51,6 @@ public class component : JSonRequest
             }
 
 			// With no schedules the list is sent as an empty array.
-			Response.Write (js.Add ("list", jx.ToArray ()).AddResult ());
+			Response.Write (js.Add ("list", items.ToArray ()).AddResult ());
 		}
 	}
