@@ -54,19 +54,19 @@ public class stSchedEnb : AppEngine.Ajax.UserSession.JSonRequest
 
         #region Update
 
-        List<TFasecoldaSchedule> l = new List<TFasecoldaSchedule>();
+        List<TFasecoldaSchedule> schedules = new List<TFasecoldaSchedule>();
 
         foreach (int id in ids)
         {
-            TFasecoldaSchedule i = new TFasecoldaSchedule(id);
-            i._IsEnabled = state;
-            l.Add(i);
+            TFasecoldaSchedule schedule = new TFasecoldaSchedule(id);
+            schedule._IsEnabled = state;
+            schedules.Add(schedule);
         }
         try
         {
             // All records go in one bulk call; a failure is logged with the ids and target state
             // and returns code 1002 with the exception message.
-            TableFasecoldaSchedule.Update_Massive(l.ToArray());            
+            TableFasecoldaSchedule.Update_Massive(schedules.ToArray());            
         }
         catch (Exception e)
         {
