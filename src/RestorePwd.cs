@@ -28,7 +28,7 @@ public class RestorePwd : System.Web.UI.Page, IRequiresSessionState {
     }
     
     protected void RestorePwd_Load(object sender, System.EventArgs e) {
-        string data = Request.QueryString["u"];
+        string uid = Request.QueryString["u"];
 
         string mail = Request.QueryString["m"];
 
@@ -36,7 +36,7 @@ public class RestorePwd : System.Web.UI.Page, IRequiresSessionState {
 
         string hash = Request.QueryString["h"];
 
-        data = AppEngine.Lib.Crypto.Decrypt(data);
+        uid = AppEngine.Lib.Crypto.Decrypt(uid);
 
         mail = AppEngine.Lib.Crypto.Base64Decode(mail);
 
@@ -52,7 +52,7 @@ public class RestorePwd : System.Web.UI.Page, IRequiresSessionState {
 
         DateTime creation = new DateTime(AppEngine.Lib.TypeTools.Parse(stamp, 0L));
 
-        Galterex.Process.Data.TAppUser recipient = Tools.User.Get(AppEngine.Lib.TypeTools.Parse(data, 0));
+        Galterex.Process.Data.TAppUser recipient = Tools.User.Get(AppEngine.Lib.TypeTools.Parse(uid, 0));
 
         if (Tools.Text.GetDefaultHash(recipient._ID, mail, stamp) != hash) {
             msgerr = "El vínculo no es válido";
