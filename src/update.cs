@@ -29,15 +29,15 @@ public class update : JSonRequest
             return;
         }
 
-        var o = Tools.User.Get(_uid.Parse(0));
+        var edited = Tools.User.Get(_uid.Parse(0));
 
-        o._Description = _dsc.Base64Decode();
-        o._Mail = _eml.Base64Decode();
-        o._UserName = _nme.Base64Decode();
+        edited._Description = _dsc.Base64Decode();
+        edited._Mail = _eml.Base64Decode();
+        edited._UserName = _nme.Base64Decode();
 
         try
         {
-            o.Save();
+            edited.Save();
         }
         catch (Exception ex)
         {
@@ -45,8 +45,8 @@ public class update : JSonRequest
             return;
         }
 
-        Tools.User.Clear(o._ID);
+        Tools.User.Clear(edited._ID);
 
-        Response.Write(js.Add("uid", o._ID).Add("reload", (TableBase)o == (TableBase)user).AddResult());
+        Response.Write(js.Add("uid", edited._ID).Add("reload", edited == user).AddResult());
     }
 }
