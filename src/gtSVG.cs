@@ -23,7 +23,7 @@ public class gtSVG : AppEngine.Ajax.NoSession.JSonRequest
         string paths = Crypto.Base64Decode(p);
         string ServerPath = Context.Server.MapPath("~/" + paths);
 
-        List<string> json = new List<string>();
+        List<string> names = new List<string>();
 
         if (!Directory.Exists(ServerPath))
         {
@@ -38,13 +38,13 @@ public class gtSVG : AppEngine.Ajax.NoSession.JSonRequest
 
             if (!Text.IsNullOrEmpty(filContent))
             {
-                json.Add(fil);
+                names.Add(fil);
                 js.Add(fil, Crypto.Base64Encode(filContent));
                 cntResponse++;
             }
         }
         Response.Write(js.Add("count", cntResponse)
-                         .Add("list", json.ToArray())
+                         .Add("list", names.ToArray())
                          .AddResult());
     }
 }

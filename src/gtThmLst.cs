@@ -16,8 +16,8 @@ public class gtThmLst : AppEngine.Ajax.UserSession.JSonRequest
     {
         string pths = "/css/thm/";
         string ServerPath = Context.Server.MapPath("~" + pths);
-        List<AppEngine.Web.json> json = new List<AppEngine.Web.json>();
-        string current = TAppUserConfiguration.getConfiguration(((TableAppUser)user)._ID, "Theme", "blue").ToUpper();
+        List<AppEngine.Web.json> themes = new List<AppEngine.Web.json>();
+        string current = TAppUserConfiguration.getConfiguration(user._ID, "Theme", "blue").ToUpper();
 
         if (Directory.Exists(ServerPath))
         {
@@ -47,7 +47,7 @@ public class gtThmLst : AppEngine.Ajax.UserSession.JSonRequest
                     }
                 }
 
-                json.Add(new AppEngine.Web.json(false)
+                themes.Add(new AppEngine.Web.json(false)
                                 .Add("name", name)
                                 .Add("file", fileID)
                                 .Add("primary", primary)
@@ -56,6 +56,6 @@ public class gtThmLst : AppEngine.Ajax.UserSession.JSonRequest
                         );
             }
         }
-        Response.Write(js.Add("list", json.ToArray()).AddResult());
+        Response.Write(js.Add("list", themes.ToArray()).AddResult());
     }
 }
