@@ -28,7 +28,7 @@ public class updCompany : JSonRequest
     int uid = TypeTools.Parse(s_uid, 0);
 
     // Validar integridad
-    if ((Text.GetDefaultHash((int)user._ID, uid)) != hsh)
+    if ((Text.GetDefaultHash(user._ID, uid)) != hsh)
     {
       Response.Write(js.AddError("Integrity Error", 1001));
       return;
@@ -62,7 +62,7 @@ public class updCompany : JSonRequest
     // Crear JSON de respuesta
     Response.Write(
       js.Add("kid", usr._ID)
-        .Add("hsh", Text.GetDefaultHash((int)user._ID, (int)usr._ID))
+        .Add("hsh", Text.GetDefaultHash(user._ID, usr._ID))
         .Add("name", Crypto.Base64Encode(skey))
       .AddResult()
     );
@@ -76,26 +76,26 @@ public class gtTknList : JSonRequest
     TokenizerParameters Params = new TokenizerParameters();
     Dictionary<int, TTokenizerUser> userList = new Dictionary<int, TTokenizerUser>();
     List<json> jsonList = new List<json>();
-    foreach(TTokenizerToken usr in TTokenizerToken.GetAll())
+    foreach(TTokenizerToken tkn in TTokenizerToken.GetAll())
     {
       // Caches each owning client so a client with many tokens is loaded only once per request.
-      if (!userList.ContainsKey(usr._ID_TokenizerUser))
+      if (!userList.ContainsKey(tkn._ID_TokenizerUser))
       {
-        userList[usr._ID_TokenizerUser] = new TTokenizerUser(usr._ID_TokenizerUser);
+        userList[tkn._ID_TokenizerUser] = new TTokenizerUser(tkn._ID_TokenizerUser);
       }
-      TTokenizerUser usrApi = userList[usr._ID_TokenizerUser];
+      TTokenizerUser usrApi = userList[tkn._ID_TokenizerUser];
 				// Called for its effect on the token, which can mark it expired before _IsExpired
 				// is read below. The boolean it returns is discarded.
-				TTokenizerToken.IsTokenValid(usr, Params.INACTIVITY_TIMEOUT, Params.MAX_LIFE);
+				TTokenizerToken.IsTokenValid(tkn, Params.INACTIVITY_TIMEOUT, Params.MAX_LIFE);
       jsonList.Add(new json(false)
-        .Add("tid", usr._ID)
-        .Add("hash", Tools.Text.GetDefaultHash((int)user._ID, (int)usr._ID))
-        .Add("created", Tools.Text.GetLocalDate(usr._DCreated).ToString("dd.MM.yyyy"))
-        .Add("expired", usr._IsExpired)
+        .Add("tid", tkn._ID)
+        .Add("hash", Tools.Text.GetDefaultHash(user._ID, tkn._ID))
+        .Add("created", Tools.Text.GetLocalDate(tkn._DCreated).ToString("dd.MM.yyyy"))
+        .Add("expired", tkn._IsExpired)
         .Add("userName", Crypto.Base64Encode(usrApi._UserName))
-        .Add("token", usr._Token)
-        .Add("count", usr._UseCount)
-        .Add("lastUse", Tools.Text.GetLocalDate(usr._LastUse).ToString("dd.MMM.yyyy"))
+        .Add("token", tkn._Token)
+        .Add("count", tkn._UseCount)
+        .Add("lastUse", Tools.Text.GetLocalDate(tkn._LastUse).ToString("dd.MMM.yyyy"))
       );
     }
     Response.Write(js.Add("list", jsonList.ToArray()).AddResult());
@@ -114,7 +114,7 @@ public class gtKeyList : JSonRequest
       long lastUse = TAppConfiguration.GetConfiguration("Tokenizer", "LastUse" + kus._ID.ToString("000000"), DateTime.MinValue.Ticks);
       keyList.Add(new json(false)
         .Add("uid", kus._ID)
-        .Add("hash", Text.GetDefaultHash((int)user._ID, (int)kus._ID))
+        .Add("hash", Text.GetDefaultHash(user._ID, kus._ID))
         .Add("created", Tools.Text.GetLocalDate(kus._DCreated).ToString("dd.MM.yyyy"))
         .Add("description", Crypto.Base64Encode(kus._Description))
         .Add("enabled", kus._IsEnabled)
@@ -152,7 +152,7 @@ public class expire : JSonRequest
       string thash = fields[1];
       // A record whose hash does not match the current user's hash for that id is skipped
       // silently, and the response still reports success.
-      if (Text.GetDefaultHash((int)user._ID, (int)tid) == thash)
+      if (Text.GetDefaultHash(user._ID, tid) == thash)
       {
         TTokenizerToken tkn = new TTokenizerToken(tid);
         tkn._IsExpired = true;
@@ -178,7 +178,7 @@ public class setEnbDsb : JSonRequest
       // An unparseable flag falls back to false, so the client gets disabled.
       bool enable = TypeTools.Parse(fields[2], false);
 
-      if (Text.GetDefaultHash((int)user._ID, (int)tid) != thash)
+      if (Text.GetDefaultHash(user._ID, tid) != thash)
       {
         continue;
       }
@@ -234,7 +234,7 @@ public class nwApiKey : JSonRequest
     // Crear JSON de respuesta
     Response.Write(
       js.Add("kid", usr._ID)
-        .Add("hsh", Text.GetDefaultHash((int)user._ID, (int)usr._ID))
+        .Add("hsh", Text.GetDefaultHash(user._ID, usr._ID))
         .Add("name", Crypto.Base64Encode(skey))
         .Add("key", Crypto.Base64Encode(kstr))
       .AddResult()
