@@ -16,7 +16,7 @@ using AppEngine.Ajax.UserSession;
 
 
 /// <summary>
-///				<name>component</name>
+///				<name>gtCmps</name>
 ///				<params>
 ///				</params>
 /// </summary>
