@@ -18,11 +18,11 @@ public sealed class asyncmp : AppEngine.Ajax.UserSession.JSonRequest {
         // today's log by UTC rather than server local time.
         logday = string.IsNullOrEmpty(logday) ? "Log" + DateTime.UtcNow.ToString("yyyyMMdd") : Crypto.Base64Decode(logday);
 
-        string tltd = "/logs/" + logday + ".txt";
+        string logPath = "/logs/" + logday + ".txt";
         // The trailing separator makes the prefix check below reject sibling folders such as
         // "~/logsOld", which a bare "logs" prefix would accept.
         string logsDir = Path.GetFullPath(Context.Server.MapPath("~/logs")).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
-        string fullPath = Path.GetFullPath(Context.Server.MapPath("~/" + tltd));
+        string fullPath = Path.GetFullPath(Context.Server.MapPath("~/" + logPath));
         // The decoded name can carry "..", so only the fully resolved path is compared against the
         // logs folder.
         if (!fullPath.StartsWith(logsDir, StringComparison.OrdinalIgnoreCase) || !File.Exists(fullPath)) {
