@@ -299,7 +299,7 @@ namespace Galterex.Process.Data.Dao {
                     }
                     // The double cast through object is what C# needs to convert the base type to
                     // the generic parameter.
-                    v[j++] = (TableInherited)(TableFasecoldaCambiosGuia)(object)c;
+                    v[j++] = (TableInherited)(object)c;
                 }
                 T.Dispose();
                 return v;
@@ -313,7 +313,7 @@ namespace Galterex.Process.Data.Dao {
         /// <returns>TableFasecoldaCambiosGuia</returns>
         protected static TableInherited _GetFirst<TableInherited>(DataTable T) where TableInherited : TableFasecoldaCambiosGuia {
             TableFasecoldaCambiosGuia c = (TableFasecoldaCambiosGuia)Activator.CreateInstance(typeof(TableInherited));
-            if (T.Rows.Count <= 0) return (TableInherited)(TableFasecoldaCambiosGuia)(object)c;
+            if (T.Rows.Count <= 0) return (TableInherited)(object)c;
             else {
                 DataRow a = T.Rows[0];
                 c.ID = (int)a[0]; c.RowGroup = (string)a[1]; c.ID_FasecoldaSchedule = (int)a[2]; c.ProcState = (int)a[3]; c.DCreated = (DateTime)a[4]; c.Field_id = (int)a[5]; c.Field_ejes = (int)a[6]; c.Field_consecutivo = (string)a[7]; c.Field_codigo = (string)a[8]; c.Field_cilindraje = (int)a[9]; c.Field_importadoMostrar = (string)a[10]; c.Field_peso = (int)a[11]; c.Field_pesoCategoria = (int)a[12]; c.Field_potencia = (int)a[13]; c.Field_capacidadPasajeros = (int)a[14]; c.Field_capacidadCarga = (int)a[15]; c.Field_puertas = (int)a[16]; c.Field_aireAcondicionadoMostrar = (string)a[17]; c.Field_tipoAireAcondicionado = (string)a[18]; c.Field_novedad = (string)a[19]; c.Field_observacion = (string)a[20]; c.Field_bcpp = (int)a[21]; c.Field_camaraReversaMostrar = (string)a[22]; c.Field_exploradorasMostrar = (string)a[23]; c.Field_sensoresMostrar = (string)a[24]; c.Field_sistemaAlimentacion = (string)a[25]; c.Field_sunroofMostrar = (string)a[26]; c.Field_suspensiontrasera = (string)a[27]; c.Field_tacometro = (string)a[28]; c.Field_tipoDireccion = (string)a[29]; c.Field_tipoFaros = (string)a[30]; c.Field_traccion = (string)a[31]; c.Field_absMostrar = (string)a[32]; c.Field_sillasElectricas = (string)a[33]; c.Field_vidriosElectricos = (string)a[34]; c.Field_airbags = (int)a[35]; c.Field_espejosElectricos = (string)a[36]; c.Field_tapiceriaCueroMostrar = (string)a[37]; c.Field_largo = (int)a[38]; c.Field_segmentoTamaño = (string)a[39]; c.Field_segmentoCilindraje = (string)a[40]; c.Field_grupoActualizacion = (int)a[41]; c.Field_homoloCodigo = (string)a[42]; c.Field_um = (bool)a[43]; c.Field_marca = (string)a[44]; c.Field_clase = (string)a[45]; c.Field_referenciaUno = (string)a[46]; c.Field_referenciaDos = (string)a[47]; c.Field_referenciaTres = (string)a[48]; c.Field_nacionalidad = (string)a[49]; c.Field_servicio = (string)a[50]; c.Field_combustible = (string)a[51]; c.Field_tipoCaja = (string)a[52]; c.Field_transmision = (string)a[53]; c.Field_frenos = (string)a[54]; c.Field_categoria = (string)a[55]; c.Field_tipologia = (string)a[56]; c.Field_valor = (double)a[57]; c.Field_modelo = (string)a[58]; c.Field_modeloId = (int)a[59]; c.Field_estadoVehiculo = (string)a[60]; c.Field_codigoFoto = (string)a[61]; c.Field_referenciaUnoId = (int)a[62]; c.Field_referenciaDosId = (int)a[63]; c.Field_referenciaTresId = (int)a[64]; c.Field_marcaId = (int)a[65]; c.Field_claseId = (int)a[66]; c.Field_combustibleId = (int)a[67]; c.Field_nacionalidadId = (int)a[68]; c.Field_categoriaId = (int)a[69]; c.Field_servicioId = (int)a[70]; c.Field_frenosId = (int)a[71]; c.Field_tipoCajaId = (int)a[72]; c.Field_tipologiaId = (int)a[73]; c.Field_transmisionId = (int)a[74]; c.Field_fechaModificacion = (string)a[75]; c.Field_fechaRegistro = (string)a[76]; c.Field_usuarioCreacion = (string)a[77]; c.Field_usuarioModificacion = (string)a[78]; c.Field_estadoId = (int)a[79]; c.Field_valorUM = (double)a[80];
@@ -325,7 +325,7 @@ namespace Galterex.Process.Data.Dao {
                 }
                 // The table is disposed only when it has rows. An empty T is left to the caller.
                 T.Dispose();
-                return (TableInherited)(TableFasecoldaCambiosGuia)(object)c;
+                return (TableInherited)(object)c;
             }
         }
         #endregion

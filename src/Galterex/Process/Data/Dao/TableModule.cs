@@ -458,10 +458,10 @@ namespace Galterex.Process.Data.Dao
 			switch (Field)
 			{
 				case Fields.ID:
-					try { ID = (int)Value;EditableFields.Add((int)Fields.ID); } catch { ID = (int)int.Parse((string)Value);EditableFields.Add((int)Fields.ID); }
+					try { ID = (int)Value;EditableFields.Add((int)Fields.ID); } catch { ID = int.Parse((string)Value);EditableFields.Add((int)Fields.ID); }
 					break;
 				case Fields.DCreated:
-					try { DCreated = (DateTime)Value;EditableFields.Add((int)Fields.DCreated); } catch { DCreated = (DateTime)DateTime.Parse((string)Value);EditableFields.Add((int)Fields.DCreated); }
+					try { DCreated = (DateTime)Value;EditableFields.Add((int)Fields.DCreated); } catch { DCreated = DateTime.Parse((string)Value);EditableFields.Add((int)Fields.DCreated); }
 					break;
 				case Fields.ModuleName:
 					try { ModuleName = (string)Value;EditableFields.Add((int)Fields.ModuleName); } catch { ModuleName = Value.ToString();EditableFields.Add((int)Fields.ModuleName); }
@@ -470,7 +470,7 @@ namespace Galterex.Process.Data.Dao
 					try { AppComponentName = (string)Value;EditableFields.Add((int)Fields.AppComponentName); } catch { AppComponentName = Value.ToString();EditableFields.Add((int)Fields.AppComponentName); }
 					break;
 				case Fields.IsEnabled:
-					try { IsEnabled = (bool)Value;EditableFields.Add((int)Fields.IsEnabled); } catch { IsEnabled = (bool)Boolean.Parse((string)Value);EditableFields.Add((int)Fields.IsEnabled); }
+					try { IsEnabled = (bool)Value;EditableFields.Add((int)Fields.IsEnabled); } catch { IsEnabled = Boolean.Parse((string)Value);EditableFields.Add((int)Fields.IsEnabled); }
 					break;
 				case Fields.Description:
 					try { Description = (string)Value;EditableFields.Add((int)Fields.Description); } catch { Description = Value.ToString();EditableFields.Add((int)Fields.Description); }

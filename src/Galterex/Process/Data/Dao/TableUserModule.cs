@@ -330,7 +330,7 @@ namespace Galterex.Process.Data.Dao
             }
             catch (System.Exception n)
             {
-                throw new AppEngine.AppException.DBSQLException(TABLE_NAME, __query__.ToString(), n);
+                throw new AppEngine.AppException.DBSQLException(TABLE_NAME, __query__, n);
             }
             __ToCreate_ = false;
         }
