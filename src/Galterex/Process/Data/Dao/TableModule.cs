@@ -440,8 +440,7 @@ namespace Galterex.Process.Data.Dao
 		{
 			// Values are returned in column order and read the backing fields directly, so partial
 			// checks are skipped.
-			object[] O = new object[]{ID, DCreated, ModuleName, AppComponentName, IsEnabled, Description};
-			return O;
+			return new object[]{ID, DCreated, ModuleName, AppComponentName, IsEnabled, Description};
 		}
 		
 		public override void SetValue(int Field, Object Value)
