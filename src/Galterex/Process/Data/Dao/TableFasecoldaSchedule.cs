@@ -268,10 +268,10 @@ namespace Galterex.Process.Data.Dao
             TableInherited[] A = new TableInherited[rows];
             TableFasecoldaSchedule e = (TableFasecoldaSchedule) Activator.CreateInstance(typeof (TableInherited));
             bool Partial = T.ExtendedProperties.Contains("partial");
-            int[] Fields;
+            int[] fields;
             if(!Partial)
             {
-                Fields = new int[0];
+                fields = new int[0];
             }
             else
             {
@@ -279,9 +279,9 @@ namespace Galterex.Process.Data.Dao
                 // enum gives its underlying value, which is the index the getters check.
                 Enum[] partialFields = (Enum[]) T.ExtendedProperties["fields"];
                 int l = partialFields.Length;
-                Fields = new int[l];
+                fields = new int[l];
                 for(count = 0; count < l; count++)
-                    Fields[count] = partialFields[count].GetHashCode();
+                    fields[count] = partialFields[count].GetHashCode();
                 // count is reset so that it can serve again as the write index into A.
                 count = 0;
             }
@@ -308,7 +308,7 @@ namespace Galterex.Process.Data.Dao
                     // Each partial row gets its own list, so a setter on one item cannot mark
                     // fields on another.
                     itm.EditableFields = new List<int>();
-                    itm.EditableFields.AddRange(Fields);
+                    itm.EditableFields.AddRange(fields);
                 }
                 A[count++] = (TableInherited) itm;
             }

@@ -139,16 +139,16 @@ namespace Galterex.Process.Data.Dao
             TableInherited[] ret = new TableInherited[tcount];
             TableUserModule ByClone = (TableUserModule)System.Activator.CreateInstance(typeof(TableInherited));
             bool isPartialTable = T.ExtendedProperties.Contains("partial");
-            int[] Fields;
+            int[] fields;
             if (!isPartialTable)
-                Fields = new int[0];
+                fields = new int[0];
             else
             {
-                System.Enum[] row = (System.Enum[])T.ExtendedProperties["fields"];
-                int t = row.Length;
-                Fields = new int[t];
+                System.Enum[] partialFields = (System.Enum[])T.ExtendedProperties["fields"];
+                int t = partialFields.Length;
+                fields = new int[t];
                 for (i = 0; i < t; i++)
-                    Fields[i] = row[i].GetHashCode();
+                    fields[i] = partialFields[i].GetHashCode();
                 i = 0;
             }
             foreach (System.Data.DataRow dr in T.Rows)
@@ -161,7 +161,7 @@ namespace Galterex.Process.Data.Dao
                 if (isPartialTable)
                 {
                     temp.EditableFields = new System.Collections.Generic.List<int>();
-                    temp.EditableFields.AddRange(Fields);
+                    temp.EditableFields.AddRange(fields);
                 }
                 ret[i++] = (TableInherited)(object)temp;
             }
@@ -183,9 +183,9 @@ namespace Galterex.Process.Data.Dao
             Bytemp.PartialContent = T.ExtendedProperties.Contains("partial");
             if (Bytemp.PartialContent)
             {
-                System.Enum[] row = (System.Enum[])T.ExtendedProperties["fields"];
+                System.Enum[] partialFields = (System.Enum[])T.ExtendedProperties["fields"];
                 Bytemp.EditableFields = new System.Collections.Generic.List<int>();
-                foreach (System.Enum e in row)
+                foreach (System.Enum e in partialFields)
                     Bytemp.EditableFields.Add(e.GetHashCode());
             }
             T.Dispose();
