@@ -259,27 +259,27 @@ namespace Galterex.Process.Data.Dao
         protected static TableInherited _GetFirst<TableInherited>(System.Data.DataTable T)
             where TableInherited : TableTokenizerUser
         {
-            TableTokenizerUser Bytemp = (TableTokenizerUser)System.Activator.CreateInstance(typeof(TableInherited));
-            if (T.Rows.Count <= 0) return (TableInherited)(object)Bytemp;
+            TableTokenizerUser result = (TableTokenizerUser)System.Activator.CreateInstance(typeof(TableInherited));
+            if (T.Rows.Count <= 0) return (TableInherited)(object)result;
 
             System.Data.DataRow dr = T.Rows[0];
-            Bytemp.ID = (int)dr[0];
-            Bytemp.UserName = (string)dr[1];
-            Bytemp.KeyName = (string)dr[2];
-            Bytemp.KeyValue = (string)dr[3];
-            Bytemp.DCreated = (System.DateTime)dr[4];
-            Bytemp.IsEnabled = (bool)dr[5];
-            Bytemp.Description = (string)dr[6];
-            Bytemp.PartialContent = T.ExtendedProperties.Contains("partial");
-            if (Bytemp.PartialContent)
+            result.ID = (int)dr[0];
+            result.UserName = (string)dr[1];
+            result.KeyName = (string)dr[2];
+            result.KeyValue = (string)dr[3];
+            result.DCreated = (System.DateTime)dr[4];
+            result.IsEnabled = (bool)dr[5];
+            result.Description = (string)dr[6];
+            result.PartialContent = T.ExtendedProperties.Contains("partial");
+            if (result.PartialContent)
             {
                 System.Enum[] partialFields = (System.Enum[])T.ExtendedProperties["fields"];
-                Bytemp.EditableFields = new System.Collections.Generic.List<int>();
+                result.EditableFields = new System.Collections.Generic.List<int>();
                 foreach (System.Enum e in partialFields)
-                    Bytemp.EditableFields.Add(e.GetHashCode());
+                    result.EditableFields.Add(e.GetHashCode());
             }
             T.Dispose();
-            return (TableInherited)(object)Bytemp;
+            return (TableInherited)(object)result;
         }
 
         /// <summary>

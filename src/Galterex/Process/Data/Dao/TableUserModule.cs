@@ -173,23 +173,23 @@ namespace Galterex.Process.Data.Dao
         protected static TableInherited _GetFirst<TableInherited>(System.Data.DataTable T)
             where TableInherited : TableUserModule
         {
-            TableUserModule Bytemp = (TableUserModule)System.Activator.CreateInstance(typeof(TableInherited));
-            if (T.Rows.Count <= 0) return (TableInherited)(object)Bytemp;
+            TableUserModule result = (TableUserModule)System.Activator.CreateInstance(typeof(TableInherited));
+            if (T.Rows.Count <= 0) return (TableInherited)(object)result;
 
             System.Data.DataRow dr = T.Rows[0];
-            Bytemp.__ToCreate_ = false;
-            Bytemp.ID_AppUser = (int)dr[0];
-            Bytemp.ID_Module = (int)dr[1];
-            Bytemp.PartialContent = T.ExtendedProperties.Contains("partial");
-            if (Bytemp.PartialContent)
+            result.__ToCreate_ = false;
+            result.ID_AppUser = (int)dr[0];
+            result.ID_Module = (int)dr[1];
+            result.PartialContent = T.ExtendedProperties.Contains("partial");
+            if (result.PartialContent)
             {
                 System.Enum[] partialFields = (System.Enum[])T.ExtendedProperties["fields"];
-                Bytemp.EditableFields = new System.Collections.Generic.List<int>();
+                result.EditableFields = new System.Collections.Generic.List<int>();
                 foreach (System.Enum e in partialFields)
-                    Bytemp.EditableFields.Add(e.GetHashCode());
+                    result.EditableFields.Add(e.GetHashCode());
             }
             T.Dispose();
-            return (TableInherited)(object)Bytemp;
+            return (TableInherited)(object)result;
         }
 
         /// <summary>
