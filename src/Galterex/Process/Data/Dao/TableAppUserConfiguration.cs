@@ -247,7 +247,7 @@ namespace Galterex.Process.Data.Dao
             TableAppUserConfiguration tableRow = null;
             int limit = 0;
             TableInherited[] result = new TableInherited[Rows];
-            TableAppUserConfiguration Value = (TableAppUserConfiguration)Activator.CreateInstance(typeof(TableInherited));
+            TableAppUserConfiguration prototype = (TableAppUserConfiguration)Activator.CreateInstance(typeof(TableInherited));
 
             // A "partial" extended property marks a result set that holds only some columns. The
             // "fields" property then lists the Fields values that were loaded.
@@ -273,7 +273,7 @@ namespace Galterex.Process.Data.Dao
                 // Each row is a shallow clone of one prototype. The clone shares the prototype's
                 // EditableFields list and SQL builder unless those are replaced, which is why
                 // partial rows get a new list below.
-                tableRow = (TableAppUserConfiguration)Value.MemberwiseClone();
+                tableRow = (TableAppUserConfiguration)prototype.MemberwiseClone();
                 // Columns are read by position in the order ID, ID_AppUser, CName, CValue, so the
                 // query must return them in that order. A DBNull value makes the cast throw.
                 tableRow.ID = (int)r[0];
@@ -301,28 +301,28 @@ namespace Galterex.Process.Data.Dao
         /// <returns>An instance or null</returns>
         protected static TableInherited _GetFirst<TableInherited> ( System.Data.DataTable T ) where TableInherited : TableAppUserConfiguration
         {
-            TableAppUserConfiguration Value = (TableAppUserConfiguration)Activator.CreateInstance(typeof(TableInherited));
+            TableAppUserConfiguration result = (TableAppUserConfiguration)Activator.CreateInstance(typeof(TableInherited));
             // An empty table yields a new default instance with ID 0, not null.
-            if ( !( T.Rows.Count > 0 ) ) return (TableInherited)(object)Value;
+            if ( !( T.Rows.Count > 0 ) ) return (TableInherited)(object)result;
 
             var r = T.Rows[0];
-            Value.ID = (int)r[0];
-            Value.ID_AppUser = (int)r[1];
-            Value.CName = (string)r[2];
-            Value.CValue = (string)r[3];
+            result.ID = (int)r[0];
+            result.ID_AppUser = (int)r[1];
+            result.CName = (string)r[2];
+            result.CValue = (string)r[3];
 
 
-            Value.PartialContent = T.ExtendedProperties.Contains( "partial" );
-            if ( Value.PartialContent )
+            result.PartialContent = T.ExtendedProperties.Contains( "partial" );
+            if ( result.PartialContent )
             {
-                var _a = (Enum[])T.ExtendedProperties["fields"];
-                Value.EditableFields = new List<int>();
+                var fields = (Enum[])T.ExtendedProperties["fields"];
+                result.EditableFields = new List<int>();
 
-                foreach ( System.Enum __a in _a ) Value.EditableFields.Add( __a.GetHashCode() );
+                foreach ( System.Enum field in fields ) result.EditableFields.Add( field.GetHashCode() );
             }
 
             T.Dispose(); //Clear
-            return (TableInherited)(object)Value;
+            return (TableInherited)(object)result;
         }
 
         /// <summary>
