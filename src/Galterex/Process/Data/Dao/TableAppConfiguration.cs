@@ -100,7 +100,7 @@ namespace Galterex.Process.Data.Dao {
             TableAppConfiguration temp;
             int a = 0;
             TableInherited[] E = new TableInherited[T_Rows];
-            TableAppConfiguration Indicator = (TableAppConfiguration)Activator.CreateInstance(typeof(TableInherited));
+            TableAppConfiguration prototype = (TableAppConfiguration)Activator.CreateInstance(typeof(TableInherited));
             // Partial results are marked by the "partial" extended property. The "fields" property
             // must then hold an Enum[] of the loaded columns.
             bool isPartial = T.ExtendedProperties.Contains("partial");
@@ -121,7 +121,7 @@ namespace Galterex.Process.Data.Dao {
                     // Each row is copied from one blank instance of the requested subtype. A
                     // partial row then gets its own field list. A full row keeps the list
                     // reference copied from the template.
-                    temp = (TableAppConfiguration)Indicator.MemberwiseClone();
+                    temp = (TableAppConfiguration)prototype.MemberwiseClone();
                     // Columns are read by position, so the query must return ID, ModuleName, CName
                     // and CValue in that order. A DBNull in any of them makes the cast throw.
                     temp.ID = (int)row[0];
@@ -142,25 +142,25 @@ namespace Galterex.Process.Data.Dao {
         }
 
         protected static TableInherited _GetFirst<TableInherited>(DataTable T) where TableInherited : TableAppConfiguration {
-            TableAppConfiguration Indicator = (TableAppConfiguration)Activator.CreateInstance(typeof(TableInherited));
+            TableAppConfiguration result = (TableAppConfiguration)Activator.CreateInstance(typeof(TableInherited));
             // With no rows, a blank instance with ID 0 is returned instead of null.
-            if (T.Rows.Count <= 0) return (TableInherited)(object)Indicator;
+            if (T.Rows.Count <= 0) return (TableInherited)(object)result;
 
             DataRow row = T.Rows[0];
-            Indicator.ID = (int)row[0];
-            Indicator.ModuleName = (string)row[1];
-            Indicator.CName = (string)row[2];
-            Indicator.CValue = (string)row[3];
-            Indicator.PartialContent = T.ExtendedProperties.Contains("partial");
-            if (Indicator.PartialContent)
+            result.ID = (int)row[0];
+            result.ModuleName = (string)row[1];
+            result.CName = (string)row[2];
+            result.CValue = (string)row[3];
+            result.PartialContent = T.ExtendedProperties.Contains("partial");
+            if (result.PartialContent)
             {
                 Enum[] _f = (Enum[])T.ExtendedProperties["fields"];
-                Indicator.EditableFields = new List<int>();
-                foreach (Enum F in _f) Indicator.EditableFields.Add(F.GetHashCode());
+                result.EditableFields = new List<int>();
+                foreach (Enum F in _f) result.EditableFields.Add(F.GetHashCode());
             }
 
             T.Dispose();
-            return (TableInherited)(object)Indicator;
+            return (TableInherited)(object)result;
         }
 
         public static int GetMaxLength(Fields Field)
