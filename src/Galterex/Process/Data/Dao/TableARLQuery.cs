@@ -575,7 +575,7 @@ namespace Galterex.Process.Data.Dao
 			int currentSequenceValue = (int)SQLOperations.GetUniqueValue("SELECT current_value FROM sys.sequences WHERE name like 'ARLQuery_ID'");
 			int[] ints;
 			int i;
-			int f = 0;
+			int attempts = 0;
 			while (true) // the following operation will take care of detect and solve the sequence lag
 			{
 				// Fetches each batch from the current counter, so after a full batch with no gap
@@ -595,7 +595,7 @@ namespace Galterex.Process.Data.Dao
 					}
 				// The scan reads at most twelve full batches of 1000 IDs. If every ID read is
 				// taken, the method returns without touching the sequence.
-				if (f++ > 10) return;
+				if (attempts++ > 10) return;
 			}
 		}
 		#endregion

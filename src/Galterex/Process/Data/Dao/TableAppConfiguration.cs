@@ -381,7 +381,7 @@ break;
             int indexInit = (int)SQLOperations.GetUniqueValue("SELECT current_value FROM sys.sequences WHERE name like 'AppConfiguration_ID'");
             int[] ids;
             int it;
-            int x = 0;
+            int attempts = 0;
             while (true) {
                 // Takes used IDs in ascending batches of up to 1000, starting at the candidate.
                 // While the IDs run without a break, each one matches the candidate, which then
@@ -401,7 +401,7 @@ break;
                 }
                 // Caps the scan at twelve full batches. If no gap turns up, it returns without
                 // changing the sequence, and the retried insert may fail again.
-                if (x++ > 10) return;
+                if (attempts++ > 10) return;
             }
         }
 

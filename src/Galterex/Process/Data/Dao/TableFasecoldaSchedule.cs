@@ -670,7 +670,7 @@ namespace Galterex.Process.Data.Dao
             // first value not yet used.
             int seqInit = (int) SQLOperations.GetUniqueValue("SELECT current_value FROM sys.sequences WHERE name like 'FasecoldaSchedule_ID'");
             int [] overList;
-            int i, len, max = int.MaxValue, len2 = 0;
+            int i, len, max = int.MaxValue, attempts = 0;
             while(true) {
                 overList = SQLOperations.GetIntArray(string.Format(
                     "SELECT TOP 1000 FasecoldaSchedule.ID FROM FasecoldaSchedule WHERE FasecoldaSchedule.ID >= {0} ORDER BY FasecoldaSchedule.ID",
@@ -692,9 +692,9 @@ namespace Galterex.Process.Data.Dao
                     return;
                 }
                 // When all 1000 IDs in a batch are taken, the next query starts where seqInit
-                // stopped. len2 limits this to 12 full batches, after which the method returns
+                // stopped. attempts limits this to 12 full batches, after which the method returns
                 // without altering the sequence.
-                if(len2++ > 10) return;
+                if(attempts++ > 10) return;
             }
         }
 
