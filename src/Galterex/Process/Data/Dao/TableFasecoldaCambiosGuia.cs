@@ -185,22 +185,22 @@ namespace Galterex.Process.Data.Dao {
                 // One prototype is created through reflection, since TableInherited is only known
                 // to have a public parameterless constructor. Each row then clones it with
                 // MemberwiseClone instead of running the constructor again.
-                TableFasecoldaCambiosGuia n = (TableFasecoldaCambiosGuia)Activator.CreateInstance(typeof(TableInherited));
+                TableFasecoldaCambiosGuia prototype = (TableFasecoldaCambiosGuia)Activator.CreateInstance(typeof(TableInherited));
                 // The "partial" extended property marks a result set with only some columns
                 // selected. Its "fields" property must then hold the selected Fields values as an
                 // Enum array.
-                bool b = T.ExtendedProperties.Contains("partial");
-                int[] i;
-                if (!b) i = new int[0];
+                bool partial = T.ExtendedProperties.Contains("partial");
+                int[] fields;
+                if (!partial) fields = new int[0];
                 else {
                     Enum[] e = (Enum[])T.ExtendedProperties["fields"];
                     l = e.Length;
-                    i = new int[l];
+                    fields = new int[l];
                     j = 0;
                     while (j < l) {
                         // GetHashCode on an int-backed enum returns its underlying value, so each
                         // entry becomes the Fields number used by EditableFields.
-                        i[j] = e[j].GetHashCode();
+                        fields[j] = e[j].GetHashCode();
                         j++;
                     }
                     j = 0;
@@ -209,7 +209,7 @@ namespace Galterex.Process.Data.Dao {
                     // Columns are read by position 0 to 80, so T must carry all 81 columns in enum
                     // order even for a partial result. A DBNull in any column makes its cast
                     // throw.
-                    c = (TableFasecoldaCambiosGuia)n.MemberwiseClone(); c.ID = (int)a[0];
+                    c = (TableFasecoldaCambiosGuia)prototype.MemberwiseClone(); c.ID = (int)a[0];
                     c.RowGroup = (string)a[1];
                     c.ID_FasecoldaSchedule = (int)a[2];
                     c.ProcState = (int)a[3];
@@ -290,12 +290,12 @@ namespace Galterex.Process.Data.Dao {
                     c.Field_usuarioModificacion = (string)a[78];
                     c.Field_estadoId = (int)a[79];
                     c.Field_valorUM = (double)a[80];
-                    c.PartialContent = b;
-                    if (b) {
+                    c.PartialContent = partial;
+                    if (partial) {
                         // Each partial clone gets its own list, so an edit to one object does not
                         // show up in the others.
                         c.EditableFields = new List<int>();
-                        c.EditableFields.AddRange(i);
+                        c.EditableFields.AddRange(fields);
                     }
                     // The double cast through object is what C# needs to convert the base type to
                     // the generic parameter.
@@ -1746,9 +1746,9 @@ namespace Galterex.Process.Data.Dao {
             // The trailing SELECT @ID makes the batch return the id that was just inserted, which
             // GetUniqueValue reads as a single value.
             sql += "SELECT @ID;";
-            // T records whether a failure has already been inspected. Only the first failure can
+            // failureInspected records whether a failure has already been inspected. Only the first failure can
             // set retry, so at most one retry follows a resync; any second failure is rethrown.
-            bool T = false;
+            bool failureInspected = false;
             while (true) {
                 bool retry = false;
                 try {
@@ -1758,8 +1758,8 @@ namespace Galterex.Process.Data.Dao {
                     return;
                 }
                 catch (SqlException SqlEx) {
-                    if (!T) {
-                        T = true;
+                    if (!failureInspected) {
+                        failureInspected = true;
                         Exception ex = SqlEx;
                         // Walks the InnerException chain because the duplicate-key text may sit on
                         // a wrapped exception rather than the outer one. Only messages containing
@@ -1771,8 +1771,8 @@ namespace Galterex.Process.Data.Dao {
                     if (!retry) throw new DBSQLException(TABLE_NAME, sql, SqlEx);
                 }
                 catch (Exception Ex) {
-                    if (!T) {
-                        T = true;
+                    if (!failureInspected) {
+                        failureInspected = true;
                         Exception ex = Ex;
                         // Same check as above for exceptions that are not SqlException, such as
                         // wrappers thrown by the data layer.
