@@ -266,7 +266,7 @@ namespace Galterex.Process.Data.Dao
             TableFasecoldaSchedule itm;
             int count = 0;
             TableInherited[] A = new TableInherited[rows];
-            TableFasecoldaSchedule e = (TableFasecoldaSchedule) Activator.CreateInstance(typeof (TableInherited));
+            TableFasecoldaSchedule template = (TableFasecoldaSchedule) Activator.CreateInstance(typeof (TableInherited));
             bool Partial = T.ExtendedProperties.Contains("partial");
             int[] fields;
             if(!Partial)
@@ -288,7 +288,7 @@ namespace Galterex.Process.Data.Dao
 
             foreach (DataRow R in T.Rows)
             {
-                itm = (TableFasecoldaSchedule) e.MemberwiseClone();
+                itm = (TableFasecoldaSchedule) template.MemberwiseClone();
                 itm.ID = (int)R[0];
                 itm.ScheduleDays = (int)R[1];
                 itm.StartTime = (int)R[2];

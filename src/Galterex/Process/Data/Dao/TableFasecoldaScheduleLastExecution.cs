@@ -157,7 +157,7 @@ namespace Galterex.Process.Data.Dao
 			TableFasecoldaScheduleLastExecution o;
 			int j = 0;
 			TableInherited[] list = new TableInherited[Count];
-			TableFasecoldaScheduleLastExecution FromSchema =  (TableFasecoldaScheduleLastExecution)Activator.CreateInstance(typeof(TableInherited));
+			TableFasecoldaScheduleLastExecution template =  (TableFasecoldaScheduleLastExecution)Activator.CreateInstance(typeof(TableInherited));
 			// A "partial" extended property marks a table built from a subset of columns; the
 			// "fields" property must then hold an Enum[] of the loaded fields, or the cast below
 			// throws.
@@ -181,7 +181,7 @@ namespace Galterex.Process.Data.Dao
 				// through Activator, so every element has the concrete TableInherited type; the
 				// EditableFields list reference is shared with the template until it is replaced
 				// below.
-				o = (TableFasecoldaScheduleLastExecution)FromSchema.MemberwiseClone();
+				o = (TableFasecoldaScheduleLastExecution)template.MemberwiseClone();
 				o.__ToCreate_ = false;
 				// Columns are read by position, so the query must return ID first and
 				// LastExecution second; a DBNull in either column makes the cast throw.
