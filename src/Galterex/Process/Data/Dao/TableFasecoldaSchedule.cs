@@ -468,8 +468,8 @@ namespace Galterex.Process.Data.Dao
                 try {
                     SQLOperations.ExeCommand(q);
                 }
-                catch (SqlException T) {
-                    throw new DBSQLException(TABLE_NAME, q, T);
+                catch (SqlException ex) {
+                    throw new DBSQLException(TABLE_NAME, q, ex);
                 }
                 catch(Exception E) {
                     throw new DBSQLException(TABLE_NAME, q, E);
@@ -519,18 +519,18 @@ namespace Galterex.Process.Data.Dao
                     ID = (int) SQLOperations.GetUniqueValue(q);
                     return;
                 }
-                catch (SqlException T) {
+                catch (SqlException ex) {
                     // TryAgain is set before the key check, so the sequence repair and retry
                     // happen at most once. Any second failure, or any first failure that is not a
                     // key clash, is wrapped and thrown.
                     if(!TryAgain) {
                         TryAgain = true;
-                        if(IsPrimaryKeyViolation(T)) {
+                        if(IsPrimaryKeyViolation(ex)) {
                             FindNextIDAvailable();
                             continue;
                         }
                     }                
-                    throw new DBSQLException(TABLE_NAME, q, T);
+                    throw new DBSQLException(TABLE_NAME, q, ex);
                 }
                 catch(Exception E) {
                     if(!TryAgain) {
@@ -569,8 +569,8 @@ namespace Galterex.Process.Data.Dao
             try {
                 SQLOperations.ExeCommand(q); 
             }
-            catch (SqlException T) {
-                throw new DBSQLException(TABLE_NAME, q, T);
+            catch (SqlException ex) {
+                throw new DBSQLException(TABLE_NAME, q, ex);
             }
             catch(Exception E) {
                 throw new DBSQLException(TABLE_NAME, q, E);
