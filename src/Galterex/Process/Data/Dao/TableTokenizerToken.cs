@@ -352,16 +352,16 @@ namespace Galterex.Process.Data.Dao
 			if (T.Rows.Count <= 0)
 				return (TableInherited) (object)oTableTokenizerToken;
 
-			DataRow T2 = T.Rows[0];
+			DataRow row = T.Rows[0];
 			
-				oTableTokenizerToken.ID = (int) T2[Column_ID];
-				oTableTokenizerToken.ID_TokenizerUser = (int) T2[Column_ID_TokenizerUser];
-				oTableTokenizerToken.Token = (string) T2[Column_Token];
-				oTableTokenizerToken.DCreated = (DateTime) T2[Column_DCreated];
-				oTableTokenizerToken.IsExpired = (bool) T2[Column_IsExpired];
-				oTableTokenizerToken.LastUse = (DateTime) T2[Column_LastUse];
-				oTableTokenizerToken.UseCount = (int) T2[Column_UseCount];
-				oTableTokenizerToken.Hash = (string) T2[Column_Hash];
+				oTableTokenizerToken.ID = (int) row[Column_ID];
+				oTableTokenizerToken.ID_TokenizerUser = (int) row[Column_ID_TokenizerUser];
+				oTableTokenizerToken.Token = (string) row[Column_Token];
+				oTableTokenizerToken.DCreated = (DateTime) row[Column_DCreated];
+				oTableTokenizerToken.IsExpired = (bool) row[Column_IsExpired];
+				oTableTokenizerToken.LastUse = (DateTime) row[Column_LastUse];
+				oTableTokenizerToken.UseCount = (int) row[Column_UseCount];
+				oTableTokenizerToken.Hash = (string) row[Column_Hash];
 			oTableTokenizerToken.PartialContent = T.ExtendedProperties.Contains("partial");
 			if (oTableTokenizerToken.PartialContent)
 			{
@@ -450,15 +450,15 @@ namespace Galterex.Process.Data.Dao
 			{
 				if (T.Rows.Count > 0)
 				{
-					DataRow T2 = T.Rows[0];
+					DataRow row = T.Rows[0];
 					
-					ID_TokenizerUser = (int) T2[Column_ID_TokenizerUser];
-					Token = (string) T2[Column_Token];
-					DCreated = (DateTime) T2[Column_DCreated];
-					IsExpired = (bool) T2[Column_IsExpired];
-					LastUse = (DateTime) T2[Column_LastUse];
-					UseCount = (int) T2[Column_UseCount];
-					Hash = (string) T2[Column_Hash];
+					ID_TokenizerUser = (int) row[Column_ID_TokenizerUser];
+					Token = (string) row[Column_Token];
+					DCreated = (DateTime) row[Column_DCreated];
+					IsExpired = (bool) row[Column_IsExpired];
+					LastUse = (DateTime) row[Column_LastUse];
+					UseCount = (int) row[Column_UseCount];
+					Hash = (string) row[Column_Hash];
 				}
 				else 
 				{
