@@ -461,19 +461,19 @@ SQL.Append ("AppUser.Description = '").Append (Description.Replace ("'", "''")).
                 return;
             }
 
-            String SQL = Update_Query();
+            String sql = Update_Query();
 
             try
             {
-                SQLOperations.ExeCommand(SQL);
+                SQLOperations.ExeCommand(sql);
             }
             catch (System.Data.SqlClient.SqlException error)
             {
-                throw new DBSQLException(TABLE_NAME, SQL, error);
+                throw new DBSQLException(TABLE_NAME, sql, error);
             }
             catch (Exception error)
             {
-                throw new DBSQLException(TABLE_NAME, SQL, error);
+                throw new DBSQLException(TABLE_NAME, sql, error);
             }
         }
         #endregion
@@ -497,15 +497,15 @@ SQL.Append (OmitDeclareStatements ? string.Empty : "DECLARE @ID INT;").Append ("
             if (PartialContent)
                 throw new QueryException(TABLE_NAME, "Data object contains partial data and is not fully qualified to create data row on database");
 
-            String SQL = SaveNew_Query(false);
-            SQL += "SELECT @ID;";
+            String sql = SaveNew_Query(false);
+            sql += "SELECT @ID;";
 
             bool retry = false;
             do
             {
                 try
                 {
-                    ID = (int)SQLOperations.GetUniqueValue(SQL);
+                    ID = (int)SQLOperations.GetUniqueValue(sql);
                     break;
                 }
                 catch (System.Data.SqlClient.SqlException error)
@@ -528,7 +528,7 @@ SQL.Append (OmitDeclareStatements ? string.Empty : "DECLARE @ID INT;").Append ("
                             continue;
                         }
                     }
-                    throw new DBSQLException(TABLE_NAME, SQL, error);
+                    throw new DBSQLException(TABLE_NAME, sql, error);
                 }
                 catch (Exception error)
                 {
@@ -550,7 +550,7 @@ SQL.Append (OmitDeclareStatements ? string.Empty : "DECLARE @ID INT;").Append ("
                             continue;
                         }
                     }
-                    throw new DBSQLException(TABLE_NAME, SQL, error);
+                    throw new DBSQLException(TABLE_NAME, sql, error);
                 }
             } while (true);
         }
