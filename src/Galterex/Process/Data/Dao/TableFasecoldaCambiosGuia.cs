@@ -185,22 +185,22 @@ namespace Galterex.Process.Data.Dao {
                 // One prototype is created through reflection, since TableInherited is only known
                 // to have a public parameterless constructor. Each row then clones it with
                 // MemberwiseClone instead of running the constructor again.
-                TableFasecoldaCambiosGuia n = (TableFasecoldaCambiosGuia)Activator.CreateInstance(typeof(TableInherited));
+                TableFasecoldaCambiosGuia prototype = (TableFasecoldaCambiosGuia)Activator.CreateInstance(typeof(TableInherited));
                 // The "partial" extended property marks a result set with only some columns
                 // selected. Its "fields" property must then hold the selected Fields values as an
                 // Enum array.
-                bool b = T.ExtendedProperties.Contains("partial");
-                int[] i;
-                if (!b) i = new int[0];
+                bool partial = T.ExtendedProperties.Contains("partial");
+                int[] fields;
+                if (!partial) fields = new int[0];
                 else {
                     Enum[] e = (Enum[])T.ExtendedProperties["fields"];
                     l = e.Length;
-                    i = new int[l];
+                    fields = new int[l];
                     j = 0;
                     while (j < l) {
                         // GetHashCode on an int-backed enum returns its underlying value, so each
                         // entry becomes the Fields number used by EditableFields.
-                        i[j] = e[j].GetHashCode();
+                        fields[j] = e[j].GetHashCode();
                         j++;
                     }
                     j = 0;
@@ -209,7 +209,7 @@ namespace Galterex.Process.Data.Dao {
                     // Columns are read by position 0 to 80, so T must carry all 81 columns in enum
                     // order even for a partial result. A DBNull in any column makes its cast
                     // throw.
-                    c = (TableFasecoldaCambiosGuia)n.MemberwiseClone(); c.ID = (int)a[0];
+                    c = (TableFasecoldaCambiosGuia)prototype.MemberwiseClone(); c.ID = (int)a[0];
                     c.RowGroup = (string)a[1];
                     c.ID_FasecoldaSchedule = (int)a[2];
                     c.ProcState = (int)a[3];
@@ -290,16 +290,16 @@ namespace Galterex.Process.Data.Dao {
                     c.Field_usuarioModificacion = (string)a[78];
                     c.Field_estadoId = (int)a[79];
                     c.Field_valorUM = (double)a[80];
-                    c.PartialContent = b;
-                    if (b) {
+                    c.PartialContent = partial;
+                    if (partial) {
                         // Each partial clone gets its own list, so an edit to one object does not
                         // show up in the others.
                         c.EditableFields = new List<int>();
-                        c.EditableFields.AddRange(i);
+                        c.EditableFields.AddRange(fields);
                     }
                     // The double cast through object is what C# needs to convert the base type to
                     // the generic parameter.
-                    v[j++] = (TableInherited)(TableFasecoldaCambiosGuia)(object)c;
+                    v[j++] = (TableInherited)(object)c;
                 }
                 T.Dispose();
                 return v;
@@ -313,7 +313,7 @@ namespace Galterex.Process.Data.Dao {
         /// <returns>TableFasecoldaCambiosGuia</returns>
         protected static TableInherited _GetFirst<TableInherited>(DataTable T) where TableInherited : TableFasecoldaCambiosGuia {
             TableFasecoldaCambiosGuia c = (TableFasecoldaCambiosGuia)Activator.CreateInstance(typeof(TableInherited));
-            if (T.Rows.Count <= 0) return (TableInherited)(TableFasecoldaCambiosGuia)(object)c;
+            if (T.Rows.Count <= 0) return (TableInherited)(object)c;
             else {
                 DataRow a = T.Rows[0];
                 c.ID = (int)a[0]; c.RowGroup = (string)a[1]; c.ID_FasecoldaSchedule = (int)a[2]; c.ProcState = (int)a[3]; c.DCreated = (DateTime)a[4]; c.Field_id = (int)a[5]; c.Field_ejes = (int)a[6]; c.Field_consecutivo = (string)a[7]; c.Field_codigo = (string)a[8]; c.Field_cilindraje = (int)a[9]; c.Field_importadoMostrar = (string)a[10]; c.Field_peso = (int)a[11]; c.Field_pesoCategoria = (int)a[12]; c.Field_potencia = (int)a[13]; c.Field_capacidadPasajeros = (int)a[14]; c.Field_capacidadCarga = (int)a[15]; c.Field_puertas = (int)a[16]; c.Field_aireAcondicionadoMostrar = (string)a[17]; c.Field_tipoAireAcondicionado = (string)a[18]; c.Field_novedad = (string)a[19]; c.Field_observacion = (string)a[20]; c.Field_bcpp = (int)a[21]; c.Field_camaraReversaMostrar = (string)a[22]; c.Field_exploradorasMostrar = (string)a[23]; c.Field_sensoresMostrar = (string)a[24]; c.Field_sistemaAlimentacion = (string)a[25]; c.Field_sunroofMostrar = (string)a[26]; c.Field_suspensiontrasera = (string)a[27]; c.Field_tacometro = (string)a[28]; c.Field_tipoDireccion = (string)a[29]; c.Field_tipoFaros = (string)a[30]; c.Field_traccion = (string)a[31]; c.Field_absMostrar = (string)a[32]; c.Field_sillasElectricas = (string)a[33]; c.Field_vidriosElectricos = (string)a[34]; c.Field_airbags = (int)a[35]; c.Field_espejosElectricos = (string)a[36]; c.Field_tapiceriaCueroMostrar = (string)a[37]; c.Field_largo = (int)a[38]; c.Field_segmentoTamaño = (string)a[39]; c.Field_segmentoCilindraje = (string)a[40]; c.Field_grupoActualizacion = (int)a[41]; c.Field_homoloCodigo = (string)a[42]; c.Field_um = (bool)a[43]; c.Field_marca = (string)a[44]; c.Field_clase = (string)a[45]; c.Field_referenciaUno = (string)a[46]; c.Field_referenciaDos = (string)a[47]; c.Field_referenciaTres = (string)a[48]; c.Field_nacionalidad = (string)a[49]; c.Field_servicio = (string)a[50]; c.Field_combustible = (string)a[51]; c.Field_tipoCaja = (string)a[52]; c.Field_transmision = (string)a[53]; c.Field_frenos = (string)a[54]; c.Field_categoria = (string)a[55]; c.Field_tipologia = (string)a[56]; c.Field_valor = (double)a[57]; c.Field_modelo = (string)a[58]; c.Field_modeloId = (int)a[59]; c.Field_estadoVehiculo = (string)a[60]; c.Field_codigoFoto = (string)a[61]; c.Field_referenciaUnoId = (int)a[62]; c.Field_referenciaDosId = (int)a[63]; c.Field_referenciaTresId = (int)a[64]; c.Field_marcaId = (int)a[65]; c.Field_claseId = (int)a[66]; c.Field_combustibleId = (int)a[67]; c.Field_nacionalidadId = (int)a[68]; c.Field_categoriaId = (int)a[69]; c.Field_servicioId = (int)a[70]; c.Field_frenosId = (int)a[71]; c.Field_tipoCajaId = (int)a[72]; c.Field_tipologiaId = (int)a[73]; c.Field_transmisionId = (int)a[74]; c.Field_fechaModificacion = (string)a[75]; c.Field_fechaRegistro = (string)a[76]; c.Field_usuarioCreacion = (string)a[77]; c.Field_usuarioModificacion = (string)a[78]; c.Field_estadoId = (int)a[79]; c.Field_valorUM = (double)a[80];
@@ -325,7 +325,7 @@ namespace Galterex.Process.Data.Dao {
                 }
                 // The table is disposed only when it has rows. An empty T is left to the caller.
                 T.Dispose();
-                return (TableInherited)(TableFasecoldaCambiosGuia)(object)c;
+                return (TableInherited)(object)c;
             }
         }
         #endregion
@@ -1746,9 +1746,9 @@ namespace Galterex.Process.Data.Dao {
             // The trailing SELECT @ID makes the batch return the id that was just inserted, which
             // GetUniqueValue reads as a single value.
             sql += "SELECT @ID;";
-            // T records whether a failure has already been inspected. Only the first failure can
+            // failureInspected records whether a failure has already been inspected. Only the first failure can
             // set retry, so at most one retry follows a resync; any second failure is rethrown.
-            bool T = false;
+            bool failureInspected = false;
             while (true) {
                 bool retry = false;
                 try {
@@ -1758,8 +1758,8 @@ namespace Galterex.Process.Data.Dao {
                     return;
                 }
                 catch (SqlException SqlEx) {
-                    if (!T) {
-                        T = true;
+                    if (!failureInspected) {
+                        failureInspected = true;
                         Exception ex = SqlEx;
                         // Walks the InnerException chain because the duplicate-key text may sit on
                         // a wrapped exception rather than the outer one. Only messages containing
@@ -1771,8 +1771,8 @@ namespace Galterex.Process.Data.Dao {
                     if (!retry) throw new DBSQLException(TABLE_NAME, sql, SqlEx);
                 }
                 catch (Exception Ex) {
-                    if (!T) {
-                        T = true;
+                    if (!failureInspected) {
+                        failureInspected = true;
                         Exception ex = Ex;
                         // Same check as above for exceptions that are not SqlException, such as
                         // wrappers thrown by the data layer.

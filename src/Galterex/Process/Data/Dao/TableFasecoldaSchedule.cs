@@ -266,12 +266,12 @@ namespace Galterex.Process.Data.Dao
             TableFasecoldaSchedule itm;
             int count = 0;
             TableInherited[] A = new TableInherited[rows];
-            TableFasecoldaSchedule e = (TableFasecoldaSchedule) Activator.CreateInstance(typeof (TableInherited));
+            TableFasecoldaSchedule template = (TableFasecoldaSchedule) Activator.CreateInstance(typeof (TableInherited));
             bool Partial = T.ExtendedProperties.Contains("partial");
-            int[] Fields;
+            int[] fields;
             if(!Partial)
             {
-                Fields = new int[0];
+                fields = new int[0];
             }
             else
             {
@@ -279,16 +279,16 @@ namespace Galterex.Process.Data.Dao
                 // enum gives its underlying value, which is the index the getters check.
                 Enum[] partialFields = (Enum[]) T.ExtendedProperties["fields"];
                 int l = partialFields.Length;
-                Fields = new int[l];
+                fields = new int[l];
                 for(count = 0; count < l; count++)
-                    Fields[count] = partialFields[count].GetHashCode();
+                    fields[count] = partialFields[count].GetHashCode();
                 // count is reset so that it can serve again as the write index into A.
                 count = 0;
             }
 
             foreach (DataRow R in T.Rows)
             {
-                itm = (TableFasecoldaSchedule) e.MemberwiseClone();
+                itm = (TableFasecoldaSchedule) template.MemberwiseClone();
                 itm.ID = (int)R[0];
                 itm.ScheduleDays = (int)R[1];
                 itm.StartTime = (int)R[2];
@@ -308,7 +308,7 @@ namespace Galterex.Process.Data.Dao
                     // Each partial row gets its own list, so a setter on one item cannot mark
                     // fields on another.
                     itm.EditableFields = new List<int>();
-                    itm.EditableFields.AddRange(Fields);
+                    itm.EditableFields.AddRange(fields);
                 }
                 A[count++] = (TableInherited) itm;
             }
@@ -468,8 +468,8 @@ namespace Galterex.Process.Data.Dao
                 try {
                     SQLOperations.ExeCommand(q);
                 }
-                catch (SqlException T) {
-                    throw new DBSQLException(TABLE_NAME, q, T);
+                catch (SqlException ex) {
+                    throw new DBSQLException(TABLE_NAME, q, ex);
                 }
                 catch(Exception E) {
                     throw new DBSQLException(TABLE_NAME, q, E);
@@ -519,18 +519,18 @@ namespace Galterex.Process.Data.Dao
                     ID = (int) SQLOperations.GetUniqueValue(q);
                     return;
                 }
-                catch (SqlException T) {
+                catch (SqlException ex) {
                     // TryAgain is set before the key check, so the sequence repair and retry
                     // happen at most once. Any second failure, or any first failure that is not a
                     // key clash, is wrapped and thrown.
                     if(!TryAgain) {
                         TryAgain = true;
-                        if(IsPrimaryKeyViolation(T)) {
+                        if(IsPrimaryKeyViolation(ex)) {
                             FindNextIDAvailable();
                             continue;
                         }
                     }                
-                    throw new DBSQLException(TABLE_NAME, q, T);
+                    throw new DBSQLException(TABLE_NAME, q, ex);
                 }
                 catch(Exception E) {
                     if(!TryAgain) {
@@ -569,8 +569,8 @@ namespace Galterex.Process.Data.Dao
             try {
                 SQLOperations.ExeCommand(q); 
             }
-            catch (SqlException T) {
-                throw new DBSQLException(TABLE_NAME, q, T);
+            catch (SqlException ex) {
+                throw new DBSQLException(TABLE_NAME, q, ex);
             }
             catch(Exception E) {
                 throw new DBSQLException(TABLE_NAME, q, E);
@@ -670,7 +670,7 @@ namespace Galterex.Process.Data.Dao
             // first value not yet used.
             int seqInit = (int) SQLOperations.GetUniqueValue("SELECT current_value FROM sys.sequences WHERE name like 'FasecoldaSchedule_ID'");
             int [] overList;
-            int i, len, max = int.MaxValue, len2 = 0;
+            int i, len, max = int.MaxValue, attempts = 0;
             while(true) {
                 overList = SQLOperations.GetIntArray(string.Format(
                     "SELECT TOP 1000 FasecoldaSchedule.ID FROM FasecoldaSchedule WHERE FasecoldaSchedule.ID >= {0} ORDER BY FasecoldaSchedule.ID",
@@ -692,9 +692,9 @@ namespace Galterex.Process.Data.Dao
                     return;
                 }
                 // When all 1000 IDs in a batch are taken, the next query starts where seqInit
-                // stopped. len2 limits this to 12 full batches, after which the method returns
+                // stopped. attempts limits this to 12 full batches, after which the method returns
                 // without altering the sequence.
-                if(len2++ > 10) return;
+                if(attempts++ > 10) return;
             }
         }
 

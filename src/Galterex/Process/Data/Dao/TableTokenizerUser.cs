@@ -221,16 +221,16 @@ namespace Galterex.Process.Data.Dao
             TableInherited[] ret = new TableInherited[tcount];
             TableTokenizerUser ByClone = (TableTokenizerUser)System.Activator.CreateInstance(typeof(TableInherited));
             bool isPartialTable = T.ExtendedProperties.Contains("partial");
-            int[] Fields;
+            int[] fields;
             if (!isPartialTable)
-                Fields = new int[0];
+                fields = new int[0];
             else
             {
-                System.Enum[] row = (System.Enum[])T.ExtendedProperties["fields"];
-                int t = row.Length;
-                Fields = new int[t];
+                System.Enum[] partialFields = (System.Enum[])T.ExtendedProperties["fields"];
+                int t = partialFields.Length;
+                fields = new int[t];
                 for (i = 0; i < t; i++)
-                    Fields[i] = row[i].GetHashCode();
+                    fields[i] = partialFields[i].GetHashCode();
                 i = 0;
             }
             foreach (System.Data.DataRow dr in T.Rows)
@@ -247,7 +247,7 @@ namespace Galterex.Process.Data.Dao
                 if (isPartialTable)
                 {
                     temp.EditableFields = new System.Collections.Generic.List<int>();
-                    temp.EditableFields.AddRange(Fields);
+                    temp.EditableFields.AddRange(fields);
                 }
                 ret[i++] = (TableInherited)(object)temp;
             }
@@ -259,27 +259,27 @@ namespace Galterex.Process.Data.Dao
         protected static TableInherited _GetFirst<TableInherited>(System.Data.DataTable T)
             where TableInherited : TableTokenizerUser
         {
-            TableTokenizerUser Bytemp = (TableTokenizerUser)System.Activator.CreateInstance(typeof(TableInherited));
-            if (T.Rows.Count <= 0) return (TableInherited)(object)Bytemp;
+            TableTokenizerUser result = (TableTokenizerUser)System.Activator.CreateInstance(typeof(TableInherited));
+            if (T.Rows.Count <= 0) return (TableInherited)(object)result;
 
             System.Data.DataRow dr = T.Rows[0];
-            Bytemp.ID = (int)dr[0];
-            Bytemp.UserName = (string)dr[1];
-            Bytemp.KeyName = (string)dr[2];
-            Bytemp.KeyValue = (string)dr[3];
-            Bytemp.DCreated = (System.DateTime)dr[4];
-            Bytemp.IsEnabled = (bool)dr[5];
-            Bytemp.Description = (string)dr[6];
-            Bytemp.PartialContent = T.ExtendedProperties.Contains("partial");
-            if (Bytemp.PartialContent)
+            result.ID = (int)dr[0];
+            result.UserName = (string)dr[1];
+            result.KeyName = (string)dr[2];
+            result.KeyValue = (string)dr[3];
+            result.DCreated = (System.DateTime)dr[4];
+            result.IsEnabled = (bool)dr[5];
+            result.Description = (string)dr[6];
+            result.PartialContent = T.ExtendedProperties.Contains("partial");
+            if (result.PartialContent)
             {
-                System.Enum[] row = (System.Enum[])T.ExtendedProperties["fields"];
-                Bytemp.EditableFields = new System.Collections.Generic.List<int>();
-                foreach (System.Enum e in row)
-                    Bytemp.EditableFields.Add(e.GetHashCode());
+                System.Enum[] partialFields = (System.Enum[])T.ExtendedProperties["fields"];
+                result.EditableFields = new System.Collections.Generic.List<int>();
+                foreach (System.Enum e in partialFields)
+                    result.EditableFields.Add(e.GetHashCode());
             }
             T.Dispose();
-            return (TableInherited)(object)Bytemp;
+            return (TableInherited)(object)result;
         }
 
         /// <summary>

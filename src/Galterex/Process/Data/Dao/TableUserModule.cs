@@ -139,16 +139,16 @@ namespace Galterex.Process.Data.Dao
             TableInherited[] ret = new TableInherited[tcount];
             TableUserModule ByClone = (TableUserModule)System.Activator.CreateInstance(typeof(TableInherited));
             bool isPartialTable = T.ExtendedProperties.Contains("partial");
-            int[] Fields;
+            int[] fields;
             if (!isPartialTable)
-                Fields = new int[0];
+                fields = new int[0];
             else
             {
-                System.Enum[] row = (System.Enum[])T.ExtendedProperties["fields"];
-                int t = row.Length;
-                Fields = new int[t];
+                System.Enum[] partialFields = (System.Enum[])T.ExtendedProperties["fields"];
+                int t = partialFields.Length;
+                fields = new int[t];
                 for (i = 0; i < t; i++)
-                    Fields[i] = row[i].GetHashCode();
+                    fields[i] = partialFields[i].GetHashCode();
                 i = 0;
             }
             foreach (System.Data.DataRow dr in T.Rows)
@@ -161,7 +161,7 @@ namespace Galterex.Process.Data.Dao
                 if (isPartialTable)
                 {
                     temp.EditableFields = new System.Collections.Generic.List<int>();
-                    temp.EditableFields.AddRange(Fields);
+                    temp.EditableFields.AddRange(fields);
                 }
                 ret[i++] = (TableInherited)(object)temp;
             }
@@ -173,23 +173,23 @@ namespace Galterex.Process.Data.Dao
         protected static TableInherited _GetFirst<TableInherited>(System.Data.DataTable T)
             where TableInherited : TableUserModule
         {
-            TableUserModule Bytemp = (TableUserModule)System.Activator.CreateInstance(typeof(TableInherited));
-            if (T.Rows.Count <= 0) return (TableInherited)(object)Bytemp;
+            TableUserModule result = (TableUserModule)System.Activator.CreateInstance(typeof(TableInherited));
+            if (T.Rows.Count <= 0) return (TableInherited)(object)result;
 
             System.Data.DataRow dr = T.Rows[0];
-            Bytemp.__ToCreate_ = false;
-            Bytemp.ID_AppUser = (int)dr[0];
-            Bytemp.ID_Module = (int)dr[1];
-            Bytemp.PartialContent = T.ExtendedProperties.Contains("partial");
-            if (Bytemp.PartialContent)
+            result.__ToCreate_ = false;
+            result.ID_AppUser = (int)dr[0];
+            result.ID_Module = (int)dr[1];
+            result.PartialContent = T.ExtendedProperties.Contains("partial");
+            if (result.PartialContent)
             {
-                System.Enum[] row = (System.Enum[])T.ExtendedProperties["fields"];
-                Bytemp.EditableFields = new System.Collections.Generic.List<int>();
-                foreach (System.Enum e in row)
-                    Bytemp.EditableFields.Add(e.GetHashCode());
+                System.Enum[] partialFields = (System.Enum[])T.ExtendedProperties["fields"];
+                result.EditableFields = new System.Collections.Generic.List<int>();
+                foreach (System.Enum e in partialFields)
+                    result.EditableFields.Add(e.GetHashCode());
             }
             T.Dispose();
-            return (TableInherited)(object)Bytemp;
+            return (TableInherited)(object)result;
         }
 
         /// <summary>
@@ -330,7 +330,7 @@ namespace Galterex.Process.Data.Dao
             }
             catch (System.Exception n)
             {
-                throw new AppEngine.AppException.DBSQLException(TABLE_NAME, __query__.ToString(), n);
+                throw new AppEngine.AppException.DBSQLException(TABLE_NAME, __query__, n);
             }
             __ToCreate_ = false;
         }
