@@ -24,8 +24,8 @@ public class stSchedEnb : AppEngine.Ajax.UserSession.JSonRequest
         string c_hash = Request.Form["hash"]; // concatenated hashes (Base64Decode(hash) -> 0x1F[HASH]+)
         string c_state = Request.Form["stte"]; // new state (true|false)
 
-        int[] ids = AppEngine.Lib.Text.ToIntArray(AppEngine.Lib.Crypto.Base64Decode(c_ids), (char)0x1f);
-        string[] hashes = AppEngine.Lib.Crypto.Base64Decode(c_hash).Split(new char[] { (char)0x1f });
+        int[] ids = AppEngine.Lib.Text.ToIntArray(AppEngine.Lib.Crypto.Base64Decode(c_ids), AppEngine.Lib.Text.SP_UNIT);
+        string[] hashes = AppEngine.Lib.Crypto.Base64Decode(c_hash).Split(new char[] { AppEngine.Lib.Text.SP_UNIT });
         #endregion
 
         #region SEGURIDAD: Integridad de datos
