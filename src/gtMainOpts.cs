@@ -47,7 +47,7 @@ public class gtCfg : JSonRequest
     {
         // The client sends the setting names base64-encoded and joined by the \x1f unit separator,
         // so one request can read several settings.
-        string[] cfgs = Crypto.Base64Decode(Request.Form["cfgs"]).Split('\x1f');
+        string[] cfgs = Crypto.Base64Decode(Request.Form["cfgs"]).Split(Text.SP_UNIT);
         json values = new json(false);
 
         // Empty pieces, such as those left by a trailing or doubled separator, are skipped.
