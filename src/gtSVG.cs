@@ -19,7 +19,7 @@ public class gtSVG : AppEngine.Ajax.NoSession.JSonRequest
         string p = Request.Form["pth"];
 
         ///svg CONTENT
-        string[] files = Crypto.Base64Decode(lst).Split('\x1f');
+        string[] files = Crypto.Base64Decode(lst).Split(Text.SP_UNIT);
         string paths = Crypto.Base64Decode(p);
         string ServerPath = Context.Server.MapPath("~/" + paths);
 
