@@ -144,10 +144,10 @@ public class expire : JSonRequest
     // The payload is a Base64 string of records separated by U+001E, each record holding fields
     // separated by U+001F: token id, then its hash. Any record with fewer than two fields makes
     // fields[1] throw and ends the whole request.
-    string[] data = Crypto.Base64Decode(Request.Form["nfo"]).Split('\u001E');
+    string[] data = Crypto.Base64Decode(Request.Form["nfo"]).Split(AppEngine.Lib.Text.SP_RECORD);
     foreach (string reg in data)
     {
-      string[] fields = reg.Split('\u001F');
+      string[] fields = reg.Split(AppEngine.Lib.Text.SP_UNIT);
       int tid = TypeTools.Parse(fields[0], 0);
       string thash = fields[1];
       // A record whose hash does not match the current user's hash for that id is skipped
@@ -169,10 +169,10 @@ public class setEnbDsb : JSonRequest
   {
     // Same record layout as expire, with a third field carrying the enabled flag. A missing third
     // field throws just like a missing hash.
-    string[] data = Crypto.Base64Decode(Request.Form["nfo"]).Split('\u001E');
+    string[] data = Crypto.Base64Decode(Request.Form["nfo"]).Split(AppEngine.Lib.Text.SP_RECORD);
     foreach (string reg in data)
     {
-      string[] fields = reg.Split('\u001F');
+      string[] fields = reg.Split(AppEngine.Lib.Text.SP_UNIT);
       int tid = TypeTools.Parse(fields[0], 0);
       string thash = fields[1];
       // An unparseable flag falls back to false, so the client gets disabled.
