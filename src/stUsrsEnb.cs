@@ -14,9 +14,9 @@ public class stUsrsEnb : AppEngine.Ajax.UserSession.JSonRequest
     public override void Load(HttpResponse Response, HttpRequest Request, HttpContext Context, TAppUser user, AppEngine.Web.json js)
     {
         string nfo = Crypto.Base64Decode(Request.Form["nfo"]);
-        foreach (string section in nfo.Split(new char[] { (char)0x1E }))
+        foreach (string section in nfo.Split(new char[] { Text.SP_RECORD }))
         {
-            string[] sa = section.Split(new char[] { (char)0x1F });
+            string[] sa = section.Split(new char[] { Text.SP_UNIT });
             int id = TypeTools.Parse(sa[0], 0);
             string name = sa[1];
             bool enabled = TypeTools.Parse(sa[2], false);
