@@ -59,11 +59,11 @@ public class svPreliq : JSonRequest
         List<string> hFields = new List<string>();
         List<string> hValues = new List<string>();
 
-        string[] hIData = Crypto.Base64Decode(sDataIn).Split(new char[] { '\x1E' });
+        string[] hIData = Crypto.Base64Decode(sDataIn).Split(new char[] { Text.SP_RECORD });
 
         foreach (string pair in hIData)
         {
-            string[] nfo = pair.Split(new char[] { '\x1F' });
+            string[] nfo = pair.Split(new char[] { Text.SP_UNIT });
             string field = nfo[0];
             string value = nfo[1];
             string type = hValidator[field];
