@@ -50,7 +50,7 @@ namespace Tools {
       string[] parts;
       try {
         cooki = Crypto.Base64Decode(cooki);
-        parts = cooki.ToStringArray((char)31);
+        parts = cooki.ToStringArray(AppEngine.Lib.Text.SP_UNIT);
       }
       catch {
         return new TAppUser();
@@ -101,7 +101,7 @@ namespace Tools {
       CacheManager.Clear<TAppUser>(user._ID);
       if (cooked == null) return;
       // A request cookie carries no expiry: the one set at sign-in travels in the value's fourth part.
-      cooked.Expires = new DateTime(Crypto.Base64Decode(cooked.Value).ToStringArray((char)31).Skip(3).FirstOrDefault().Parse(0L), DateTimeKind.Utc);
+      cooked.Expires = new DateTime(Crypto.Base64Decode(cooked.Value).ToStringArray(AppEngine.Lib.Text.SP_UNIT).Skip(3).FirstOrDefault().Parse(0L), DateTimeKind.Utc);
       cooked.Value = GetCookieValue(context, user, cooked.Expires);
       Response.SetCookie(cooked);
     }
@@ -126,8 +126,8 @@ namespace Tools {
 
     private static string GetCookieValue(System.Web.HttpContext context, TAppUser user, DateTime expires) {
       StringBuilder val = new StringBuilder();
-      val.Append(Crypto.Encrypt(user._ID.ToString())).Append((char)31).
-        Append(getUserHash(user)).Append((char)31).Append(getHashBrowser(context)).Append((char)31).Append(expires.Ticks);
+      val.Append(Crypto.Encrypt(user._ID.ToString())).Append(AppEngine.Lib.Text.SP_UNIT).
+        Append(getUserHash(user)).Append(AppEngine.Lib.Text.SP_UNIT).Append(getHashBrowser(context)).Append(AppEngine.Lib.Text.SP_UNIT).Append(expires.Ticks);
       return Crypto.Base64Encode(val.ToString());
     }
     private static string getUserHash(TAppUser user) {
