@@ -28,7 +28,7 @@ public class gtCfgs : JSonRequest
         //1) Procesar parámetros de entrada
         string _mod = Request.Form["mod"];
         string _lst = Request.Form["lst"];
-        string[] lst = Crypto.Base64Decode(_lst).Split((char)0x1E);
+        string[] lst = Crypto.Base64Decode(_lst).Split(AppEngine.Lib.Text.SP_RECORD);
         
         List<json> ret = new List<json>();
 		foreach(string cfg in lst)
@@ -36,7 +36,7 @@ public class gtCfgs : JSonRequest
 			if(AppEngine.Lib.Text.IsNullOrEmpty(cfg))
 				continue;
 			
-			string[] itm = cfg.Split((char)0x1F);
+			string[] itm = cfg.Split(AppEngine.Lib.Text.SP_UNIT);
 			
 			string name = itm[0];
 			string val = TypeTools.Parse(itm[1], false) 

@@ -63,7 +63,7 @@ public class addUser : JSonRequest
         string _lst = Request.Form["lst"];
         string _mod = Request.Form["mod"];
               
-        int[] lst = AppEngine.Lib.Text.ToIntArray(Crypto.Base64Decode(_lst), (char)0x1F);
+        int[] lst = AppEngine.Lib.Text.ToIntArray(Crypto.Base64Decode(_lst), AppEngine.Lib.Text.SP_UNIT);
         List<TUserModule> mods = new List<TUserModule>();
         if(TypeTools.Parse(_mod, 0)<= 0)
 		{

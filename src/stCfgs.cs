@@ -30,9 +30,9 @@ public class stCfgs : JSonRequest
         
         {
         	string raw = Crypto.Base64Decode(_lst);
-        	foreach(string r in raw.Split((char)0x1E))
+        	foreach(string r in raw.Split(AppEngine.Lib.Text.SP_RECORD))
         	{
-        		string[] itm = r.Split((char)0x1F);
+        		string[] itm = r.Split(AppEngine.Lib.Text.SP_UNIT);
         		string name = itm[0];
         		bool usesecure = TypeTools.Parse(itm[1], false);
         		string val = itm[2];
