@@ -15,9 +15,9 @@ public override void Load(HttpResponse Response, HttpRequest Request, HttpContex
         String SidsBase64 = Request.Form["sids"];
         String HashesBase64 = Request.Form["hash"];
         int[]    Ids =
-            AppEngine.Lib.Text.ToIntArray(Crypto.Base64Decode(SidsBase64), '\u001F');
+            AppEngine.Lib.Text.ToIntArray(Crypto.Base64Decode(SidsBase64), AppEngine.Lib.Text.SP_UNIT);
         String[] Hashes =
-            Crypto.Base64Decode(HashesBase64).Split('\u001F');
+            Crypto.Base64Decode(HashesBase64).Split(AppEngine.Lib.Text.SP_UNIT);
         // Check Integrity:
         for (Int32 i = 0; i < Ids.Length; ++i)
         {
